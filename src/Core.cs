@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's root: one object kept across scenes that holds the managers, the icon and window atlases and
+/// the canvases that windows and overlays use. Init() makes the managers once.
+/// </summary>
+public class Core : Singleton<Core>
+{
+    public static bool isQuitting;
+
+    public bool blockInput;
+    public Dictionary<string, Sprite> iconsAtlas;
+    public Dictionary<string, Sprite> windowAtlas;
+    public GameObject overlayCanvas;
+    public GameObject topLayerCanvas;
+
+    public WindowManager windowManager;
+    public VersionManager versionManager;
+    public LocalNotificationManager localNotificationManager;
+    public AnalyticsManager analyticsManager;
+    public FacebookManager facebookManager;
+    public PlayfabManager playfabManager;
+    public DialogueManager dialogueManager;
+    public CooldownManager cooldownManager;
+    public CustomBoosterManager customBoosterManager;
+    public CoinsManager coinsManager;
+    public ExpManager expManager;
+
+    bool initialized;
+    readonly List<GameObject> unblockableObjects = new List<GameObject>();
+
+    /// <summary>Loads the save and makes the managers; later calls do nothing.</summary>
+    public void Init()
+    {
+        if (initialized) return;
+        initialized = true;
+
+        SaveManager.LoadGame();
+        VersionManager.OnAppOpenedSavedGameVersion = SaveManager.playerData.gameVersion;
+
+        iconsAtlas = Resources.LoadAll<Sprite>("Atlas/Icons").ToDictionary(s => s.name);
+        windowAtlas = Resources.LoadAll<Sprite>("Atlas/Window").ToDictionary(s => s.name);
+        overlayCanvas = MakeCanvas("Overlay Canvas");
+        topLayerCanvas = MakeCanvas("Top Layer Canvas");
+
+        windowManager = new WindowManager();
+        analyticsManager = new AnalyticsManager();
+        cooldownManager = new CooldownManager();
+        customBoosterManager = new CustomBoosterManager();
+        dialogueManager = new DialogueManager();
+        localNotificationManager = new LocalNotificationManager();
+        coinsManager = gameObject.AddComponent<CoinsManager>();
+        expManager = gameObject.AddComponent<ExpManager>();
+        facebookManager = new FacebookManager();
+        playfabManager = new PlayfabManager();
+        versionManager = new VersionManager();
+    }
+
+    GameObject MakeCanvas(string canvasName)
+    {
+        GameObject canvas = new GameObject(canvasName);
+        canvas.transform.SetParent(transform, false);
+        canvas.AddComponent<Canvas>();
+        return canvas;
+    }
+
+    void OnApplicationQuit()
+    {
+        isQuitting = true;
+        SaveManager.SaveGame(true, false);
+    }
+
+    /// <summary>Loads a scene; onLoaded gets param once the new scene is there.</summary>
+    public void LoadScene(SceneID scene, Action<object> onLoaded = null, object param = null)
+    {
+        blockInput = false;
+        if (onLoaded != null)
+        {
+            Action<Scene, LoadSceneMode> loaded = null;
+            loaded = (s, mode) =>
+            {
+                SceneManager.sceneLoaded -= loaded;
+                onLoaded(param);
+            };
+            SceneManager.sceneLoaded += loaded;
+        }
+        SceneManager.LoadScene(scene.ToString());
+    }
+
+    /// <summary>Keeps an object clickable while input is blocked.</summary>
+    public void SetUnblockableObject(GameObject obj)
+    {
+        if (!unblockableObjects.Contains(obj)) unblockableObjects.Add(obj);
+    }
+
+    public void RemoveUnblockableObject(GameObject obj)
+    {
+        unblockableObjects.Remove(obj);
+    }
+
+    /// <summary>Opens a mail to support with the player's details.</summary>
+    public void ReportProblem()
+    {
+        string body = Uri.EscapeDataString("Player: " + SaveManager.playerData.playerName + "\nVersion: " + Application.version + "\nScene: " + SceneManager.GetActiveScene().name);
+        Application.OpenURL("mailto:support@studio.example?subject=" + Uri.EscapeDataString("Problem report") + "&body=" + body);
+    }
+}

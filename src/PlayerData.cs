@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+/// <summary>
+/// Everything the game saves for the player, written as JSON by SaveManager.
+/// </summary>
+[Serializable]
+public class PlayerData
+{
+    public string gameVersion;
+
+    // Player
+    public string playerName;
+    public string petName = "";
+    public string facebookID;
+    public int playerLevel = 1;
+    public double exp;
+    public int vipLevel;
+    public float totalSpending;
+
+    // Currencies
+    public double totalCoins;
+    public double totalScore;
+    public double totalGems;
+    public double energy;
+    public int maxEnergy;
+    public double tickets;
+
+    // Social
+    public int socialLevel = 1;
+    public int socialExp;
+    public int socialEnergy;
+    public int maxSocialEnergy;
+
+    // Storage, purchases and limits
+    public int storageCapacity;
+    public List<StorageItem> storageItems = new List<StorageItem>();
+    public List<LimitedItem> limitedItems = new List<LimitedItem>();
+    public List<IAPPurchaseData> pendingIAPs = new List<IAPPurchaseData>();
+    public List<IAPPurchaseData> purchasedIAPs = new List<IAPPurchaseData>();
+
+    // Cooldowns: when each ends (UTC)
+    public Dictionary<CooldownID, DateTime> cooldownEndTimes = new Dictionary<CooldownID, DateTime>();
+
+    // Dialogues shown, by DialogueID or dialogue number
+    public List<int> shownDialogues = new List<int>();
+
+    // Hidden object scenes, by scene index
+    public List<int> sceneCurrentLevel = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
+    public List<int> sceneCurrentStars = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
+    public List<string> sceneCurrentGameMode = Enumerable.Repeat("", Elvevan.HM4.Settings.totalAvailableScenes).ToList();
+    public bool hideHOInfo;
+
+    // Pet, Emma and decor
+    public bool catOwned;
+    public List<int> catCostumeLevel = new List<int> { 0, 0, 0, 0, 0, 0 };
+    public int[] catCostumeBought = new int[6];
+    public int[][] catCostumePieceStatus = { new int[7], new int[7], new int[7], new int[7], new int[7], new int[7] };
+    public EmmaOutfitID emmaCurrentOutfit;
+    public List<int> decorItemBought = new List<int>();
+
+    // Mini-games and settings
+    public int miniGameMode;
+    public int totalHoneyCollected;
+    public int onetLastCasual;
+    public int onetLastHard;
+    public bool muteMusic;
+    public bool muteSound;
+
+    // Seasonal events
+    public string savedSeasonalName;
+    public List<int> seasonalItem = new List<int>();
+    public int seasonalItemCount;
+    public List<bool> seasonalDailyTasksCompleteClaimed = new List<bool>();
+    public DateTime seasonalDailyTasksDate;
+    public string seasonalDailyTasks;
+    public bool isSeasonalDailyTasksCompleted;
+    public bool isSeasonalDailyTasksCompleteAllClaimed;
+    public int seasonalConsecutiveDailyTaskFinished;
+}

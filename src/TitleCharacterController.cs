@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The character standing on the title screen.
+/// </summary>
+public class TitleCharacterController : MonoBehaviour
+{
+}

@@ -1,0 +1,36 @@
+// Shared by the service stand-ins (not outside code): runs a callback on a later frame of the player loop, as an
+// answer from a server or an SDK would come.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace StubsCommon
+{
+    internal class NextFrame : MonoBehaviour
+    {
+        static NextFrame runner;
+        readonly List<Action> queue = new List<Action>();
+
+        /// <summary>Runs the action on the next frame.</summary>
+        internal static void Post(Action action)
+        {
+            if (runner == null)
+            {
+                var go = new GameObject("[Services]");
+                DontDestroyOnLoad(go);
+                runner = go.AddComponent<NextFrame>();
+            }
+            runner.queue.Add(action);
+        }
+
+        void Update()
+        {
+            var due = queue.ToArray();
+            queue.Clear();
+            foreach (var a in due)
+            {
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+    }
+}
