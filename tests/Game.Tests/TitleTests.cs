@@ -40,3 +40,136 @@ public class TitleTests : GameTest
         Assert.Equal("Hello, Bob!", Greeting());
     }
 }
+
+public class TitleFlowTests : GameTest
+{
+    string Greeting() => Find("TitleScene/welcomeText").GetComponent<TextMeshProUGUI>().text;
+    string ActiveScene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+    void SaveNamedPlayer(params DialogueID[] shown)
+    {
+        var data = new PlayerData { playerName = "Ann" };
+        data.shownDialogues.AddRange(shown.Select(d => (int)d));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(saveDir, "playerData.json"), Newtonsoft.Json.JsonConvert.SerializeObject(data));
+    }
+
+    [Fact]
+    public void PlayWithANameLoadsTheSceneTheTutorialFlagsPick()
+    {
+        SaveNamedPlayer(DialogueID.HOG_Tutorial_1, DialogueID.Game_Opening);
+        Boot();
+        Run("send TitleScene OnButtonClicked play");
+        Assert.Equal("LevelSelectScene", ActiveScene());
+
+        SaveNamedPlayer(DialogueID.HOG_Tutorial_1, DialogueID.Game_Opening, DialogueID.Decor_Tutorial_1);
+        Boot();
+        Assert.Equal("Hello, Ann!", Greeting());
+        Run("send TitleScene OnButtonClicked play");
+        Assert.Equal("HomeScene", ActiveScene());
+    }
+
+    [Fact]
+    public void ConnectSignsInThroughFacebook()
+    {
+        Boot();
+        Run("send TitleScene OnButtonClicked play", "send WAskConnectFB OnButtonClick connect");
+        PlayerLoop.Frame();
+        Assert.True(Core.Instance.facebookManager.IsLoggedIn);
+        Assert.Null(Window<WAskConnectFB>());
+    }
+
+    [Fact]
+    public void ChangeNameIsSavedShownAndKeptAfterRestart()
+    {
+        SaveNamedPlayer();
+        Boot();
+        Run("send TitleScene OnButtonClicked changeName",
+            "set WChangeName/inputText Zoe", "send WChangeName OnTextChanged", "key Return");
+        Assert.Equal("Hello, Zoe!", Greeting());
+        Assert.Equal("TitleScene", ActiveScene());
+
+        Restart();
+        Assert.Equal("Hello, Zoe!", Greeting());
+    }
+
+    [Fact]
+    public void ChangePlayerWarnsThenVerifiesAndStartsOverAsGuest()
+    {
+        SaveNamedPlayer();
+        Boot();
+        Run("send TitleScene OnButtonClicked changePlayer", "send WNewPlayerWarning OnButtonClick no");
+        Assert.Null(Window<WNewPlayerWarning>());
+        Assert.Null(Window<WVerification>());
+
+        Run("send TitleScene OnButtonClicked changePlayer", "send WNewPlayerWarning OnButtonClick yes");
+        var code = Find("WVerification/codeText").GetComponent<TextMeshProUGUI>().text;
+        Run("set WVerification/inputText 0", "send WVerification OnButtonClick ok");
+        Assert.Equal("Ann", SaveManager.playerData.playerName);
+
+        Run("set WVerification/inputText " + code, "send WVerification OnButtonClick ok");
+        Assert.Null(SaveManager.playerData.playerName);
+        Assert.Equal("Hello, Guest!", Greeting());
+    }
+
+    [Fact]
+    public void ChangePlayerWhileSignedInToFacebookOnlyShowsInfo()
+    {
+        SaveNamedPlayer();
+        Boot();
+        Facebook.Unity.FB.LogInWithReadPermissions();
+        PlayerLoop.Frame();
+        Run("send TitleScene OnButtonClicked changePlayer");
+        Assert.Null(Window<WNewPlayerWarning>());
+        Assert.Contains("Info", Find("WInfo/titleText").GetComponent<TextMeshProUGUI>().text);
+        Facebook.Unity.FB.LogOut();
+    }
+
+    [Fact]
+    public void ExitAsksFirstThenSchedulesNotificationsAndQuits()
+    {
+        Boot();
+        Run("key Escape");
+        Assert.NotNull(Window<WConfirmExit>());
+        Run("send WConfirmExit OnButtonClick no");
+        Assert.Null(Window<WConfirmExit>());
+
+        Run("send TitleScene OnButtonClicked credits", "key Escape");
+        Assert.Null(Window<WConfirmExit>());
+        Assert.False(Find("TitleScene/uiCanvas").transform.GetChild(0).gameObject.activeSelf);
+
+        Run("send TitleScene OnButtonClicked exit");
+        var notifications = Core.Instance.localNotificationManager;
+        Run("send WConfirmExit OnButtonClick yes");
+        Assert.True(PlayerLoop.hasQuit);
+        Assert.NotEmpty(notifications.scheduled);
+    }
+
+    [Fact]
+    public void NewerVersionOpensTheUpdateWindowAndAnOlderSaveRaisesTheRewardOnce()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.1");
+        Boot();
+        Run("send WNewerVersionAvailable OnButtonClick update");
+        Assert.Contains("OpenURL: market://", log.Last());
+
+        System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.0");
+        var data = new PlayerData { gameVersion = "0.9" };
+        System.IO.File.WriteAllText(System.IO.Path.Combine(saveDir, "playerData.json"), Newtonsoft.Json.JsonConvert.SerializeObject(data));
+        Boot();
+        Assert.Null(Window<WNewerVersionAvailable>());
+        Assert.True(VersionManager.giveUpdateReward);
+        VersionManager.giveUpdateReward = false;
+        Run("scene TitleScene");
+        Assert.False(VersionManager.giveUpdateReward);
+    }
+
+    [Fact]
+    public void TitleButtonsOpenTheirAddressesAndWindows()
+    {
+        Boot();
+        Run("send TitleScene OnButtonClicked help", "send TitleScene OnButtonClicked fb", "send TitleScene OnButtonClicked settings");
+        Assert.Contains(log, l => l.StartsWith("OpenURL: http://www.studio.example"));
+        Assert.Contains(log, l => l.StartsWith("OpenURL: http://bit.ly"));
+        Assert.NotNull(GameObject.Find("WSettings"));
+    }
+}
