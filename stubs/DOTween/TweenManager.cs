@@ -20,6 +20,8 @@ namespace DG.Tweening.Core
         {
             if (runner == null)
             {
+                // A runner that was there and is now destroyed went with its player loop (PlayerLoop.Reset): so do its tweens.
+                if (runner is not null) tweens.Clear();
                 var go = new GameObject("[DOTween]");
                 Object.DontDestroyOnLoad(go);
                 runner = go.AddComponent<DOTweenComponent>();
