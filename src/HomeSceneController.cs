@@ -31,8 +31,6 @@ using System.Text.RegularExpressions;
 using Windows.AllScene;
 using SA.Common.Pattern;
 
-public delegate void PlayfabVisitDelegate(string playfabId, string playerName, string fbId, string fbName, Sprite displayPicture, bool isFriend);
-
 public enum EquipAttachmentSlot { LeftHand, RightHand };
 
 public class HomeSceneController : MonoBehaviour

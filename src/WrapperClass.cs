@@ -9,15 +9,6 @@ using Elvevan.HM2.Ads;
 using Elvevan.HM2.Analytics;
 using AppsFlyerSDK;
 
-public enum AdsID
-{
-	SuccessLevelComplete = 0,
-	Helper = 1,
-	Interstitial,
-    Neutral
-}
-
-
 public static class WrapperClass
 {
 	public const int NO_ADS_VIP_LEVEL = 1;
