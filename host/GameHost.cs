@@ -195,6 +195,7 @@ public static class GameHost
                 case TMP_InputField f: details.Add("input \"" + f.text + "\""); break;
                 case TMP_Text text when !string.IsNullOrEmpty(text.text): details.Add("\"" + text.text.Replace("\n", "\\n") + "\""); break;
                 case Image img when img.sprite != null: details.Add("sprite " + img.sprite.name); break;
+                case SpriteRenderer sr when sr.sprite != null: details.Add("sprite " + sr.sprite.name); break;
                 case Toggle toggle: details.Add("toggle " + (toggle.isOn ? "on" : "off")); break;
                 case Button b when !b.interactable: details.Add("disabled"); break;
             }

@@ -178,6 +178,9 @@ namespace UnityEngine
             var comp = (Component)Activator.CreateInstance(type, true);
             comp.gameObjectRef = go;
             go.components.Add(comp);
+            // As Unity's serializer does, a component's serialized events are never null.
+            foreach (var f in AllFields(type).Where(f => typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && IsSerialized(f) && f.GetValue(comp) == null))
+                f.SetValue(comp, Activator.CreateInstance(f.FieldType));
             if (go.isPlaceholder) FillSerializedFields(comp, go);
             if (comp is MonoBehaviour mb && !go.isAsset) { behaviours.Add(mb); RefreshActivation(go); }
             return comp;

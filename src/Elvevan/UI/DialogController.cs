@@ -130,11 +130,9 @@ namespace Elvevan.UI
 		/// </summary>
 		public void Close(UnityAction action)
         {
-            // The current scale is read before the null check, so a missing window throws here.
-            Vector3 currentScale = window.transform.localScale;
-            
             if (window != null)
             {
+                Vector3 currentScale = window.transform.localScale;
                 window.transform.DOScale(new Vector3(0f, 0f, 0f), closeDuration).OnComplete(() =>
                 {
                     Hide(action);
