@@ -1,10 +1,26 @@
-using System.Collections.Generic;
+using System;
+using UnityEngine;
+using UnityEngine.Events;
 
 /// <summary>
 /// The story dialogues and tutorials: which have been shown (saved), and showing them.
 /// </summary>
 public class DialogueManager
 {
+    public enum DialogueArrow { UP, DOWN, RIGHT, LEFT }
+
+    public delegate void DialogueShowedHandler(object sender, int id);
+    public event DialogueShowedHandler DialogueShowed;
+
+    /// <summary>Actions a dialogue asks the scene for ("give_4_gems", "next_action" …).</summary>
+    public UnityEvent<string> DialogueActionEvent = new UnityEvent<string>();
+    /// <summary>Things the player did that a running tutorial may wait for ("clicked_tab" …).</summary>
+    public Action<string> DialogueEvent = delegate { };
+    public Action OnDialogueStart;
+    public Action OnDialogueEnd;
+    public int currentDialogueId = -1;
+    public bool IsShowing;
+
     public bool IsDialogueShown(DialogueID id)
     {
         return IsDialogueShown((int)id);
@@ -20,5 +36,6 @@ public class DialogueManager
         if (IsDialogueShown(id)) return;
         SaveManager.playerData.shownDialogues.Add(id);
         SaveManager.SaveGame();
+        if (DialogueShowed != null) DialogueShowed(this, id);
     }
 }
