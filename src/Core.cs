@@ -24,6 +24,8 @@ public class Core : Singleton<Core>
     public AnalyticsManager analyticsManager;
     public FacebookManager facebookManager;
     public PlayfabManager playfabManager;
+    public MailManager mailManager;
+    public ScreenshotManager screenshot;
     public DialogueManager dialogueManager;
     public CooldownManager cooldownManager;
     public CustomBoosterManager customBoosterManager;
@@ -57,6 +59,8 @@ public class Core : Singleton<Core>
         expManager = gameObject.AddComponent<ExpManager>();
         facebookManager = new FacebookManager();
         playfabManager = new PlayfabManager();
+        mailManager = new MailManager();
+        screenshot = gameObject.AddComponent<ScreenshotManager>();
         versionManager = new VersionManager();
     }
 

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using Lean.Localization;
+using Newtonsoft.Json;
+using PlayFab;
+using PlayFab.ClientModels;
+
+/// <summary>
+/// The player's inbox, kept on the server in the player's user data "mails" (a JSON list of Mail that the server's
+/// scripts add to): fetched and deleted through PlayFab, so it needs the player signed in.
+/// </summary>
+public class MailManager
+{
+    public enum REQUEST_STATUS
+    {
+        REQUESTING,
+        SUCCESS,
+        FAIL
+    }
+
+    const string MailsKey = "mails";
+
+    public List<Mail> mails = new List<Mail>();
+
+    public event Action<REQUEST_STATUS, string> RequestStatusChanged;
+    public event Action<List<Mail>> MailsFetched;
+    public event Action<Mail> MailRead;
+    public event Action<Mail> MailDeleted;
+
+    void SetStatus(REQUEST_STATUS status, string message)
+    {
+        if (RequestStatusChanged != null) RequestStatusChanged(status, message);
+    }
+
+    public void FetchMails()
+    {
+        SetStatus(REQUEST_STATUS.REQUESTING, string.Empty);
+        if (!PlayfabManager.IsLoggedIn)
+        {
+            SetStatus(REQUEST_STATUS.FAIL, LeanLocalization.GetTranslationText("playfab_not_connected"));
+            return;
+        }
+        PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { MailsKey } }, result =>
+        {
+            UserDataRecord record;
+            mails = result.Data.TryGetValue(MailsKey, out record) ? JsonConvert.DeserializeObject<List<Mail>>(record.Value) : new List<Mail>();
+            SetStatus(REQUEST_STATUS.SUCCESS, string.Empty);
+            if (MailsFetched != null) MailsFetched(mails);
+        }, error => SetStatus(REQUEST_STATUS.FAIL, error.ErrorMessage));
+    }
+
+    /// <summary>Removes the mail from the inbox on the server, then from mails.</summary>
+    public void DeleteMail(Mail mail, Action onDeleted, Action<PlayFabError> onError)
+    {
+        List<Mail> kept = new List<Mail>(mails);
+        kept.Remove(mail);
+        var request = new UpdateUserDataRequest { Data = new Dictionary<string, string> { { MailsKey, JsonConvert.SerializeObject(kept) } } };
+        PlayFabClientAPI.UpdateUserData(request, result =>
+        {
+            mails.Remove(mail);
+            if (MailDeleted != null) MailDeleted(mail);
+            if (onDeleted != null) onDeleted();
+        }, onError);
+    }
+}
