@@ -59,7 +59,8 @@ public static class GameHost
                 PlayerLoop.Frame();
                 break;
             case "open":
-                Open(words[1], words.Count > 2 ? string.Join(" ", words.Skip(2)) : null);
+                string json = line.Trim().Substring(line.Trim().IndexOf(words[1]) + words[1].Length).Trim();
+                Open(words[1], json.Length > 0 ? json : null);
                 PlayerLoop.Frame();
                 break;
             case "scene":
@@ -179,7 +180,7 @@ public static class GameHost
     public static string Screen()
     {
         var sb = new StringBuilder();
-        var roots = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null);
+        var roots = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.root == g.transform);
         foreach (var root in roots) Print(root.transform, 0, sb);
         return sb.ToString();
     }

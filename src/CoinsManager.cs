@@ -1,4 +1,5 @@
 using System;
+using Lean.Localization;
 using UnityEngine;
 
 /// <summary>
@@ -30,5 +31,29 @@ public class CoinsManager : GlobalPanelBase
     public void ShowBuyShop(float iapMultiplier)
     {
         Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WShop", new WShopData { tabIdx = 1, subTabIdx = 2, iapMultiplier = iapMultiplier });
+    }
+
+    /// <summary>Coins earned with the active bonuses: double money doubles them, Maneki Neko adds half, Coin Box a quarter.</summary>
+    public double GetCoinsWithBonusApplied(double coins)
+    {
+        Core core = Singleton<Core>.Instance;
+        double rate = core.customBoosterManager.IsActive(CustomBoosterID.DoubleMoney) ? 2 : 1;
+        if (core.amuletsManager.IsAmuletActive(AmuletID.ManekiNeko)) rate += 0.5;
+        if (core.amuletsManager.IsAmuletActive(AmuletID.CoinBox)) rate += 0.25;
+        return Math.Floor(coins * rate);
+    }
+
+    /// <summary>Tells the player the coins are short; with offerShop it offers the shop where coins are sold.</summary>
+    public void ShowNotEnoughInfo(bool offerShop)
+    {
+        string message = LeanLocalization.GetTranslationText("not_enough_money");
+        if (offerShop)
+        {
+            Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WConfirmation", new WConfirmationData(LeanLocalization.GetTranslationText("confirm"), message, () => ShowBuyShop(1f)));
+        }
+        else
+        {
+            Singleton<Core>.Instance.windowManager.ShowInfo(message);
+        }
     }
 }

@@ -48,4 +48,14 @@ public class CooldownManager
     {
         return GetCooldownTextFromTimeLeft(TimeSpan.FromSeconds(secondsLeft));
     }
+
+    /// <summary>Starts a cooldown of the given minutes; -1 runs it to the next day and -2 to the next month (UTC).</summary>
+    public void StartCooldown(CooldownID id, float minutes)
+    {
+        DateTime now = DateTime.UtcNow;
+        if (minutes == -1) SetEndTime(id, now.Date.AddDays(1));
+        else if (minutes == -2) SetEndTime(id, new DateTime(now.Year, now.Month, 1, 0, 0, 0, DateTimeKind.Utc).AddMonths(1));
+        else SetEndTime(id, now.AddMinutes(minutes));
+        SaveManager.SaveGame();
+    }
 }

@@ -29,6 +29,16 @@ public class Core : Singleton<Core>
     public CustomBoosterManager customBoosterManager;
     public CoinsManager coinsManager;
     public ExpManager expManager;
+    public GemsManager gemsManager;
+    public EnergyManager energyManager;
+    public TicketManager ticketManager;
+    public TimeManager timeManager;
+    public StorageManager storageManager;
+    public AmuletsManager amuletsManager;
+    public TradeManager tradeManager;
+    public ChestManager chestManager;
+    public TooltipManager tooltipManager;
+    public ItemCollectionManager itemCollectionManager;
 
     bool initialized;
     readonly List<GameObject> unblockableObjects = new List<GameObject>();
@@ -55,6 +65,16 @@ public class Core : Singleton<Core>
         localNotificationManager = new LocalNotificationManager();
         coinsManager = gameObject.AddComponent<CoinsManager>();
         expManager = gameObject.AddComponent<ExpManager>();
+        gemsManager = gameObject.AddComponent<GemsManager>();
+        energyManager = gameObject.AddComponent<EnergyManager>();
+        ticketManager = gameObject.AddComponent<TicketManager>();
+        timeManager = gameObject.AddComponent<TimeManager>();
+        storageManager = new StorageManager();
+        amuletsManager = new AmuletsManager();
+        tradeManager = new TradeManager();
+        chestManager = new ChestManager();
+        tooltipManager = new TooltipManager(topLayerCanvas.transform);
+        itemCollectionManager = new ItemCollectionManager();
         facebookManager = new FacebookManager();
         playfabManager = new PlayfabManager();
         versionManager = new VersionManager();

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -20,5 +21,17 @@ public class DialogueManager
         if (IsDialogueShown(id)) return;
         SaveManager.playerData.shownDialogues.Add(id);
         SaveManager.SaveGame();
+    }
+
+    public int currentDialogueId = -1;
+    public Action<string> DialogueEvent = delegate { };
+
+    /// <summary>Starts a tutorial the player has not seen (while tutorials are on); true when it starts.</summary>
+    public bool ShowDialogueIfMetRequirement(DialogueID id)
+    {
+        if (!Elvevan.HM4.Settings.showTutorials || IsDialogueShown(id)) return false;
+        currentDialogueId = (int)id;
+        SetDialogShowed((int)id);
+        return true;
     }
 }

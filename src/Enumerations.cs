@@ -1006,6 +1006,7 @@ public enum DialogueID
     Storage_Tutorial,
     Hint_Purchase_Tutorial,
     Energy_Purchase_Tutorial,
+    Sandwich_Tutorial = Energy_Purchase_Tutorial,
     IAP_Promo,
     Hint_Promo,
 

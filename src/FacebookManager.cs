@@ -38,4 +38,10 @@ public class FacebookManager
         PlayfabManager.IsLoggedIn = false;
         if (LoggedOut != null) LoggedOut();
     }
+
+    /// <summary>Posts the wishlist (comma-separated item names) for friends to see.</summary>
+    public void ShareWishlist(string wishlist)
+    {
+        UnityEngine.Application.OpenURL("https://www.facebook.com/sharer/sharer.php?u=" + Uri.EscapeDataString(Elvevan.HM4.Settings.HM4_FACEBOOK_PAGE_URL) + "&quote=" + Uri.EscapeDataString("My wishlist: " + wishlist));
+    }
 }

@@ -23,8 +23,8 @@ public class PlayerData
     public double totalCoins;
     public double totalScore;
     public double totalGems;
-    public double energy;
-    public int maxEnergy;
+    public double energy = 50;
+    public int maxEnergy = 50;
     public double tickets;
 
     // Social
@@ -34,8 +34,10 @@ public class PlayerData
     public int maxSocialEnergy;
 
     // Storage, purchases and limits
-    public int storageCapacity;
+    public int storageCapacity = StorageManager.START_CAPACITY;
     public List<StorageItem> storageItems = new List<StorageItem>();
+    public List<AmuletID> activeAmulets = new List<AmuletID>();
+    public int[] chests = new int[4];
     public List<LimitedItem> limitedItems = new List<LimitedItem>();
     public List<IAPPurchaseData> pendingIAPs = new List<IAPPurchaseData>();
     public List<IAPPurchaseData> purchasedIAPs = new List<IAPPurchaseData>();
@@ -51,6 +53,7 @@ public class PlayerData
     public List<int> sceneCurrentStars = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
     public List<string> sceneCurrentGameMode = Enumerable.Repeat("", Elvevan.HM4.Settings.totalAvailableScenes).ToList();
     public bool hideHOInfo;
+    public int hoPlayedCount;
 
     // Pet, Emma and decor
     public bool catOwned;

@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Google2u;
+using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Helpers shared by the whole game: text, rewards, enums, UI and collections.
@@ -24,5 +31,181 @@ public static class Utilities
     public static string AddCommas(int value)
     {
         return value.ToString("#,0", CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>"Rory's Sandwich", "GoldenPen" or "Golden_Pen" → "rorys_sandwich", "golden_pen" (icon keys).</summary>
+    public static string TitleCaseToSnakeCase(string text)
+    {
+        text = Regex.Replace(text.Replace("'", string.Empty), "([a-z0-9])([A-Z])", "$1_$2");
+        return Regex.Replace(text, "[ _]+", "_").ToLowerInvariant();
+    }
+
+    public static string RemoveSpacesAndAposthropes(this string text)
+    {
+        return text.Replace(" ", string.Empty).Replace("'", string.Empty);
+    }
+
+    public static T ParseEnum<T>(this string value)
+    {
+        return (T)Enum.Parse(typeof(T), value, true);
+    }
+
+    public static int GetEnumEntries<T>()
+    {
+        return Enum.GetNames(typeof(T)).Length;
+    }
+
+    public static bool TestBinaryIntValue(int value, int bit)
+    {
+        return (value & (1 << bit)) != 0;
+    }
+
+    /// <summary>Scales an image (at its native size) down or up to fit inside width x height, keeping its shape.</summary>
+    public static void FitImageIntoRect(Image image, float width, float height)
+    {
+        RectTransform rect = image.rectTransform;
+        if (rect == null || rect.sizeDelta.x <= 0 || rect.sizeDelta.y <= 0) return;
+        rect.sizeDelta *= Mathf.Min(width / rect.sizeDelta.x, height / rect.sizeDelta.y);
+    }
+
+    /// <summary>
+    /// Reads rewards and costs: "100 money", "2 gem", "5 lumber", "1 rory's sandwich", "1 golden thread" (amount first),
+    /// "gem +5" (NormalWithAmountPlus) or a bare name (Normal, one of it).
+    /// </summary>
+    public static List<RegularData> ParseRegular(string text, ParseRegularFormat format = ParseRegularFormat.Normal)
+    {
+        text = text.Trim();
+        string name = text;
+        int amount = 1;
+        if (format == ParseRegularFormat.NormalWithAmountPlus)
+        {
+            int plus = text.LastIndexOf('+');
+            amount = int.Parse(text.Substring(plus + 1), CultureInfo.InvariantCulture);
+            name = text.Substring(0, plus).Trim();
+        }
+        else if (format != ParseRegularFormat.Normal)
+        {
+            int space = text.IndexOf(' ');
+            amount = int.Parse(text.Substring(0, space), CultureInfo.InvariantCulture);
+            name = text.Substring(space + 1).Trim();
+        }
+        return new List<RegularData> { GetRegular(name, amount) };
+    }
+
+    static RegularData GetRegular(string name, int amount)
+    {
+        string key = name.RemoveSpacesAndAposthropes().ToLowerInvariant();
+        switch (key)
+        {
+            case "money": case "coin": case "coins": return new RegularData { type = RegularType.Money, name = "Money", amount = amount, texture = "money" };
+            case "gem": case "gems": return new RegularData { type = RegularType.Gem, name = "Gem", amount = amount, texture = "gem" };
+            case "energy": return new RegularData { type = RegularType.Energy, name = "Energy", amount = amount, texture = "energy" };
+            case "maxenergy": return new RegularData { type = RegularType.MaxEnergy, name = "Max Energy", amount = amount, texture = "energy" };
+            case "exp": case "experience": return new RegularData { type = RegularType.Experience, name = "Exp", amount = amount, texture = "exp" };
+            case "ticket": case "tickets": return new RegularData { type = RegularType.Ticket, name = "Ticket", amount = amount, texture = "ticket" };
+        }
+        MaterialType material;
+        if (Enum.TryParse(key, true, out material) && material != MaterialType.AllCombined)
+        {
+            return new RegularData { type = RegularType.Material, name = material.ToString(), amount = amount, texture = material.ToString().ToLowerInvariant() };
+        }
+        AmuletID amulet;
+        if (Enum.TryParse(key, true, out amulet))
+        {
+            string amuletName = Singleton<Core>.Instance.amuletsManager.GetName(amulet);
+            return new RegularData { type = RegularType.Amulet, name = amuletName, amount = amount, texture = TitleCaseToSnakeCase(amuletName), idx = (int)amulet };
+        }
+        ItemCollectionDataRow collection = ItemCollectionData.Instance.Rows.FirstOrDefault(r => r._Name.RemoveSpacesAndAposthropes().ToLowerInvariant() == key);
+        if (collection != null)
+        {
+            return new RegularData { type = RegularType.ItemCollection, name = collection._Name, amount = amount, texture = TitleCaseToSnakeCase(collection._Name) };
+        }
+        // Items keep the spelling of the item-collection lists, which storage and crafting compare with.
+        string item = ItemCollectionData.Instance.Rows.SelectMany(r => r._Items.Concat(r._ExtraItems)).FirstOrDefault(n => n.RemoveSpacesAndAposthropes().ToLowerInvariant() == key);
+        ItemID itemID;
+        if (item != null || Enum.TryParse(key, true, out itemID))
+        {
+            item = item ?? CultureInfo.InvariantCulture.TextInfo.ToTitleCase(name);
+            return new RegularData { type = RegularType.Item, name = item, amount = amount, texture = TitleCaseToSnakeCase(item) };
+        }
+        Debug.LogError("ParseRegular: unknown reward or cost \"" + name + "\"");
+        return new RegularData { type = RegularType.None, name = name, amount = amount };
+    }
+
+    /// <summary>The storage kind that keeps a regular, or null for values kept outside the storage.</summary>
+    static StorageItemType? GetStorageType(RegularData data)
+    {
+        switch (data.type)
+        {
+            case RegularType.Material: return StorageItemType.Material;
+            case RegularType.Item: return StorageItemType.WishlistItem;
+            case RegularType.ItemCollection: return StorageItemType.ItemCollection;
+            case RegularType.EventItem: return StorageItemType.EventItem;
+            case RegularType.PetItem: return StorageItemType.PetItem;
+            case RegularType.Amulet: return Singleton<Core>.Instance.storageManager.GetStorageType((AmuletID)data.idx);
+            default: return null;
+        }
+    }
+
+    /// <summary>Grants each regular through the manager that keeps it.</summary>
+    public static void AddRegular(this List<RegularData> regulars, bool showEffect = false)
+    {
+        Core core = Singleton<Core>.Instance;
+        foreach (RegularData data in regulars)
+        {
+            switch (data.type)
+            {
+                case RegularType.Money: core.coinsManager.Add(data.amount, showEffect); break;
+                case RegularType.Gem: core.gemsManager.Add(data.amount, showEffect); break;
+                case RegularType.Energy: core.energyManager.Add(data.amount, showEffect); break;
+                case RegularType.MaxEnergy: core.energyManager.IncreaseMaxValue(data.amount); break;
+                case RegularType.Experience: core.expManager.Add(data.amount, showEffect); break;
+                case RegularType.Ticket: core.ticketManager.Add(data.amount, showEffect); break;
+                case RegularType.Amulet: core.storageManager.AddItem((AmuletID)data.idx, data.amount, showEffect); break;
+                default:
+                    StorageItemType? storageType = GetStorageType(data);
+                    if (storageType != null) core.storageManager.AddItem(storageType.Value, data.name, data.amount);
+                    else Debug.LogError("AddRegular: cannot grant " + data.type + " " + data.name);
+                    break;
+            }
+        }
+    }
+
+    /// <summary>Takes each regular away from the manager that keeps it.</summary>
+    public static void SubtractRegular(List<RegularData> regulars)
+    {
+        Core core = Singleton<Core>.Instance;
+        foreach (RegularData data in regulars)
+        {
+            switch (data.type)
+            {
+                case RegularType.Money: core.coinsManager.Subtract(data.amount); break;
+                case RegularType.Gem: core.gemsManager.Subtract(data.amount); break;
+                case RegularType.Energy: core.energyManager.Subtract(data.amount); break;
+                case RegularType.Ticket: core.ticketManager.Subtract(data.amount); break;
+                default:
+                    StorageItemType? storageType = GetStorageType(data);
+                    if (storageType != null) core.storageManager.RemoveItem(storageType.Value, data.name, data.amount);
+                    else Debug.LogError("SubtractRegular: cannot take " + data.type + " " + data.name);
+                    break;
+            }
+        }
+    }
+
+    /// <summary>How much of a regular the player owns.</summary>
+    public static double GetRegularOwned(RegularData data)
+    {
+        Core core = Singleton<Core>.Instance;
+        switch (data.type)
+        {
+            case RegularType.Money: return core.coinsManager.GetValue();
+            case RegularType.Gem: return core.gemsManager.GetValue();
+            case RegularType.Energy: return core.energyManager.GetValue();
+            case RegularType.Ticket: return core.ticketManager.GetValue();
+            case RegularType.Experience: return SaveManager.playerData.exp;
+            default:
+                StorageItemType? storageType = GetStorageType(data);
+                return storageType != null ? core.storageManager.GetItemCount(storageType.Value, data.name) : 0;
+        }
     }
 }

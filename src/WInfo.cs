@@ -36,7 +36,7 @@ public class WInfo : MonoBehaviour
         messageText.text = message;
     }
 
-    public void SetCloseable(bool closeable)
+    public void SetCloseable(bool closeable = true)
     {
         okButton.SetActive(closeable);
     }

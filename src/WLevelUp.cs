@@ -106,10 +106,10 @@ public class WLevelUp : MonoBehaviour
 		DOTween.Kill(lightTransform);
 		for (int i = 0; i < starGlowImages.Length; i++)
             DOTween.Kill(starGlowImages[i]);
-        // Fully restore energy
-        Core.Instance.energyManager.Add(Core.Instance.energyManager.GetMaxValue(), true);
 		// Give regulars (if any)
 		Utilities.AddRegular(rewards, true);
+        // Fully restore energy
+        Core.Instance.energyManager.Add(Core.Instance.energyManager.GetMaxValue(), true);
 		// Unlocks are checked again only on the level select scene, because that is where the
 		// controller is looked up.
 		if (SceneManager.GetActiveScene().name == "LevelSelectScene") {

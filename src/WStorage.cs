@@ -80,7 +80,7 @@ public class WStorage : MonoBehaviour
                 Core.Instance.windowManager.ShowWindow("LevelSelect/WSellStorageItem", selectedItem);
                 break;
             case "use":
-                if (selectedItem.type == StorageItemType.EventItem)
+                if (selectedItem.type == StorageItemType.Booster)
                 {
                     Core.Instance.amuletsManager.ValidateThenApplyEffect((AmuletID)selectedItem.idx);
                 }
@@ -262,7 +262,7 @@ public class WStorage : MonoBehaviour
             {
                 if(!filtered)
                 {
-                    stController.Init();
+                    stController.Init(null, 0);
                 }
                 else
                 {

@@ -9,15 +9,6 @@ using Elvevan.HM2.Ads;
 using Elvevan.HM2.Analytics;
 using AppsFlyerSDK;
 
-public enum AdsID
-{
-	SuccessLevelComplete = 0,
-	Helper = 1,
-	Interstitial,
-    Neutral
-}
-
-
 public static class WrapperClass
 {
 	public const int NO_ADS_VIP_LEVEL = 1;
@@ -159,6 +150,7 @@ public static class WrapperClass
     {
         switch (id)
         {
+            case AdsID.SuccessLevelUp:
             case AdsID.SuccessLevelComplete:
                 value = Enhance.IsRewardedAdReady("SUCCESS");
                 break;
@@ -179,6 +171,7 @@ public static class WrapperClass
     {
         switch (id)
         {
+            case AdsID.SuccessLevelUp:
             case AdsID.SuccessLevelComplete:
             {
                 Enhance.ShowRewardedAd("SUCCESS", OnRewardGrantedHandler, OnRewardDeclinedHandler, OnRewardUnavailableHandler);

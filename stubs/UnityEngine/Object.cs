@@ -78,7 +78,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => activeFlag;
-        public bool activeInHierarchy => !isDestroyed && activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !isDestroyed && activeFlag && (transform.parentRef == null || transform.parentRef.gameObject.activeInHierarchy);
         public Scene scene => transform.root.gameObject.rootScene;
 
         public void SetActive(bool value)
@@ -115,7 +115,7 @@ namespace UnityEngine
             Engine.Subtree(this, includeInactive).SelectMany(g => g.components).Where(c => !c.isDestroyed).OfType<T>().ToArray();
         public T GetComponentInParent<T>()
         {
-            for (var t = transform; t != null; t = t.parent)
+            for (var t = transform; t != null; t = t.parentRef)
                 foreach (var c in t.gameObject.components) if (!c.isDestroyed && c is T r) return r;
             return default;
         }
@@ -140,7 +140,7 @@ namespace UnityEngine
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool any = false;
-            for (var t = transform; t != null; t = t.parent) any |= Engine.SendMessageTo(t.gameObject, methodName, value, value != null);
+            for (var t = transform; t != null; t = t.parentRef) any |= Engine.SendMessageTo(t.gameObject, methodName, value, value != null);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessageUpwards {methodName} has no receiver!");
         }
 
@@ -261,7 +261,9 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(eulers);
         public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z));
 
-        public Transform parent { get => parentRef; set => SetParent(value, true); }
+        // A placeholder's array entry stands in a slot of its own, as the entries of UI lists in prefabs do (see Engine.MakeSlot).
+        internal bool slotPending;
+        public Transform parent { get { if (slotPending) Engine.MakeSlot(this); return parentRef; } set => SetParent(value, true); }
         public Transform root { get { var t = this; while (t.parentRef != null) t = t.parentRef; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];

@@ -152,7 +152,7 @@ namespace UnityEngine
             var live = LiveObjects().Where(g => g.activeInHierarchy);
             if (!name.Contains('/')) return live.FirstOrDefault(g => g.name == name);
             var parts = name.TrimStart('/').Split('/');
-            foreach (var root in live.Where(g => g.name == parts[0] && (g.transform.parent == null || !name.StartsWith("/"))))
+            foreach (var root in live.Where(g => g.name == parts[0] && (g.transform.parentRef == null || !name.StartsWith("/"))))
             {
                 var t = root.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)
@@ -287,14 +287,14 @@ namespace UnityEngine
                     {
                         if (current is Array a && a.Length > 0) continue;
                         var arr = Array.CreateInstance(ft.GetElementType(), PlaceholderArrayLength);
-                        for (int i = 0; i < arr.Length; i++) arr.SetValue(MakeBlank(ft.GetElementType(), $"{f.Name}[{i}]", go), i);
+                        for (int i = 0; i < arr.Length; i++) arr.SetValue(MarkSlot(MakeBlank(ft.GetElementType(), $"{f.Name}[{i}]", go)), i);
                         f.SetValue(comp, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsFillable(ft.GetGenericArguments()[0]))
                     {
                         if (current is IList l && l.Count > 0) continue;
                         var list = (IList)Activator.CreateInstance(ft);
-                        for (int i = 0; i < PlaceholderArrayLength; i++) list.Add(MakeBlank(ft.GetGenericArguments()[0], $"{f.Name}[{i}]", go));
+                        for (int i = 0; i < PlaceholderArrayLength; i++) list.Add(MarkSlot(MakeBlank(ft.GetGenericArguments()[0], $"{f.Name}[{i}]", go)));
                         f.SetValue(comp, list);
                     }
                     else if (IsFillable(ft) && (current == null || (current is Object o && o == null)))
@@ -310,6 +310,26 @@ namespace UnityEngine
         static bool IsFillable(Type t) =>
             t == typeof(GameObject) || t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(AudioClip) || t == typeof(Material)
             || (typeof(Component).IsAssignableFrom(t) && (typeof(Transform).IsAssignableFrom(t) || CanAdd(t)) && !sceneRootTypes.Contains(t));
+
+        static object MarkSlot(object blank)
+        {
+            var t = blank is GameObject g ? g.transform : (blank as Component)?.transform;
+            if (t != null) t.slotPending = true;
+            return blank;
+        }
+
+        /// <summary>Puts a placeholder's array entry into a slot object of its own ("name Slot") in its place, when a script first asks for its parent.</summary>
+        internal static void MakeSlot(Transform entry)
+        {
+            entry.slotPending = false;
+            var owner = entry.parentRef;
+            if (owner == null) return;
+            var slot = MakePlaceholderChild(owner.gameObject, entry.name + " Slot").transform;
+            owner.children.Remove(slot);
+            owner.children[owner.children.IndexOf(entry)] = slot;
+            entry.parentRef = slot;
+            slot.children.Add(entry);
+        }
 
         static object MakeBlank(Type t, string name, GameObject owner)
         {
@@ -625,7 +645,7 @@ namespace UnityEngine
         /// <summary>Destroys every object of the scenes that do not survive a load, as a scene change does.</summary>
         internal static void UnloadScene(Scene keep)
         {
-            foreach (var go in objects.Where(g => !g.isDestroyed && g.transform.parent == null && g.rootScene.handle != keep.handle).ToList())
+            foreach (var go in objects.Where(g => !g.isDestroyed && g.transform.parentRef == null && g.rootScene.handle != keep.handle).ToList())
                 DestroyNow(go);
             objects.RemoveAll(g => g.isDestroyed);
             behaviours.RemoveAll(b => b.isDestroyed);
@@ -639,7 +659,7 @@ namespace UnityEngine
             quitRequested = false;
             foreach (var mb in behaviours.ToList()) if (!mb.isDestroyed) Call(mb, "OnApplicationQuit");
             hasQuit = true;
-            foreach (var go in objects.Where(g => !g.isDestroyed && g.transform.parent == null).ToList()) DestroyNow(go);
+            foreach (var go in objects.Where(g => !g.isDestroyed && g.transform.parentRef == null).ToList()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
         }
 

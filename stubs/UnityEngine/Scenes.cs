@@ -18,7 +18,7 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;
-            return Engine.objects.Where(g => !g.isDestroyed && g.transform.parent == null && g.rootScene.handle == h).ToArray();
+            return Engine.objects.Where(g => !g.isDestroyed && g.transform.parentRef == null && g.rootScene.handle == h).ToArray();
         }
         public override bool Equals(object o) => o is Scene s && s.handle == handle;
         public override int GetHashCode() => handle;

@@ -1,0 +1,58 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The player's energy, spent to play: it never goes over the maximum by adding, and below the maximum one point
+/// comes back each REFILL_MINUTES on the Energy cooldown, also for the time the game was closed.
+/// </summary>
+public class EnergyManager : GlobalPanelBase
+{
+    public const float REFILL_MINUTES = 5;
+
+    void Awake()
+    {
+        type = GlobalPanelType.Energy;
+    }
+
+    public int GetValue()
+    {
+        return (int)Total;
+    }
+
+    public override int GetMaxValue()
+    {
+        return SaveManager.playerData.maxEnergy;
+    }
+
+    public void IncreaseMaxValue(int amount)
+    {
+        SaveManager.playerData.maxEnergy += amount;
+        SaveManager.SaveGame();
+        OnValueChanged();
+    }
+
+    public override void Add(double amount, bool useAnimation = true, Vector2 fromPosition = default(Vector2))
+    {
+        base.Add(Math.Max(0, Math.Min(amount, GetMaxValue() - Total)), useAnimation, fromPosition);
+    }
+
+    void Update()
+    {
+        CooldownManager cooldowns = Singleton<Core>.Instance.cooldownManager;
+        DateTime end = cooldowns.GetEndTime(CooldownID.Energy);
+        if (Total >= GetMaxValue())
+        {
+            if (end != DateTime.MinValue) cooldowns.SetEndTime(CooldownID.Energy, DateTime.MinValue);
+        }
+        else if (end == DateTime.MinValue)
+        {
+            cooldowns.StartCooldown(CooldownID.Energy, REFILL_MINUTES);
+        }
+        else if (!cooldowns.IsOnCooldown(CooldownID.Energy, true))
+        {
+            int points = 1 + (int)((DateTime.UtcNow - end).TotalMinutes / REFILL_MINUTES);
+            cooldowns.SetEndTime(CooldownID.Energy, end.AddMinutes(points * REFILL_MINUTES));
+            Add(points, false);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// The panel that shows the player's experience.
+/// </summary>
+public class ExperiencePanelController : GlobalPanelController
+{
+    public void UpdateValue()
+    {
+        UpdateValueToActualTotalValue();
+        OnCompleteUpdateValue();
+    }
+}

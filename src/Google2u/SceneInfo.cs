@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Google2u {
+	/// <summary>
+	/// The hidden-object scenes and the items they drop.
+	/// </summary>
+	public sealed class SceneInfo {
+		public static readonly SceneInfo Instance = new SceneInfo();
+		public string [] rowNames = { "SCENE_1", "SCENE_2", "SCENE_3", "SCENE_4" };
+		public List<SceneInfoRow> Rows = new List<SceneInfoRow>();
+
+		private SceneInfo()
+		{
+			Rows.Add( new SceneInfoRow("SCENE_1", "Attic", "Normal", "pen|ink|paper|notebook|ruler", "eraser|pencil|stamp", "TRUE"));
+			Rows.Add( new SceneInfoRow("SCENE_2", "Garage", "Normal", "bolt|wrench|screwdriver|wire|oil", "gears|plier", "FALSE"));
+			Rows.Add( new SceneInfoRow("SCENE_3", "Jewelry Shop", "Normal", "ribbon|bracelet|brooch|locket", "jade|hairpin", "FALSE"));
+			Rows.Add( new SceneInfoRow("SCENE_4", "Toy Store", "Normal", "blocks|dice|card|kite|balloon|comics", "marbles|dominos|origami", "FALSE"));
+		}
+	}
+}
