@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
+using System.Collections.Generic;
 
 /// <summary>
 /// The story dialogues and tutorials: which have been shown (saved), and showing them.
@@ -37,5 +38,14 @@ public class DialogueManager
         SaveManager.playerData.shownDialogues.Add(id);
         SaveManager.SaveGame();
         if (DialogueShowed != null) DialogueShowed(this, id);
+    }
+
+    /// <summary>Starts a tutorial the player has not seen (while tutorials are on); true when it starts.</summary>
+    public bool ShowDialogueIfMetRequirement(DialogueID id)
+    {
+        if (!Elvevan.HM4.Settings.showTutorials || IsDialogueShown(id)) return false;
+        currentDialogueId = (int)id;
+        SetDialogShowed((int)id);
+        return true;
     }
 }

@@ -105,20 +105,32 @@ public partial class PlayfabManager
         PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { WishlistKey } }, onSuccess, onError);
     }
 
-    /// <summary>Empties one slot of the wishlist (a comma list) and tells UpdatedWishlist the new list.</summary>
+    public void AddToWishlist(string itemName, Action<UpdateUserDataResult> onSuccess, Action<PlayFabError> onError)
+    {
+        ChangeWishlist(slots => { int free = Array.IndexOf(slots, string.Empty); if (free >= 0) slots[free] = itemName; return free >= 0; }, onSuccess, onError);
+    }
+
     public void RemoveFromWishlist(int slotIdx, Action<UpdateUserDataResult> onSuccess, Action<PlayFabError> onError)
+    {
+        ChangeWishlist(slots => { slots[slotIdx] = string.Empty; return true; }, onSuccess, onError);
+    }
+
+    void ChangeWishlist(Func<string[], bool> change, Action<UpdateUserDataResult> onSuccess, Action<PlayFabError> onError)
     {
         GetWishlist(result =>
         {
             UserDataRecord record;
-            List<string> slots = (result.Data.TryGetValue(WishlistKey, out record) ? record.Value : string.Empty).Split(',').ToList();
-            while (slots.Count <= slotIdx) slots.Add(string.Empty);
-            slots[slotIdx] = string.Empty;
+            string[] slots = (result.Data.TryGetValue(WishlistKey, out record) ? record.Value : ",,,,").Split(',');
+            if (!change(slots))
+            {
+                onError(new PlayFabError { Error = PlayFabErrorCode.Unknown, ErrorMessage = "Wishlist is full" });
+                return;
+            }
             string wishlist = string.Join(",", slots);
-            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { WishlistKey, wishlist } } }, updateResult =>
+            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { WishlistKey, wishlist } } }, updated =>
             {
                 if (UpdatedWishlist != null) UpdatedWishlist(wishlist);
-                onSuccess(updateResult);
+                onSuccess(updated);
             }, onError);
         }, onError);
     }

@@ -150,6 +150,7 @@ public static class WrapperClass
     {
         switch (id)
         {
+            case AdsID.SuccessLevelUp:
             case AdsID.SuccessLevelComplete:
                 value = Enhance.IsRewardedAdReady("SUCCESS");
                 break;
@@ -170,6 +171,7 @@ public static class WrapperClass
     {
         switch (id)
         {
+            case AdsID.SuccessLevelUp:
             case AdsID.SuccessLevelComplete:
             {
                 Enhance.ShowRewardedAd("SUCCESS", OnRewardGrantedHandler, OnRewardDeclinedHandler, OnRewardUnavailableHandler);
