@@ -60,6 +60,13 @@ public static class Utilities
         return (value & (1 << bit)) != 0;
     }
 
+    public static int BitCount(int value)
+    {
+        int count = 0;
+        for (; value != 0; value &= value - 1) count++;
+        return count;
+    }
+
     /// <summary>Scales an image (at its native size) down or up to fit inside width x height, keeping its shape.</summary>
     public static void FitImageIntoRect(Image image, float width, float height)
     {
