@@ -41,6 +41,8 @@ public class Core : Singleton<Core>
     public ChestManager chestManager;
     public TooltipManager tooltipManager;
     public ItemCollectionManager itemCollectionManager;
+    public MessageBus messageBus;
+    public VipRewardManager vipRewardManager;
 
     bool initialized;
     readonly List<GameObject> unblockableObjects = new List<GameObject>();
@@ -64,6 +66,8 @@ public class Core : Singleton<Core>
         cooldownManager = new CooldownManager();
         customBoosterManager = new CustomBoosterManager();
         dialogueManager = new DialogueManager();
+        messageBus = new MessageBus();
+        vipRewardManager = new VipRewardManager();
         localNotificationManager = new LocalNotificationManager();
         coinsManager = gameObject.AddComponent<CoinsManager>();
         expManager = gameObject.AddComponent<ExpManager>();
