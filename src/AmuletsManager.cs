@@ -12,6 +12,7 @@ using UnityEngine;
 public class AmuletsManager
 {
     public const float EFFECT_MINUTES = 60;
+    public event Action<AmuletID, int> AmuletUsed;
 
     static readonly Dictionary<AmuletID, int> energyGiven = new Dictionary<AmuletID, int>
     {
@@ -85,11 +86,13 @@ public class AmuletsManager
             SaveManager.playerData.activeAmulets.Add(id);
             SaveManager.SaveGame();
         }
+        if (AmuletUsed != null) AmuletUsed(id, 1);
     }
 
     /// <summary>Spends amulets inside a game round, where they act at once.</summary>
     public void UseInGame(AmuletID id, int count, bool animate, Vector3 from)
     {
         Singleton<Core>.Instance.storageManager.AddItem(id, -Math.Min(count, GetOwnedCount(id)), animate);
+        if (AmuletUsed != null) AmuletUsed(id, count);
     }
 }

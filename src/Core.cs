@@ -43,6 +43,12 @@ public class Core : Singleton<Core>
     public ItemCollectionManager itemCollectionManager;
     public MessageBus messageBus;
     public VipRewardManager vipRewardManager;
+    public QuestManager questManager;
+    public DailyQuestManager dailyQuestManager;
+    public HOGameplayManager hoGameplayManager;
+    public DecorManager decorManager;
+    public AchievementsManager achievementsManager;
+    public InfluenceManager influenceManager;
 
     bool initialized;
     readonly List<GameObject> unblockableObjects = new List<GameObject>();
@@ -86,6 +92,13 @@ public class Core : Singleton<Core>
         mailManager = new MailManager();
         screenshot = gameObject.AddComponent<ScreenshotManager>();
         versionManager = new VersionManager();
+        influenceManager = gameObject.AddComponent<InfluenceManager>();
+        dailyQuestManager = new DailyQuestManager();
+        hoGameplayManager = new HOGameplayManager();
+        decorManager = new DecorManager();
+        achievementsManager = new AchievementsManager();
+        questManager = new QuestManager();
+        questManager.LoadQuests();
     }
 
     GameObject MakeCanvas(string canvasName)

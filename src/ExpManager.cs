@@ -9,6 +9,7 @@ using UnityEngine;
 public class ExpManager : GlobalPanelBase
 {
     public const int LEVEL_EXP_STEP = 100;
+    public event Action<int> LevelReached;
 
     void Awake()
     {
@@ -37,6 +38,7 @@ public class ExpManager : GlobalPanelBase
         }
         SaveManager.SaveGame();
         OnValueChanged();
+        if (LevelReached != null) LevelReached(data.playerLevel);
         Singleton<Core>.Instance.windowManager.ShowWindow("LogMenu/WLevelUp", new WLevelUpData { rewards = new List<RegularData>() });
     }
 

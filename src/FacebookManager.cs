@@ -16,6 +16,9 @@ public class FacebookManager
     public event Action LoggedOut;
     public event Action<Sprite> PictureUpdated;
     public event Action<string> FacebookNameUpdated;
+    /// <summary>A post of this kind went up ("ho_play", "level", "achievement", "screenshot").</summary>
+    public event Action<string> Shared;
+    public event Action<int> Invited;
 
     public string FbName;
     public Sprite displayPicSprite;
@@ -112,10 +115,13 @@ public class FacebookManager
         form.AddBinaryData("image", pngData, fileName);
         FB.API("/me/photos", HttpMethod.POST, result =>
         {
-            if (string.IsNullOrEmpty(result.Error) && !result.Cancelled) onPosted();
+            if (string.IsNullOrEmpty(result.Error) && !result.Cancelled) { onPosted(); TriggerShared("screenshot"); }
             else Debug.LogWarning("FacebookManager.PostScreenshot() : " + result.Error);
         }, form);
     }
+
+    public void TriggerShared(string kind) { if (Shared != null) Shared(kind); }
+    public void TriggerInvited(int count) { if (Invited != null) Invited(count); }
 
     /// <summary>Sends a friend an item as an app request whose data is "amount name".</summary>
     public void SendItem(string fbId, string itemName, int amount, Action<IAppRequestResult> onSent, Action<string> onError)

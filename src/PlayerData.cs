@@ -48,6 +48,10 @@ public class PlayerData
     // Dialogues shown, by DialogueID or dialogue number
     public List<int> shownDialogues = new List<int>();
 
+    // Main quests: state and task progress (JSON array) by quest number
+    public Dictionary<int, Elvevan.HM4.QuestSystem.Quest.QuestState> questStates = new Dictionary<int, Elvevan.HM4.QuestSystem.Quest.QuestState>();
+    public Dictionary<int, string> questProgress = new Dictionary<int, string>();
+
     // Hidden object scenes, by scene index
     public List<int> sceneCurrentLevel = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
     public List<int> sceneCurrentStars = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();

@@ -10,6 +10,7 @@ public class ScreenshotManager : MonoBehaviour
 {
     public byte[] lastScreenshotTextureData;
     public string lastScreenshotFileName;
+    public event Action ScreenshotTaken;
 
     /// <summary>Captures the screen once the frame is drawn, saves it, then runs onDone.</summary>
     public void TakeScreenshot(Action onDone)
@@ -28,6 +29,7 @@ public class ScreenshotManager : MonoBehaviour
 
         lastScreenshotFileName = "Screenshot_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
         File.WriteAllBytes(Path.Combine(Application.persistentDataPath, lastScreenshotFileName), lastScreenshotTextureData);
+        if (ScreenshotTaken != null) ScreenshotTaken();
         if (onDone != null) onDone();
     }
 

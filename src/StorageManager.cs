@@ -19,6 +19,7 @@ public class StorageManager
     public delegate void StorageExpandedHandler(object sender, int newCapacity);
     public event StorageItemCountChangedHandler StorageItemCountChanged;
     public event StorageExpandedHandler StorageExpanded;
+    public event Action StorageOpened;
 
     StorageItem Find(StorageItemType type, string name)
     {
@@ -129,6 +130,8 @@ public class StorageManager
     {
         return Utilities.TitleCaseToSnakeCase(item.name);
     }
+
+    public void TriggerStorageOpened() { if (StorageOpened != null) StorageOpened(); }
 
     public void OpenWindow()
     {

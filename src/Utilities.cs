@@ -40,6 +40,12 @@ public static class Utilities
         return Regex.Replace(text, "[ _]+", "_").ToLowerInvariant();
     }
 
+    /// <summary>The character named ("Ryan", "mayor"); throws for an unknown name.</summary>
+    public static CHAR GetCharacterIDbyName(string name)
+    {
+        return name.RemoveSpacesAndAposthropes().ParseEnum<CHAR>();
+    }
+
     public static string RemoveSpacesAndAposthropes(this string text)
     {
         return text.Replace(" ", string.Empty).Replace("'", string.Empty);

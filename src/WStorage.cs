@@ -52,6 +52,7 @@ public class WStorage : MonoBehaviour
 
     public void OnWindowOpened()
     {
+        Core.Instance.storageManager.TriggerStorageOpened();
         if (Core.Instance.amuletsManager.GetOwnedCount(AmuletID.ManekiNeko) > 0 && Core.Instance.dialogueManager.ShowDialogueIfMetRequirement(DialogueID.Storage_Tutorial))
         {
             isStorageTutorial = true;

@@ -30,5 +30,11 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+        // What a tap does, as in Unity (private there too); the host's "send <button> Press" taps a button.
+        void Press()
+        {
+            if (isActiveAndEnabled && interactable) m_OnClick.Invoke();
+        }
     }
 }

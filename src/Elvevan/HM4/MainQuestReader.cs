@@ -66,7 +66,7 @@ namespace Elvevan.HM4
 				int index = jsondata["quest"][i]["no"].AsInt;
 				questNodesDict [index] =  jsondata["quest"][i];
 				JSONArray requirementArray = questNodesDict [index] ["requirement"] ["quest"].AsArray;
-				foreach (var requirementNode in requirementArray) {
+				foreach (JSONNode requirementNode in requirementArray) {
 					int requiredQuestNumber = requirementNode.AsInt;
 					if (!questRequirement.ContainsKey (requiredQuestNumber)) {
 						questRequirement [requiredQuestNumber] = new List<int> ();

@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// The daily quests: tells who counts them (quest tasks) each daily quest the player completes, by its number.
+/// </summary>
+public class DailyQuestManager
+{
+    public event Action<int> QuestCompleted;
+
+    public void TriggerQuestCompleted(int questNo)
+    {
+        if (QuestCompleted != null) QuestCompleted(questNo);
+    }
+}
