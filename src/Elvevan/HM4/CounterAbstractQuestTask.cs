@@ -89,6 +89,7 @@ namespace Elvevan.HM4
         public string description;
         readonly int target;
         readonly List<IQuestTask> tasks = new List<IQuestTask>();
+        int progress;
 
         protected GroupedQuestTask(int target = 0)
         {
@@ -100,9 +101,11 @@ namespace Elvevan.HM4
         public void AddTask(IQuestTask task)
         {
             tasks.Add(task);
-            task.ProgressChanged += (t, prev) =>
+            task.ProgressChanged += (t, childPrev) =>
             {
-                if (ProgressChanged != null) ProgressChanged(this, GetProgress());
+                int prev = progress;
+                progress = GetProgress();
+                if (ProgressChanged != null) ProgressChanged(this, prev);
             };
         }
 
