@@ -19,4 +19,10 @@ public class AnalyticsManager
         PlayerPrefs.SetInt("first_interaction_tracked", 1);
         TrackEvent("First Interaction");
     }
+
+    /// <summary>A store purchase's revenue, in the store's currency.</summary>
+    public void TrackRevenue(string isoCurrencyCode, float price, string productId)
+    {
+        TrackEvent("Revenue", new Dictionary<string, object> { { "currency", isoCurrencyCode }, { "price", price }, { "product", productId } });
+    }
 }

@@ -43,6 +43,14 @@ public class Core : Singleton<Core>
     public ItemCollectionManager itemCollectionManager;
     public MessageBus messageBus;
     public VipRewardManager vipRewardManager;
+    public SpecialOfferManager specialOfferManager;
+    public SeasonalManager seasonalManager;
+    public SeasonalDailyTaskManager seasonalDailyTaskManager;
+    public IAPManager iapManager;
+    public LimitedItemManager limitedItemManager;
+#if UNITY_ANDROID || UNITY_IOS
+    public SeedsManager seedsManager;
+#endif
 
     bool initialized;
     readonly List<GameObject> unblockableObjects = new List<GameObject>();
@@ -86,6 +94,14 @@ public class Core : Singleton<Core>
         mailManager = new MailManager();
         screenshot = gameObject.AddComponent<ScreenshotManager>();
         versionManager = new VersionManager();
+        specialOfferManager = new SpecialOfferManager();
+        seasonalManager = new SeasonalManager();
+        seasonalDailyTaskManager = new SeasonalDailyTaskManager();
+        iapManager = gameObject.AddComponent<IAPManager>();
+        limitedItemManager = gameObject.AddComponent<LimitedItemManager>();
+#if UNITY_ANDROID || UNITY_IOS
+        seedsManager = gameObject.AddComponent<SeedsManager>();
+#endif
     }
 
     GameObject MakeCanvas(string canvasName)

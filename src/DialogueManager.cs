@@ -48,4 +48,11 @@ public class DialogueManager
         SetDialogShowed((int)id);
         return true;
     }
+
+    /// <summary>With checkOnly, tells whether the tutorial would start without starting it.</summary>
+    public bool ShowDialogueIfMetRequirement(DialogueID id, bool checkOnly)
+    {
+        if (checkOnly) return Elvevan.HM4.Settings.showTutorials && !IsDialogueShown(id);
+        return ShowDialogueIfMetRequirement(id);
+    }
 }

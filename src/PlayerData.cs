@@ -41,6 +41,9 @@ public class PlayerData
     public List<LimitedItem> limitedItems = new List<LimitedItem>();
     public List<IAPPurchaseData> pendingIAPs = new List<IAPPurchaseData>();
     public List<IAPPurchaseData> purchasedIAPs = new List<IAPPurchaseData>();
+    // Special offers by OfferID: when each started offer ends (UTC), and those bought
+    public Dictionary<int, DateTime> specialOfferEndTimes = new Dictionary<int, DateTime>();
+    public List<int> specialOffersBought = new List<int>();
 
     // Cooldowns: when each ends (UTC)
     public Dictionary<CooldownID, DateTime> cooldownEndTimes = new Dictionary<CooldownID, DateTime>();

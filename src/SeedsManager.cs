@@ -131,7 +131,7 @@ public class SeedsManager : MonoBehaviour
 
         for (int i = 0; i < purchasingData._Info.Count; i++)
         {
-            rewards.AddRange(Utilities.ParseRegular(purchasingData._Info[i], ParseRegularFormat.NormalWithAmountPlus, null));
+            rewards.AddRange(Utilities.ParseRegular(purchasingData._Info[i], ParseRegularFormat.NormalWithAmountPlus));
         }
 
         Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData { imgTextureName = purchasingData._ProductID, title = null, infoDescription = null, itemName = purchasingData._Name, rewards = rewards });

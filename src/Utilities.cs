@@ -215,4 +215,74 @@ public static class Utilities
                 return storageType != null ? core.storageManager.GetItemCount(storageType.Value, data.name) : 0;
         }
     }
+
+    public static string ToTitleCase(this string text)
+    {
+        return CultureInfo.InvariantCulture.TextInfo.ToTitleCase(text);
+    }
+
+    /// <summary>Removes and returns the last entry (default when the list is empty).</summary>
+    public static T Pop<T>(List<T> list)
+    {
+        if (list.Count == 0) return default(T);
+        T last = list[list.Count - 1];
+        list.RemoveAt(list.Count - 1);
+        return last;
+    }
+
+    public static _2dxFX_Shiny_Reflect AddShimmerEffect(this GameObject go)
+    {
+        return go.GetComponent<_2dxFX_Shiny_Reflect>() ?? go.AddComponent<_2dxFX_Shiny_Reflect>();
+    }
+
+    public static void RemoveShimmerEffect(GameObject go)
+    {
+        _2dxFX_Shiny_Reflect shimmer = go.GetComponent<_2dxFX_Shiny_Reflect>();
+        if (shimmer != null) UnityEngine.Object.Destroy(shimmer);
+    }
+
+    /// <summary>Punches a button's scale to draw the eye to it.</summary>
+    public static void TweenPunchScaleButton(Transform button)
+    {
+        DG.Tweening.ShortcutExtensions.DOPunchScale(button, Vector3.one * 0.1f, 0.5f);
+    }
+
+    /// <summary>
+    /// Whether all shop requirements pass: "level:N" (player level N or more), "limited:key" (stock left of a
+    /// limited item) and "not_in_cooldown:CooldownID".
+    /// </summary>
+    public static bool CheckRequirements(List<string> requirements)
+    {
+        return GetNotPassedRequirement(requirements) == null;
+    }
+
+    /// <summary>The first requirement that does not pass, or null.</summary>
+    public static string GetNotPassedRequirement(List<string> requirements)
+    {
+        Core core = Singleton<Core>.Instance;
+        foreach (string requirement in requirements)
+        {
+            string[] parts = requirement.Split(':');
+            bool passed;
+            switch (parts[0])
+            {
+                case "level": passed = SaveManager.playerData.playerLevel >= int.Parse(parts[1], CultureInfo.InvariantCulture); break;
+                case "limited": passed = core.limitedItemManager.IsStockAvailable(parts[1]); break;
+                case "not_in_cooldown": passed = !core.cooldownManager.IsOnCooldown(parts[1].ParseEnum<CooldownID>(), true); break;
+                default: Debug.LogError("Unknown requirement " + requirement); passed = false; break;
+            }
+            if (!passed) return requirement;
+        }
+        return null;
+    }
+
+    /// <summary>What the player needs for the requirement that does not pass.</summary>
+    public static string GetRequirementNeededDescription(List<string> requirements)
+    {
+        string requirement = GetNotPassedRequirement(requirements);
+        if (requirement == null) return string.Empty;
+        string[] parts = requirement.Split(':');
+        string text = Lean.Localization.LeanLocalization.GetTranslationText("requirement_" + parts[0]);
+        return text == null ? requirement : text.Replace("{0}", Regex.Replace(parts[1], "([a-z])([A-Z])", "$1 $2"));
+    }
 }

@@ -121,7 +121,7 @@ public class WSpecialOffer : MonoBehaviour
         CancelInvoke("UpdateView");
         InvokeRepeating("UpdateView", 0f, 1);
 
-        if(Core.Instance.dialogueManager.currentDialogueId == (int)DialogueID.INTRO_DIALOGUE)
+        if(Core.Instance.dialogueManager.currentDialogueId == (int)DialogueID.IAP_Promo)
         {
             charImg.gameObject.SetActive(false);
             descriptionContainer.SetActive(false);

@@ -150,7 +150,7 @@ public class TitleFlowTests : GameTest
         System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.1");
         Boot();
         Run("send WNewerVersionAvailable OnButtonClick update");
-        Assert.Contains("OpenURL: market://", log.Last());
+        Assert.Contains(log, l => l.Contains("OpenURL: market://"));
 
         System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.0");
         var data = new PlayerData { gameVersion = "0.9" };

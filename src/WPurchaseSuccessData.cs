@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// What WPurchaseSuccess shows: the bought item's picture (a window atlas key) and name, an optional title and text
+/// (null for the usual ones) and the rewards it grants when it closes.
+/// </summary>
+public class WPurchaseSuccessData
+{
+    public string imgTextureName;
+    public string title;
+    public string infoDescription;
+    public string itemName;
+    public List<RegularData> rewards;
+}
