@@ -530,14 +530,13 @@ public class WShop : MonoBehaviour
 		}
 
 		int promoTimeTabIndex = 0;
-		// This loop starts past the last named sub-tab, so the "Promo" check inside it indexes
-		// beyond subTabNames and promoTimeTabIndex stays 0 unless that throws; the countdown is
-		// therefore attached to sub-tab 0, where promo is inserted.
+		// Hides the sub-tabs past the named ones; the promo countdown goes on the "promo" sub-tab
+		// (inserted at 0).
 		for (int i = subTabNames[tabIdx].Count; i < subTabs.Count; i++)
 		{
-			if(tabIdx == 1 && subTabNames[tabIdx][i] == "Promo")
+			if(tabIdx == 1 && subTabNames[tabIdx].Contains("promo"))
 			{
-				promoTimeTabIndex = i;
+				promoTimeTabIndex = subTabNames[tabIdx].IndexOf("promo");
 			}
 
 			subTabs[i].SetActive(false);

@@ -24,7 +24,7 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("TortoiseToken", "Tortoise Token", "booster", "FALSE", "5", "gem", "", "Slows the scene timer for an hour.", "10"));
 			Rows.Add( new BoosterDataRow("PhoenixToken", "Phoenix Token", "booster", "FALSE", "5", "gem", "", "A second chance in failed scenes for an hour.", "11"));
 			Rows.Add( new BoosterDataRow("StaminaDrink", "Stamina Drink", "consumable", "FALSE", "2", "gem", "", "Restores social energy.", "12"));
-			Rows.Add( new BoosterDataRow("FairyPendant", "Fairy Pendant", "booster", "FALSE", "6", "gem", "", "More stars from scenes for an hour.", "13"));
+			Rows.Add( new BoosterDataRow("FairyPendant", "Fairy Pendant", "booster", "FALSE", "6", "gem", "limited:Special_Booster_2", "More stars from scenes for an hour.", "13"));
 			Rows.Add( new BoosterDataRow("Chronograph", "Chronograph", "booster", "FALSE", "300", "money", "", "Adds 60 seconds to the next timed round.", "14"));
 			Rows.Add( new BoosterDataRow("Hourglass", "Hourglass", "booster", "FALSE", "400", "money", "", "Halves the time drain of the next timed round.", "15"));
 			Rows.Add( new BoosterDataRow("FirstGradeOcha", "First Grade Ocha", "consumable", "FALSE", "4", "gem", "", "Restores 40 energy.", "16"));
@@ -33,7 +33,7 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("ToyRabbitsFoot", "Toy Rabbit's Foot", "booster", "FALSE", "6", "gem", "", "Rare items drop more often for an hour.", "19"));
 			Rows.Add( new BoosterDataRow("SheepToken", "Sheep Token", "booster", "FALSE", "5", "gem", "", "More items from scenes for an hour.", "20"));
 			Rows.Add( new BoosterDataRow("BiggerSocks", "Bigger Socks", "booster", "FALSE", "5", "gem", "", "Bigger drops from the next scene.", "21"));
-			Rows.Add( new BoosterDataRow("SuperLoup", "Super Loup", "helper", "FALSE", "150", "money", "", "Shows every hidden object for a moment.", "22"));
+			Rows.Add( new BoosterDataRow("SuperLoup", "Super Loup", "helper", "FALSE", "150", "money", "level:5", "Shows every hidden object for a moment.", "22"));
 			Rows.Add( new BoosterDataRow("NanoBatteries", "Nano Batteries", "helper", "FALSE", "120", "money", "", "Powers the helpers for longer.", "23"));
 			Rows.Add( new BoosterDataRow("OwlToken", "Owl Token", "booster", "FALSE", "4", "gem", "", "Earns 25% more exp for an hour.", "24"));
 			Rows.Add( new BoosterDataRow("Picturesque", "Picturesque", "booster", "FALSE", "4", "gem", "", "Shows the picture of every object in the next scene.", "25"));
