@@ -239,10 +239,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
         // A product purchase attempt did not succeed. Check failureReason for more detail.
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
 
-        Utilities.Pop(SaveManager.playerData.pendingIAPs);
-        Utilities.Pop(SaveManager.playerData.purchasedIAPs);
-        SaveManager.SaveGame(true, false, true);
-
         string errorMessage = failureReason.ToString();
         if (IsInitialized())
         {

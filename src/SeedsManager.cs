@@ -96,6 +96,7 @@ public class SeedsManager : MonoBehaviour
         if (Seeds.Instance.IsInAppMessageLoaded(campaignName))
         {
             purchasingData = iapData;
+            Singleton<Core>.Instance.iapManager.OnProductPurchaseSuccess -= ProductPurchaseSuccessHandler;
             Singleton<Core>.Instance.iapManager.OnProductPurchaseSuccess += ProductPurchaseSuccessHandler;
             Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WSeedsIAP", new WSeedsIAP.SeedsData { purchasingData = iapData, mapSession = session });
             return true;

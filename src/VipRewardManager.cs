@@ -16,8 +16,8 @@ public class VipRewardManager
     // chance gains as fractions.
     static readonly float[] spendingNeeded = { 5, 20, 50, 100, 200 };
     static readonly float[] energyRate = { 1, 1, 2, 2, 3 };
-    static readonly float[] expGain = { 0.05f, 0.1f, 0.15f, 0.2f, 0.25f };
-    static readonly float[] maxEnergyGain = { 0, 0, 0.1f, 0.15f, 0.2f };
+    static readonly float[] expGain = { 0.05f, 0.1f, 0.2f, 0.25f, 0.5f };
+    static readonly float[] maxEnergyGain = { 0, 0, 0.1f, 0.2f, 0.25f };
     static readonly float[] dropChanceGain = { 0, 0, 0, 0.05f, 0.1f };
     static readonly string[][] lvUpRewards =
     {

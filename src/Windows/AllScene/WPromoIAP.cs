@@ -63,12 +63,12 @@ namespace Windows.AllScene
             switch (btnName)
             {
                 case "buy":
-                    // The buy button completes a purchase directly only in test mode. Otherwise it
-                    // does nothing here.
+                    // Test mode completes the purchase directly; otherwise the store answers.
                     if (Elvevan.HM4.Settings.testIapAndAds)
                     {
                         ProductPurchaseSuccessHandler(currentData.dataRow._ProductID);
                     }
+                    else Core.Instance.iapManager.BuyIAP(currentData.dataRow._ProductID);
                     break;
                 case "close":
                     Core.Instance.windowManager.CloseActiveWindow();
