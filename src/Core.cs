@@ -49,6 +49,14 @@ public class Core : Singleton<Core>
     public DecorManager decorManager;
     public AchievementsManager achievementsManager;
     public InfluenceManager influenceManager;
+    public SpecialOfferManager specialOfferManager;
+    public SeasonalManager seasonalManager;
+    public SeasonalDailyTaskManager seasonalDailyTaskManager;
+    public IAPManager iapManager;
+    public LimitedItemManager limitedItemManager;
+#if UNITY_ANDROID || UNITY_IOS
+    public SeedsManager seedsManager;
+#endif
 
     bool initialized;
     readonly List<GameObject> unblockableObjects = new List<GameObject>();
@@ -92,6 +100,14 @@ public class Core : Singleton<Core>
         mailManager = new MailManager();
         screenshot = gameObject.AddComponent<ScreenshotManager>();
         versionManager = new VersionManager();
+        specialOfferManager = new SpecialOfferManager();
+        seasonalManager = new SeasonalManager();
+        seasonalDailyTaskManager = new SeasonalDailyTaskManager();
+        iapManager = gameObject.AddComponent<IAPManager>();
+        limitedItemManager = gameObject.AddComponent<LimitedItemManager>();
+#if UNITY_ANDROID || UNITY_IOS
+        seedsManager = gameObject.AddComponent<SeedsManager>();
+#endif
         influenceManager = gameObject.AddComponent<InfluenceManager>();
         dailyQuestManager = new DailyQuestManager();
         hoGameplayManager = new HOGameplayManager();
