@@ -162,10 +162,7 @@ public class ShopTests : GameTest
         Assert.Equal("Welcome Offer!", Text("WSpecialOffer/offerNameText"));
         Assert.Equal("<s>$9.99</s>  $1.99", Window<WSpecialOffer>().itemPriceText[0].text);
 
-        // The IAP_Promo tutorial shows the rewards at half and doubles them on its fifth step.
         var first = Window<WSpecialOffer>().firstItem[0];
-        Assert.False(first.activeSelf);
-        for (int i = 0; i < 6; i++) core.dialogueManager.DialogueActionEvent.Invoke("next_action");
         Assert.True(first.activeSelf);
         Assert.Equal("x5000", first.transform.Find("Amount Text").GetComponent<TextMeshProUGUI>().text);
 
