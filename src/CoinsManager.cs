@@ -30,7 +30,7 @@ public class CoinsManager : GlobalPanelBase
     /// <summary>Opens the shop on its market tab, where coins are sold.</summary>
     public void ShowBuyShop(float iapMultiplier)
     {
-        Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WShop", new WShopData { tabIdx = 1, subTabIdx = 2, iapMultiplier = iapMultiplier });
+        Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WShop", new WShopData { tabIdx = 1, subTabIdx = 1, iapMultiplier = iapMultiplier });
     }
 
     /// <summary>Coins earned with the active bonuses: double money doubles them, Maneki Neko adds half, Coin Box a quarter.</summary>
