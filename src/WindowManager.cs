@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -68,6 +69,13 @@ public class WindowManager
         stack.Add(window);
         window.gameObject.SetActive(true);
         if (data != null) window.gameObject.SendMessage("InitWithData", data, SendMessageOptions.DontRequireReceiver);
+        window.StartCoroutine(SendOpened(window));
+    }
+
+    /// <summary>A window is opened once its opening has played: on its first frame, after its Start.</summary>
+    IEnumerator SendOpened(WindowController window)
+    {
+        yield return null;
         window.gameObject.SendMessage("OnWindowOpened", SendMessageOptions.DontRequireReceiver);
     }
 

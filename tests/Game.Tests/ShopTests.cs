@@ -300,7 +300,7 @@ public class ShopTests : GameTest
         Run("wait 0.1");
         Assert.True(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 1));
         Assert.Equal("Pouch of Gems", Text("WSeedsIAP/nameText"));
-        Run("send Seeds ClickInAppMessage example-interstitial", "wait 0.1");
+        Run("wait 0.1", "send Seeds ClickInAppMessage example-interstitial", "wait 0.1");
         Assert.Null(Window<WSeedsIAP>());
         Assert.Equal("Purchase Failed", Text("WInfo/titleText"));
         Run("send WInfo OnButtonClick ok");
@@ -309,6 +309,7 @@ public class ShopTests : GameTest
         Seeds.Instance.RequestInAppMessage(SeedsManager.CAMPAIGN_NAME);
         Run("wait 0.1");
         core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 2);
+        Run("wait 0.1");
         BuyPaid("gem_pack_2", "send Seeds ClickInAppMessage example-interstitial");
         Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
         Assert.Null(Window<WPurchaseSuccess>());
