@@ -52,6 +52,7 @@ public class Core : Singleton<Core>
     public SpecialOfferManager specialOfferManager;
     public SeasonalManager seasonalManager;
     public SeasonalDailyTaskManager seasonalDailyTaskManager;
+    public SeasonalHODropManager seasonalHODropManager;
     public IAPManager iapManager;
     public LimitedItemManager limitedItemManager;
 #if UNITY_ANDROID || UNITY_IOS
@@ -115,6 +116,10 @@ public class Core : Singleton<Core>
         achievementsManager = new AchievementsManager();
         questManager = new QuestManager();
         questManager.LoadQuests();
+        seasonalHODropManager = new SeasonalHODropManager();
+        seasonalManager.Init();
+        seasonalDailyTaskManager.RunInitialSetup();
+        seasonalHODropManager.RunInitialSetup();
     }
 
     GameObject MakeCanvas(string canvasName)

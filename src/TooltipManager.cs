@@ -40,6 +40,19 @@ public class TooltipManager
         else tooltipWidget.SetActive(true);
     }
 
+    /// <summary>A short text (what the player got or paid) that floats up from a point and goes.</summary>
+    public void ShowGotSomethingText(string text, Vector2 position, Color color, int fontSize)
+    {
+        GameObject go = new GameObject("GotSomethingText");
+        go.transform.SetParent(tooltipWidget.transform.parent, false);
+        go.transform.position = position;
+        TextMeshProUGUI label = go.AddComponent<TextMeshProUGUI>();
+        label.text = text;
+        label.color = color;
+        label.fontSize = fontSize;
+        go.transform.DOMoveY(position.y + 1f, 1f).OnComplete(() => Object.Destroy(go));
+    }
+
     public void HideTooltipImmediately()
     {
         shownCount++;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -105,8 +106,21 @@ public static class Utilities
         return new List<RegularData> { GetRegular(name, amount) };
     }
 
+    /// <summary>Reads a list of rewards or costs, each as the one-text form reads it.</summary>
+    public static List<RegularData> ParseRegular(List<string> texts, ParseRegularFormat format = ParseRegularFormat.Normal)
+    {
+        return texts.SelectMany(text => ParseRegular(text, format)).ToList();
+    }
+
     static RegularData GetRegular(string name, int amount)
     {
+        // "seasonal item <name>": the running season's item, counted by the seasonal manager.
+        if (name.StartsWith("seasonal item ", StringComparison.OrdinalIgnoreCase))
+        {
+            string seasonal = name.Substring(14).Trim();
+            List<string> names = Singleton<Core>.Instance.seasonalManager.seasonalItemNames;
+            return new RegularData { type = RegularType.SeasonalItem, name = seasonal, amount = amount, texture = TitleCaseToSnakeCase(seasonal), idx = names == null ? 0 : Math.Max(0, names.IndexOf(seasonal)) };
+        }
         string key = name.RemoveSpacesAndAposthropes().ToLowerInvariant();
         switch (key)
         {
@@ -175,6 +189,7 @@ public static class Utilities
                 case RegularType.Experience: core.expManager.Add(data.amount, showEffect); break;
                 case RegularType.Ticket: core.ticketManager.Add(data.amount, showEffect); break;
                 case RegularType.Amulet: core.storageManager.AddItem((AmuletID)data.idx, data.amount, showEffect); break;
+                case RegularType.SeasonalItem: core.seasonalManager.AddSeasonalItem(data); break;
                 default:
                     StorageItemType? storageType = GetStorageType(data);
                     if (storageType != null) core.storageManager.AddItem(storageType.Value, data.name, data.amount);
@@ -245,6 +260,22 @@ public static class Utilities
     {
         _2dxFX_Shiny_Reflect shimmer = go.GetComponent<_2dxFX_Shiny_Reflect>();
         if (shimmer != null) UnityEngine.Object.Destroy(shimmer);
+    }
+
+    /// <summary>Moves an object along the Bezier curve of the given points (first to last) in duration seconds.</summary>
+    public static IEnumerator EzBezierLerpCor(GameObject go, List<Vector3> points, float duration)
+    {
+        for (float time = 0; time < duration && go != null; time += Time.deltaTime)
+        {
+            List<Vector3> p = new List<Vector3>(points);
+            for (int n = p.Count - 1; n > 0; n--)
+            {
+                for (int i = 0; i < n; i++) p[i] = Vector3.Lerp(p[i], p[i + 1], time / duration);
+            }
+            go.transform.position = p[0];
+            yield return null;
+        }
+        if (go != null) go.transform.position = points[points.Count - 1];
     }
 
     /// <summary>Punches a button's scale to draw the eye to it.</summary>

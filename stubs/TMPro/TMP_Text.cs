@@ -26,6 +26,8 @@ namespace TMPro
 
         public int maxVisibleCharacters { get => m_maxVisibleCharacters; set => m_maxVisibleCharacters = value; }
 
+        public float fontSize { get; set; } = 36f;
+
         // Made from the current text whenever it is read (the stand-in has no separate mesh pass).
         public TMP_TextInfo textInfo => new TMP_TextInfo { characterCount = CountCharacters(m_text) };
 

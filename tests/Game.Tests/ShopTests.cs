@@ -13,6 +13,8 @@ public class ShopTests : GameTest
     PlayerData save => SaveManager.playerData;
     string Text(string path) => Find(path).GetComponent<TextMeshProUGUI>().text;
     ShopItemController Item(int i) => Window<WShop>().itemControllers[i].GetComponent<ShopItemController>();
+    // A running season puts its "event" sub-tab first, so the market's sub-tabs are picked by name.
+    string MarketSubTab(string name) => "send WShop ClickedSubTab " + WShop.subTabNames[1].IndexOf(name);
 
     public override void Dispose()
     {
@@ -68,7 +70,8 @@ public class ShopTests : GameTest
     public void MarketTabShowsProductsAndAnUnpaidPurchaseFailsWithNothingGranted()
     {
         Boot();
-        Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":1}", "wait 0.1");
+        Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":0}", "wait 0.1");
+        Run(MarketSubTab("money"), "wait 0.1");
         Assert.Equal(new[] { "$0.99", "$4.99", "$9.99" }, Enumerable.Range(0, 3).Select(i => Item(i).buyButtonText.text));
         Assert.Equal("<sprite name=\"money\">+15,000\n<size=80%><sprite name=\"money\">+3,750 (25% more)</size>", Item(1).descText.text);
         Assert.Same(Item(1).tagDummyTr, Window<WShop>().mostPopularTag.transform.parent);
@@ -79,7 +82,7 @@ public class ShopTests : GameTest
         Assert.Empty(save.pendingIAPs);
         Assert.Empty(save.purchasedIAPs);
 
-        Run("send WInfo OnButtonClick ok", "send WShop ClickedSubTab 3", "wait 0.1");
+        Run("send WInfo OnButtonClick ok", MarketSubTab("item"), "wait 0.1");
         Assert.Equal("Locked", Item(1).buyButtonText.text);
         Assert.Empty(errors);
     }
@@ -88,7 +91,8 @@ public class ShopTests : GameTest
     public void PaidPurchaseShowsTheSuccessWindowAndGrantsOnceWhenItCloses()
     {
         Boot();
-        Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":1}", "wait 0.1");
+        Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":0}", "wait 0.1");
+        Run(MarketSubTab("money"), "wait 0.1");
         BuyPaid("money_pack_2", "send itemControllers[1] OnButtonClick buy");
         Assert.Equal("Thank you! You have bought:\nBag of Coins", Text("WPurchaseSuccess/infoText"));
         Assert.Equal("x18,750", Text("WPurchaseSuccess/firstRewardItem/Count"));
