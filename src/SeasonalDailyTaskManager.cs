@@ -384,8 +384,7 @@ public class SeasonalDailyTaskManager
                 foreach(IQuestTask childTask in childTasks)
                 {
                     // Item-collection children are saved under "items" with their names. Other
-                    // progress children go under "childTasks", which the loader does not read
-                    // back.
+                    // progress children go under "items" too, by position only.
                     if (childTask is ItemCollectionFindQuestTask || childTask is ItemCollectionCraftQuestTask)
                     {
                         int index = childTasks.IndexOf(childTask);
@@ -396,7 +395,7 @@ public class SeasonalDailyTaskManager
                     else if (childTask is IProgressSetForQuestTask)
                     {
                         int index = childTasks.IndexOf(childTask);
-                        currTask["childTasks"][index]["progress"] = childTask.GetProgress();
+                        currTask["items"][index]["progress"] = childTask.GetProgress();
                     }
                 }
             }

@@ -194,10 +194,9 @@ public class SeasonalManager
 
         if (Debug.isDebugBuild) Debug.Log("Current Season: " + currentSeasonName);
 
-        // OnDayChanged fires before savedSeasonalName is overwritten, so handlers get the old
+        // OnDayChanged fires once the season's save data is settled below; handlers get the old
         // saved name as prevSeason.
-        if (OnDayChanged != null)
-            OnDayChanged(currentSeasonName, SaveManager.playerData.savedSeasonalName);
+        string prevSeason = SaveManager.playerData.savedSeasonalName;
 
         // A season change is detected by name, so two events with the same seasonName share saved
         // progress. Leaving an event for none also counts as a change and wipes progress.
@@ -252,6 +251,9 @@ public class SeasonalManager
                 SaveManager.playerData.seasonalDailyTasksCompleteClaimed.Add(false);
             }
         }
+
+        if (OnDayChanged != null)
+            OnDayChanged(currentSeasonName, prevSeason);
     }
 
     /// <summary>

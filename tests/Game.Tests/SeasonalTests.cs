@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SeasonalTests : GameTest
+{
+    static readonly string infoFile = Path.Combine(Resources.root, "Seasonal", "seasonalInfo.json");
+    readonly string shipped = File.ReadAllText(infoFile);
+    Core core => Core.Instance;
+    PlayerData save => SaveManager.playerData;
+    SeasonalDailyTaskManager tasks => core.seasonalDailyTaskManager;
+    WSeasonalDailyTask window => Window<WSeasonalDailyTask>();
+    SeasonalDailyTaskItemController[] Rows() => window.taskItemContainer.GetComponentsInChildren<SeasonalDailyTaskItemController>();
+    static string Day(int days) => DateTime.UtcNow.Date.AddDays(days).ToString("yyyy-MM-ddTHH:mm:ssZ");
+
+    public override void Dispose()
+    {
+        WriteSeasons(shipped);
+        base.Dispose();
+    }
+
+    /// <summary>Writes the season list the next setup reads.</summary>
+    void WriteSeasons(string text)
+    {
+        File.WriteAllText(infoFile, text);
+        UnityEngine.Object.DestroyImmediate(Resources.Load<TextAsset>("Seasonal/seasonalInfo"));
+    }
+
+    /// <summary>The shipped list with the running season moved to the given days from today.</summary>
+    string Christmas(int start, int end, string name = "Christmas 2026") =>
+        shipped.Replace("2026-12-01T00:00:00Z", Day(start)).Replace("2027-01-31T00:00:00Z", Day(end)).Replace("Christmas 2026", name);
+
+    /// <summary>The game's clock sees a new day on its next frame.</summary>
+    void NextDay()
+    {
+        typeof(TimeManager).GetField("today", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(core.timeManager, DateTime.UtcNow.Date.AddDays(-1));
+        Run("wait 0.05");
+    }
+
+    void OpenWindow()
+    {
+        GameHost.Send(tasks.InstantiateButton(), "OnButtonClick", null);
+        Run("wait 0.1");
+    }
+
+    void CompleteAll()
+    {
+        Run("open LevelSelect/WStorage", "send WStorage OnButtonClick close");
+        core.coinsManager.Add(500);
+        core.hoGameplayManager.AssignPlayResult(new HOGameplayData { sceneIdx = 0, itemDropped = new List<string> { "Pen", "Ink" } });
+        core.storageManager.AddItem(StorageItemType.WishlistItem, "Bolt", 2);
+        core.storageManager.AddItem(StorageItemType.WishlistItem, "Oil", 1);
+    }
+
+    [Fact]
+    public void SeasonIsChosenByDateResetsOnceOnAChangeRaisesItsEventsAndEndsWithNoEvent()
+    {
+        Boot();
+        Assert.Equal("Christmas", core.seasonalManager.currentSeasonalID);
+        Assert.True(SeasonalManager.HasEvent && tasks.isActive);
+        Assert.Equal(new[] { 0 }, save.seasonalItem);
+        Assert.True(core.seasonalHODropManager.isActive);
+        Assert.Equal((40, 6), (core.seasonalHODropManager.dropChance, core.seasonalHODropManager.maxDropCount));
+        Utilities.ParseRegular("4 seasonal item Candy Cane", ParseRegularFormat.NormalWithAmount).AddRegular();
+        Run("open LevelSelect/WStorage", "send WStorage OnButtonClick close");
+        tasks.ClaimRewards(1);
+
+        Restart();
+        Assert.False(core.seasonalManager.isSeasonChanged);
+        Assert.Equal(6, save.seasonalItemCount);
+        var events = new List<string>();
+        core.seasonalManager.OnDayChanged += (cur, prev) => events.Add("day " + cur);
+        core.seasonalManager.OnSeasonChanged += (cur, prev) => events.Add("season " + cur + " from " + prev);
+        NextDay();
+        Assert.Equal(new[] { "day Christmas 2026" }, events);
+        Assert.Equal(SeasonalDailyTaskManager.TaskState.CLAIMED, tasks.GetState(1));
+
+        // A new season at the change of day: its tasks start afresh, not with the old season's claims.
+        WriteSeasons(Christmas(-3, 30, "Christmas 2027"));
+        NextDay();
+        Assert.Equal(new[] { "day Christmas 2026", "season Christmas 2027 from Christmas 2026", "day Christmas 2027" }, events);
+        Assert.Equal(0, save.seasonalItemCount);
+        Assert.Equal(SeasonalDailyTaskManager.TaskState.ACTIVE, tasks.GetState(1));
+        Assert.Contains("\"state\":1", save.seasonalDailyTasks);
+
+        WriteSeasons(Christmas(-30, -1));
+        NextDay();
+        Assert.False(SeasonalManager.HasEvent || tasks.isActive || core.seasonalHODropManager.isActive);
+        Assert.Equal("", save.savedSeasonalName);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void SeasonDatesIncludeTheirFirstAndLastDayAndTheFirstRunningEntryWins()
+    {
+        string entry(string id, int start, int end) => $"\"{id}\": {{\"startDate\": \"{Day(start)}\", \"endDate\": \"{Day(end)}\", \"seasonName\": \"{id} run\", \"seasonalItemNames\": [\"Candy Cane\"]}}";
+        WriteSeasons("{" + entry("Christmas", -9, -1) + "," + entry("NewYear", 1, 9) + "}");
+        Boot();
+        Assert.False(SeasonalManager.HasEvent);
+        Assert.Empty(save.seasonalItem);
+
+        WriteSeasons("{" + entry("Halloween", -9, -1) + "," + entry("Christmas", 0, 0) + "," + entry("NewYear", -1, 1) + "}");
+        Restart();
+        Assert.Equal("Christmas run", core.seasonalManager.currentSeasonName);
+        Assert.True(core.seasonalManager.isSeasonChanged);
+        Assert.Single(save.seasonalDailyTasksCompleteClaimed);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AnnouncementsAndCountdownsShowOnceAsTheirDatesSay()
+    {
+        Boot();
+        WShop.promoStartDateString = Day(2);
+        WShop.promoEndDateString = Day(3);
+        core.seasonalManager.CheckForAnnouncement();
+        core.seasonalManager.CheckForAnnouncement();
+        Run("wait 0.1");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<WEventAnnouncement>());
+        Assert.Equal("Christmas 2026", Window<WEventAnnouncement>().eventNameText.text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<WPromoCountdown>());
+        Assert.Null(Window<WPromoAnnouncement>());
+
+        WShop.promoStartDateString = Day(-1);
+        core.seasonalManager.startDate = DateTime.UtcNow.Date.AddDays(3);
+        core.seasonalManager.CheckForAnnouncement();
+        Run("wait 0.1");
+        Assert.NotNull(Window<WPromoAnnouncement>());
+        Assert.Equal("3", Window<WEventCountdown>().countdownText.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void DailyTaskWindowShowsProgressClaimsOnceLettersFlyAndCompleteAllClaimsOnce()
+    {
+        Boot();
+        OpenWindow();
+        Assert.Equal(new[] { "0/1", "0/500", "0/2", "0/2" }, Rows().Select(r => r.txtProgress.text));
+        Assert.DoesNotContain(Rows(), r => r.btnClaim.gameObject.activeSelf);
+
+        Run("open LevelSelect/WStorage", "send WStorage OnButtonClick close");
+        Assert.True(Rows()[0].btnClaim.gameObject.activeSelf);
+        Image glow = window.lettersContainer.Find("N/Glow").GetComponent<Image>();
+        glow.color = Color.clear;
+        Run("send SeasonalDailyTaskItem(Clone) ClaimRewards");
+        Assert.Equal((2, 100d), (save.seasonalItemCount, core.coinsManager.GetValue()));
+        Assert.Equal("2", window.seasonalItemPanelText.text);
+        Assert.True(Rows()[0].imgClaimed.gameObject.activeSelf && !Rows()[0].btnClaim.gameObject.activeSelf);
+        Transform letter = core.overlayCanvas.transform.Find("Letter(Clone)");
+        Assert.NotNull(letter);
+        Run("wait 0.5");
+        Assert.Equal(Color.white, glow.color);
+        Assert.True(letter == null);
+        Assert.False(tasks.ClaimRewards(1));
+        Assert.Equal(100d, core.coinsManager.GetValue());
+
+        CompleteAll();
+        Assert.False(window.completeAllClaimButton.activeSelf);
+        foreach (var row in Rows().Skip(1)) GameHost.Send(row.gameObject, "ClaimRewards", null);
+        Assert.True(window.completeAllClaimButton.activeSelf);
+        Run("send WSeasonalDailyTask OnButtonClick claim_overall_rewards");
+        Assert.Equal((1600d, 35d), (core.coinsManager.GetValue(), core.gemsManager.GetValue()));
+        Assert.True(save.isSeasonalDailyTasksCompleteAllClaimed && window.completeAllCheckImage.activeSelf);
+        Assert.False(window.completeAllClaimButton.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TaskProgressIsRestoredAfterARestartForPlainItemAndGroupedTasksAndWipedOnANewDay()
+    {
+        Boot();
+        core.coinsManager.Add(200);
+        core.hoGameplayManager.AssignPlayResult(new HOGameplayData { sceneIdx = 0, itemDropped = new List<string> { "Pen" } });
+        core.storageManager.AddItem(StorageItemType.WishlistItem, "Bolt", 2);
+        core.storageManager.AddItem(StorageItemType.WishlistItem, "Oil", 1);
+        tasks.ClaimRewards(4);
+
+        Restart();
+        Assert.Equal(new[] { "0/1", "200/500", "1/2", "2/2" }, tasks.tasks.Values.Select(t => t.GetProgressString()));
+        Assert.Equal(SeasonalDailyTaskManager.TaskState.CLAIMED, tasks.GetState(4));
+
+        save.seasonalDailyTasksDate = DateTime.UtcNow.Date.AddDays(-1);
+        SaveManager.SaveGame();
+        Restart();
+        Assert.Equal("0/500", tasks.tasks[2].GetProgressString());
+        Assert.Equal(SeasonalDailyTaskManager.TaskState.COMPLETE, tasks.GetState(4));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void RedeemTabCostsSeasonalItemsAndStopsAtTheLimit()
+    {
+        Boot();
+        Utilities.ParseRegular("10 seasonal item Candy Cane", ParseRegularFormat.NormalWithAmount).AddRegular();
+        OpenWindow();
+        var items = window.redeemItemContainer.GetComponentsInChildren<SeasonalRedeemItemController>();
+        for (int i = 0; i < 3; i++) Run("send SeasonalRedeemItem(Clone) OnButtonClick redeem");
+        Assert.Equal((1000d, 4), (core.coinsManager.GetValue(), save.seasonalItemCount));
+        Assert.Equal("0/2 left", items[0].txtLimit.text);
+        Assert.False(items[0].btnRedeem.interactable || items[1].btnRedeem.interactable);
+
+        GameHost.Send(items[1].gameObject, "OnButtonClick", "redeem");
+        Assert.Equal("Not enough Candy Cane", Find("WInfo/messageText").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(0d, core.gemsManager.GetValue());
+        Restart();
+        Assert.Equal(0, core.limitedItemManager.GetAvailableCount("seasonal_redeem_0"));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void EventBoxOpensWithItsRewardsAndOkGrantsThem()
+    {
+        Boot();
+        Run("open Home/WEventBox {\"rewards\":[\"100 money\",\"5 gem\"]}", "wait 4");
+        Assert.Equal("x5", Find("WEventBox/firstItem(Clone)/Count").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal(0d, core.coinsManager.GetValue());
+        Run("send WEventBox OnButtonClick ok");
+        Assert.Equal((100d, 5d), (core.coinsManager.GetValue(), core.gemsManager.GetValue()));
+        Assert.Null(Window<WEventBox>());
+        Assert.Empty(errors);
+    }
+}
