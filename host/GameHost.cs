@@ -27,7 +27,7 @@ public static class GameHost
         ("HiddenObjectScene", new string[0]),
         ("OpeningScene", new string[0]),
         ("SolitaireScene", new string[0]),
-        ("Match3Scene", new string[0]),
+        ("Match3Scene", new[] { "Match3.LevelManager" }),
     };
 
     static readonly Assembly game = typeof(Core).Assembly;
@@ -35,7 +35,7 @@ public static class GameHost
     public static void RegisterScenes()
     {
         foreach (var (scene, scripts) in SceneTable)
-            SceneManager.RegisterScene(scene, scripts.Select(n => game.GetType(n)).Where(t => t != null).ToArray());
+            SceneManager.RegisterScene(scene, scripts.Select(n => game.GetType(n) ?? typeof(Match3.LevelManager).Assembly.GetType(n)).Where(t => t != null).ToArray());
     }
 
     /// <summary>Starts the player on the title scene and runs its first frame.</summary>

@@ -795,6 +795,7 @@ public enum HOSearchMode
 public enum Match3Mode
 {
     Drop,
+    Normal = Drop,
     Flower,
     Material,
     Clear,

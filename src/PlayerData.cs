@@ -72,6 +72,7 @@ public class PlayerData
     public int totalHoneyCollected;
     public int onetLastCasual;
     public int onetLastHard;
+    public int[] achievementCounters = new int[Enum.GetNames(typeof(AchievementID)).Length];
     public bool muteMusic;
     public bool muteSound;
 

@@ -53,7 +53,7 @@ public class WLevelFailed : MonoBehaviour
 
         dropItemList = new List<RegularData>();
 
-        dropItemList.AddRange(Utilities.ParseRegular(solvedObjectiveAmount + " Energy"));
+        dropItemList.AddRange(Utilities.ParseRegular(solvedObjectiveAmount + " Energy", ParseRegularFormat.NormalWithAmount));
 
         StartCoroutine("AnimationCor");
     }

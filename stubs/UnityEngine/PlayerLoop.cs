@@ -279,7 +279,8 @@ namespace UnityEngine
         static void FillSerializedFields(Component comp, GameObject go)
         {
             if (go.placeholderDepth >= MaxPlaceholderDepth) return;
-            for (var t = comp.GetType(); t != null && !IsStubAssembly(t); t = t.BaseType)
+            // A stand-in's own fields stay as it sets them, but for a scene's root script (the match-3 kit's LevelManager).
+            for (var t = comp.GetType(); t != null && (!IsStubAssembly(t) || sceneRootTypes.Contains(t)); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

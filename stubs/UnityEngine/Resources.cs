@@ -1,7 +1,7 @@
 // Stand-in for Unity's assets and Resources (UnityEngine). Assets are read from the Resources folder of the build
 // output (copied from src/Resources): text assets from .json/.txt/.csv/.bytes files, sprites as blank placeholders for
 // the (empty) image files there. A prefab path with no file gives a blank placeholder prefab named after the path's
-// last part that carries the MonoBehaviour of that name.
+// last part that carries the MonoBehaviour of that name (and what its view file, if any, sets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -152,13 +152,42 @@ namespace UnityEngine
             var go = new GameObject(name, true) { isPlaceholder = true };
             var type = ScriptFor(name, folder);
             if (type != null) go.AddComponent(type);
+            ApplyView(go, path);
             return go;
+        }
+
+        /// <summary>
+        /// What a prefab or scene holds that its scripts do not set, from its view file (Resources path + ".view"):
+        /// lines "child path: member = value" set a property or field of the child's first component that has it ("text",
+        /// "maxValue") or its "active" flag.
+        /// </summary>
+        internal static void ApplyView(GameObject go, string path)
+        {
+            string view = Path.Combine(root, path.Replace('/', Path.DirectorySeparatorChar)) + ".view";
+            foreach (var line in File.Exists(view) ? File.ReadAllLines(view) : new string[0])
+            {
+                int equals = line.IndexOf(" = "), colon = equals < 0 ? -1 : line.LastIndexOf(": ", equals);
+                if (colon < 0) continue;
+                var child = go.transform.Find(line.Substring(0, colon)).gameObject;
+                string member = line.Substring(colon + 2, equals - colon - 2), value = line.Substring(equals + 3);
+                if (member == "active") { child.SetActive(bool.Parse(value)); continue; }
+                foreach (var c in child.GetComponents<Component>())
+                {
+                    var p = c.GetType().GetProperty(member);
+                    var f = p == null ? c.GetType().GetField(member) : null;
+                    var type = p != null ? p.PropertyType : f?.FieldType;
+                    if (type == null) continue;
+                    object v = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+                    if (p != null) p.SetValue(c, v); else f.SetValue(c, v);
+                    break;
+                }
+            }
         }
 
         static List<Type> monoBehaviourTypes;
         static int assemblyCount;
 
-        /// <summary>The one MonoBehaviour named like the prefab; among several, the one whose namespace ends with the folder, else the global one.</summary>
+        /// <summary>The one MonoBehaviour named like the prefab; among several, the one whose namespace ends with the folder or its start (Match3hexa for Match3Hexagonal), else the global one.</summary>
         static Type ScriptFor(string name, string folder)
         {
             var assemblies = AppDomain.CurrentDomain.GetAssemblies();
@@ -168,7 +197,7 @@ namespace UnityEngine
                 .Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition).ToList();
             var named = monoBehaviourTypes.Where(t => t.Name == name).ToList();
             if (named.Count <= 1) return named.FirstOrDefault();
-            return named.FirstOrDefault(t => t.Namespace != null && t.Namespace.Split('.').Last().Equals(folder, StringComparison.OrdinalIgnoreCase))
+            return named.FirstOrDefault(t => t.Namespace != null && folder.StartsWith(t.Namespace.Split('.').Last(), StringComparison.OrdinalIgnoreCase))
                 ?? named.FirstOrDefault(t => t.Namespace == null);
         }
     }

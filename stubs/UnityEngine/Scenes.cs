@@ -75,6 +75,7 @@ namespace UnityEngine.SceneManagement
             {
                 var root = new GameObject(name) { isPlaceholder = true, activeFlag = false, tag = "GameController" };
                 foreach (var t in scripts) root.AddComponent(t);
+                Resources.ApplyView(root, "Scenes/" + name);
                 root.SetActive(true);
             }
             op?.Complete();

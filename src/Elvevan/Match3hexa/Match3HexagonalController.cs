@@ -37,7 +37,7 @@ namespace Elvevan.Match3hexa
         TileController[] tiles;
         readonly Moves moves = new Moves();
         readonly List<int> chain = new List<int>();
-        bool gameReady, bombEnabled, shuffling, busy;
+        bool gameReady, bombEnabled, shuffling, busy, ended;
 
         public void GenerateBoard(int width, int height)
         {
@@ -101,7 +101,7 @@ namespace Elvevan.Match3hexa
         public void ResetGame()
         {
             StopAllCoroutines();
-            gameReady = busy = shuffling = false;
+            gameReady = busy = shuffling = ended = false;
             chain.Clear();
             for (int i = 0; i < tiles.Length; i++)
             {
@@ -125,7 +125,7 @@ namespace Elvevan.Match3hexa
         /// </summary>
         public void TouchTile(int index)
         {
-            if (!gameReady || busy || shuffling) return;
+            if (!gameReady || ended || busy || shuffling) return;
             if (bombEnabled)
             {
                 StartCoroutine(Execute(moves[index].Keys.Prepend(index).ToList(), true));
@@ -159,7 +159,7 @@ namespace Elvevan.Match3hexa
                 tiles[i].setDirection(Moves.Direction.None);
             }
             chain.Clear();
-            if (touched.Count >= 3 && gameReady) StartCoroutine(Execute(touched, false));
+            if (touched.Count >= 3 && !ended) StartCoroutine(Execute(touched, false));
         }
 
         IEnumerator Execute(List<int> indexes, bool bomb)
@@ -257,9 +257,12 @@ namespace Elvevan.Match3hexa
             return bombEnabled;
         }
 
+        /// <summary>
+        /// Ends the round: the board stays ready (for a new round) but takes no more moves.
+        /// </summary>
         public void EndGame()
         {
-            gameReady = false;
+            ended = true;
         }
 
         public bool isGameReady()

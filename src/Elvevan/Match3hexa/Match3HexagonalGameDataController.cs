@@ -182,6 +182,10 @@ namespace Elvevan.Match3hexa
                     // uses -1 for normal speed; -0.5 drains it at half speed.
                     this.gameTimerController.SetTimeScale(-0.5f);
                 }
+                else
+                {
+                    this.gameTimerController.SetTimeScale(-1f);
+                }
             }
         }
 
@@ -256,19 +260,6 @@ namespace Elvevan.Match3hexa
                 }
             }
 
-            if (this.gameMode == GameMode.Casual)
-            {
-                // In Casual mode the round ends as soon as collected honey reaches 25. The honey
-                // counter shown on screen may lag behind, because it advances through
-                // HoneyReceived.
-                if (this.honeyCollected >= casualModeHoneyCountTarget)
-                {
-                    this.match3HexagonalController.EndGame();
-                    this.PushResultToSaveGame();
-                    this.ShowCompletedSummary();
-                }
-            }
-            
             if (this.gameMode == GameMode.Hard)
             {
                 if (argument.tileIndexes.Length > 3)
@@ -299,6 +290,19 @@ namespace Elvevan.Match3hexa
                 StopCoroutine(this.moneyEarnedCoroutine);
             }
             this.moneyEarnedCoroutine = StartCoroutine(this.AnimateMoneyEarnedTo(prevMoneyEarned, this.moneyEarned));
+
+            if (this.gameMode == GameMode.Casual)
+            {
+                // In Casual mode the round ends as soon as collected honey reaches 25. The honey
+                // counter shown on screen may lag behind, because it advances through
+                // HoneyReceived.
+                if (this.honeyCollected >= casualModeHoneyCountTarget)
+                {
+                    this.match3HexagonalController.EndGame();
+                    this.PushResultToSaveGame();
+                    this.ShowCompletedSummary();
+                }
+            }
         }
 
         IEnumerator AnimateMoneyEarnedTo(float prevValue, float targetValue)
@@ -612,7 +616,7 @@ namespace Elvevan.Match3hexa
 
         void OnStorageItemCountChanged(object sender, StorageItemType type, string name, int count, int result)
         {
-            if (type == StorageItemType.Hint || type == StorageItemType.Regular)
+            if (type == StorageItemType.Hint || type == StorageItemType.Booster)
             {
                 // Storage names are converted to AmuletID by stripping spaces and apostrophes.
                 // Only bomb and shuffle changes matter here.

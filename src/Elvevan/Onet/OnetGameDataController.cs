@@ -533,9 +533,9 @@ namespace Elvevan.Onet
 
         private void OnStorageItemCountChanged(object sender, StorageItemType type, string name, int count, int result)
         {
-            // Only Hint and None storage changes can change the booster counts, so other types are
+            // Only Hint and Booster storage changes can change the booster counts, so other types are
             // ignored.
-            if (type == StorageItemType.Hint || type == StorageItemType.None)
+            if (type == StorageItemType.Hint || type == StorageItemType.Booster)
             {
                 AmuletID id = (AmuletID)Utilities.ParseEnum<AmuletID>(Utilities.RemoveSpacesAndAposthropes(name));
                 if (id == AmuletID.Magnifier)

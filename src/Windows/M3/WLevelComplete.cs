@@ -105,6 +105,7 @@ namespace Windows.M3
                 Core.Instance.storageManager.AddItem(MaterialType.Brick, data.mat3);
                 Core.Instance.storageManager.AddItem(MaterialType.Iron, data.mat4);
                 Core.Instance.storageManager.AddItem(MaterialType.Paint, data.mat5);
+                Core.Instance.messageBus.Send("GATHER_MATERIAL", data.mat1, data.mat2, data.mat3, data.mat4, data.mat5);
 
                 Core.Instance.achievementsManager.IncreaseCounter(AchievementID.MaterialGirl, 
                     data.mat1 + data.mat2 + data.mat3 + data.mat4 + data.mat5);
