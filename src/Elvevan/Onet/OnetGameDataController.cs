@@ -404,7 +404,7 @@ namespace Elvevan.Onet
             butIndicatorBomb.gameObject.SetActive(state);
             if (state)
             {
-                bombEnabledMessage.GetComponent<NotificationController>().Show();
+                bombEnabledMessage.GetComponent<Elvevan.HM4.Onet.NotificationController>().Show();
             }
             else
             {
