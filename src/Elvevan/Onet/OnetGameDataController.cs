@@ -404,7 +404,7 @@ namespace Elvevan.Onet
             butIndicatorBomb.gameObject.SetActive(state);
             if (state)
             {
-                bombEnabledMessage.GetComponent<NotificationController>().Show();
+                bombEnabledMessage.GetComponent<Elvevan.HM4.Onet.NotificationController>().Show();
             }
             else
             {
@@ -533,9 +533,9 @@ namespace Elvevan.Onet
 
         private void OnStorageItemCountChanged(object sender, StorageItemType type, string name, int count, int result)
         {
-            // Only Hint and None storage changes can change the booster counts, so other types are
+            // Only Hint and Booster storage changes can change the booster counts, so other types are
             // ignored.
-            if (type == StorageItemType.Hint || type == StorageItemType.None)
+            if (type == StorageItemType.Hint || type == StorageItemType.Booster)
             {
                 AmuletID id = (AmuletID)Utilities.ParseEnum<AmuletID>(Utilities.RemoveSpacesAndAposthropes(name));
                 if (id == AmuletID.Magnifier)
