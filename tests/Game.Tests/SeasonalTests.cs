@@ -217,7 +217,10 @@ public class SeasonalTests : GameTest
     public void EventBoxOpensWithItsRewardsAndOkGrantsThem()
     {
         Boot();
-        Run("open Home/WEventBox {\"rewards\":[\"100 money\",\"5 gem\"]}", "wait 4");
+        Run("open Home/WEventBox {\"rewards\":[\"100 money\",\"5 gem\"]}");
+        Assert.False(Window<WEventBox>().okBtn.activeSelf);
+        Run("wait 4");
+        Assert.True(Window<WEventBox>().okBtn.activeSelf);
         Assert.Equal("x5", Find("WEventBox/firstItem(Clone)/Count").GetComponent<TextMeshProUGUI>().text);
         Assert.Equal(0d, core.coinsManager.GetValue());
         Run("send WEventBox OnButtonClick ok");
