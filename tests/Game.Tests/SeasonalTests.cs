@@ -17,7 +17,10 @@ public class SeasonalTests : GameTest
     SeasonalDailyTaskManager tasks => core.seasonalDailyTaskManager;
     WSeasonalDailyTask window => Window<WSeasonalDailyTask>();
     SeasonalDailyTaskItemController[] Rows() => window.taskItemContainer.GetComponentsInChildren<SeasonalDailyTaskItemController>();
-    static string Day(int days) => DateTime.UtcNow.Date.AddDays(days).ToString("yyyy-MM-ddTHH:mm:ssZ");
+    static string Day(int days) => DateTime.UtcNow.Date.AddDays(days).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", System.Globalization.CultureInfo.InvariantCulture);
+
+    // The shipped season runs through January 2027; the tests move it around today.
+    public SeasonalTests() => WriteSeasons(Christmas(-13, 48));
 
     public override void Dispose()
     {
