@@ -52,9 +52,10 @@ public class SeasonalRedeemItemController : MonoBehaviour
     public void OnButtonClick(string btnName)
     {
         int price = node["price"].AsInt;
+        string itemName = Core.Instance.seasonalManager.seasonalItemNames[0];
         if (!Core.Instance.seasonalManager.HasSeasonalItem(price))
         {
-            Core.Instance.windowManager.ShowInfo("Not enough " + Core.Instance.seasonalManager.seasonalItemNames[0]);
+            Core.Instance.windowManager.ShowInfo("Not enough " + itemName);
             return;
         }
         if (IsLimited && !Core.Instance.limitedItemManager.TryAddCounter(limitedKey))
@@ -62,10 +63,9 @@ public class SeasonalRedeemItemController : MonoBehaviour
             Refresh();
             return;
         }
-        string itemName = Core.Instance.seasonalManager.seasonalItemNames[0];
-        Core.Instance.seasonalManager.SubtractSeasonalItem(new RegularData { type = RegularType.SeasonalItem, name = itemName, amount = price, texture = Utilities.TitleCaseToSnakeCase(itemName) });
+        // The window refreshes every entry when the seasonal item count changes.
+        Core.Instance.seasonalManager.SubtractSeasonalItem(Utilities.ParseRegular(price + " seasonal item " + itemName, ParseRegularFormat.NormalWithAmount)[0]);
         reward.AddRegular(true);
         SaveManager.SaveGame();
-        Refresh();
     }
 }
