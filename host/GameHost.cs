@@ -125,6 +125,15 @@ public static class GameHost
     /// <summary>SendMessage with the value turned into the method's parameter type.</summary>
     public static void Send(GameObject go, string method, string value)
     {
+        // A method of one value and optional ones (WLevelInfo.Init) is what a button's script calls directly.
+        var call = go.GetComponents<MonoBehaviour>().SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .Where(m => m.Name == method && value != null && m.GetParameters().Length > 1 && m.GetParameters().Skip(1).All(p => p.IsOptional)).Select(m => (mb, m))).FirstOrDefault();
+        if (call.m != null)
+        {
+            var ps = call.m.GetParameters();
+            call.m.Invoke(call.mb, ps.Select((p, i) => i == 0 ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray());
+            return;
+        }
         Type parameter = go.GetComponents<MonoBehaviour>()
             .SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             .Where(m => m.Name == method && m.GetParameters().Length == (value == null ? 0 : 1))

@@ -1,13 +1,38 @@
 using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The hidden-object rounds: tells who counts them (quest tasks) each finished round's result and each mastery star.
+/// The hidden-object rounds: the round being set up (scene, mode, energy cost), the rounds played, and who counts
+/// them (quest tasks) each finished round's result and each mastery star.
 /// </summary>
 public class HOGameplayManager
 {
+    public static int HOSceneIdx;
+    public static bool storyMode;
+    public static HOGameMode HOGameMode;
+    public static HOSearchMode HOSearchMode;
+    public static int energyCost;
+    public static GameDifficulty HODifficulty
+    {
+        get { return SaveManager.playerData.sceneCurrentLevel[HOSceneIdx] == 1 ? GameDifficulty.Challenge : GameDifficulty.Normal; }
+    }
+
     public delegate void MasteryStarAchievedHandler(object sender, int sceneIdx, int count, int prevCount);
     public event MasteryStarAchievedHandler MasteryStarAchieved;
     public event Action<HOGameplayData> PlayResultAssigned;
+
+    /// <summary>Items (regular texts) the next rounds drop first, one a round, where the scene can drop them.</summary>
+    public List<string> forceDropItems = new List<string>();
+
+    public HOGameplayManager()
+    {
+        // A round is played from the moment its scene loads.
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name == SceneID.HiddenObjectScene.ToString() && Core.Instance.hoGameplayManager == this) SaveManager.playerData.hoPlayedCount++;
+        };
+    }
 
     public int GetHOPlayedCount()
     {
@@ -16,6 +41,7 @@ public class HOGameplayManager
 
     public void AssignPlayResult(HOGameplayData data)
     {
+        for (int i = 0; i < data.oriLogoCount; i++) Core.Instance.messageBus.Send("ORI_LOGO_FOUND", data.sceneIdx);
         if (PlayResultAssigned != null) PlayResultAssigned(data);
     }
 

@@ -1,7 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
+using Google2u;
+using Lean.Localization;
 using UnityEngine;
 
 /// <summary>
-/// The map scene: its NPCs and the scenes it unlocks.
+/// The map scene: its NPCs, its atlas and scene previews, and the scenes it unlocks as the player's level reaches them.
 /// </summary>
 public class LevelSelectSceneController : MonoBehaviour
 {
@@ -10,9 +14,43 @@ public class LevelSelectSceneController : MonoBehaviour
 
     public NPCManager npcManager;
     public SpecialOfferButtonController specialOfferButton;
+    /// <summary>Each scene's preview, by scene index.</summary>
+    public List<Sprite> previewBackgroundSprites;
+    public Dictionary<string, Sprite> levelSelectAtlas;
 
-    /// <summary>Unlocks the scenes the player's level has reached; the map's scene buttons are not part of the map yet.</summary>
+    /// <summary>Scenes whose unlock window is open.</summary>
+    readonly List<int> unlocking = new List<int>();
+
+    void Awake()
+    {
+        levelSelectAtlas = Resources.LoadAll<Sprite>("Atlas/LevelSelect").ToDictionary(s => s.name);
+    }
+
+    void Start()
+    {
+        CheckForSceneUnlock();
+    }
+
+    /// <summary>Shows each scene the player's level has reached and that is still locked; it unlocks as its window closes.</summary>
     public void CheckForSceneUnlock()
     {
+        for (int i = 0; i < SceneInfo.Instance.Rows.Count; i++)
+        {
+            if (SceneInfo.Instance.Rows[i]._UnlockLevel > SaveManager.playerData.playerLevel || SaveManager.playerData.unlockedScenes.Contains(i) || unlocking.Contains(i)) continue;
+            unlocking.Add(i);
+            Core.Instance.windowManager.ShowWindow("LevelSelect/WUnlockedScene", i);
+        }
+    }
+
+    public string GetUnlockedDescription(int sceneIdx)
+    {
+        return LeanLocalization.GetTranslationText("scene_unlocked").Replace("{0}", HOUtilities.GetHOSceneNameFromIdx(sceneIdx));
+    }
+
+    public void UnlockScene(int sceneIdx)
+    {
+        unlocking.Remove(sceneIdx);
+        if (!SaveManager.playerData.unlockedScenes.Contains(sceneIdx)) SaveManager.playerData.unlockedScenes.Add(sceneIdx);
+        SaveManager.SaveGame();
     }
 }

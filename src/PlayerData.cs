@@ -59,6 +59,8 @@ public class PlayerData
     public List<int> sceneCurrentLevel = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
     public List<int> sceneCurrentStars = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
     public List<string> sceneCurrentGameMode = Enumerable.Repeat("", Elvevan.HM4.Settings.totalAvailableScenes).ToList();
+    public List<int> scenePlayedCounter = Enumerable.Repeat(0, Elvevan.HM4.Settings.totalAvailableScenes).ToList();
+    public List<int> unlockedScenes = new List<int> { 0 };
     public bool hideHOInfo;
     public int hoPlayedCount;
 

@@ -251,6 +251,29 @@ public static class Utilities
         return last;
     }
 
+    public static List<T> DeepCopy<T>(this List<T> list)
+    {
+        return new List<T>(list);
+    }
+
+    /// <summary>One entry picked at random, each as likely as its chance (same index) over the chances' sum.</summary>
+    public static T GetRandomElementWithChancesFromList<T>(this List<T> list, List<float> chances)
+    {
+        float roll = UnityEngine.Random.Range(0f, chances.Sum());
+        for (int i = 0; i < chances.Count; i++)
+        {
+            if (chances[i] > 0 && roll < chances[i]) return list[i];
+            roll -= chances[i];
+        }
+        return list[chances.FindLastIndex(c => c > 0)];
+    }
+
+    /// <summary>"UpsideDown" gives "Upside Down".</summary>
+    public static string AddSpacesToSentence(string text)
+    {
+        return Regex.Replace(text, "([a-z])([A-Z])", "$1 $2");
+    }
+
     public static _2dxFX_Shiny_Reflect AddShimmerEffect(this GameObject go)
     {
         return go.GetComponent<_2dxFX_Shiny_Reflect>() ?? go.AddComponent<_2dxFX_Shiny_Reflect>();

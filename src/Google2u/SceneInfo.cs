@@ -11,10 +11,10 @@ namespace Google2u {
 
 		private SceneInfo()
 		{
-			Rows.Add( new SceneInfoRow("SCENE_1", "Attic", "Normal", "pen|ink|paper|notebook|ruler", "eraser|pencil|stamp", "TRUE"));
-			Rows.Add( new SceneInfoRow("SCENE_2", "Garage", "Normal", "bolt|wrench|screwdriver|wire|oil", "gears|plier", "FALSE"));
-			Rows.Add( new SceneInfoRow("SCENE_3", "Jewelry Shop", "Normal", "ribbon|bracelet|brooch|locket", "jade|hairpin", "FALSE"));
-			Rows.Add( new SceneInfoRow("SCENE_4", "Toy Store", "Normal", "blocks|dice|card|kite|balloon|comics", "marbles|dominos|origami", "FALSE"));
+			Rows.Add( new SceneInfoRow("SCENE_1", "Attic", "Normal", "pen|ink|paper|notebook|ruler", "eraser|pencil|stamp", "TRUE", "CW", "1", "10|25"));
+			Rows.Add( new SceneInfoRow("SCENE_2", "Garage", "Normal", "bolt|wrench|screwdriver|wire|oil", "gears|plier", "FALSE", "CP", "2", "12|28"));
+			Rows.Add( new SceneInfoRow("SCENE_3", "Jewelry Shop", "Normal", "ribbon|bracelet|brooch|locket", "jade|hairpin", "FALSE", "Mo", "3", "14|31"));
+			Rows.Add( new SceneInfoRow("SCENE_4", "Toy Store", "Normal", "blocks|dice|card|kite|balloon|comics", "marbles|dominos|origami", "FALSE", "Up_40", "5", "16|34"));
 		}
 	}
 }

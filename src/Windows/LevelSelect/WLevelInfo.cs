@@ -142,7 +142,7 @@ namespace Windows.LevelSelect
 						string mode;
 						// Mode C is shown by its search mode; every other mode is shown by its own
 						// name.
-						if (HOGameplayManager.HOGameMode == HOGameMode.C) mode = HOGameplayManager.HOSearchMode.ToString();
+						if (HOGameplayManager.HOGameMode == HOGameMode.Classic) mode = HOGameplayManager.HOSearchMode.ToString();
 						else mode = HOGameplayManager.HOGameMode.ToString();
 						Core.Instance.tooltipManager.ShowTooltip(Utilities.AddSpacesToSentence(mode) + " Mode", string.Empty, modeImage.transform.position, TooltipArrow.AUTO, 200, 0.5f);
 					}
