@@ -202,11 +202,10 @@ namespace Windows.LevelSelect
 				modeImage.transform.localScale = new Vector3(1.0f, -1.0f, 1.0f);
 			}
 
-			// The search suffix is appended a second time here, so for C and M with a search mode
-			// the code handed to SetGameMode carries the suffix twice.
+			// The code handed to SetGameMode carries the search suffix once for C, M and Mr.
 			if (searchMode != string.Empty) {
 				if (mode == "C" || mode == "M" || mode == "Mr") {
-					mo = mo + searchMode;
+					mo = mode + searchMode;
 				}
 			}
 
