@@ -262,10 +262,10 @@ public static class Utilities
         float roll = UnityEngine.Random.Range(0f, chances.Sum());
         for (int i = 0; i < chances.Count; i++)
         {
-            if (chances[i] > 0 && roll < chances[i]) return list[i];
+            if (roll < chances[i]) return list[i];
             roll -= chances[i];
         }
-        return list[chances.FindLastIndex(c => c > 0)];
+        return list[chances.Count - 1];
     }
 
     /// <summary>"UpsideDown" gives "Upside Down".</summary>

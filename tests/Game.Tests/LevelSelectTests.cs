@@ -143,6 +143,10 @@ public class LevelSelectTests : GameTest
         Run("open HO/WLevelComplete {}", "wait 8");
         Assert.Equal("emerald_star", Sprite("WLevelComplete/starImages[0]"));
         Assert.Equal(new[] { (0, 1, 0), (0, 2, 1), (0, 3, 2), (0, 4, 3), (0, 5, 4), (0, 6, 5) }, events);
+        int logos = 0;
+        core.messageBus.Register("ORI_LOGO_FOUND", a => logos += (int)a[0] == 3 ? 1 : 0);
+        core.hoGameplayManager.AssignPlayResult(new HOGameplayData { sceneIdx = 3, oriLogoCount = 2 });
+        Assert.Equal(2, logos);
         Assert.Empty(errors);
     }
 
