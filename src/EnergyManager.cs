@@ -36,6 +36,11 @@ public class EnergyManager : GlobalPanelBase
         base.Add(Math.Max(0, Math.Min(amount, GetMaxValue() - Total)), useAnimation, fromPosition);
     }
 
+    protected override void OnNotEnough(double amount)
+    {
+        Singleton<Core>.Instance.windowManager.ShowInfo(string.Format(Lean.Localization.LeanLocalization.GetTranslationText("need_energy_amount"), Utilities.GetIcon("energy"), amount));
+    }
+
     void Update()
     {
         CooldownManager cooldowns = Singleton<Core>.Instance.cooldownManager;

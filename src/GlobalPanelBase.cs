@@ -69,9 +69,18 @@ public class GlobalPanelBase : MonoBehaviour
 
     public bool TrySubtract(double amount, bool useAnim = true)
     {
-        if (!HasAmount(amount)) return false;
+        if (!HasAmount(amount))
+        {
+            OnNotEnough(amount);
+            return false;
+        }
         Subtract(amount, useAnim);
         return true;
+    }
+
+    /// <summary>Tells the player, where the value does, that there is too little of it to pay.</summary>
+    protected virtual void OnNotEnough(double amount)
+    {
     }
 
     /// <summary>Shows the value on a panel of the current screen.</summary>

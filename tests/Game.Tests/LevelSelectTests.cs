@@ -75,6 +75,7 @@ public class LevelSelectTests : GameTest
         OpenLevelInfo(0);
         Play();
         Assert.Equal(("LevelSelectScene", 5d, 2), (Scene, save.energy, save.hoPlayedCount));
+        Assert.Equal("You need 10 <sprite name=\"energy\">.", Text("WInfo/messageText"));
 
         int Cost(int scene, params string[] then) { OpenLevelInfo(scene, then); return HOGameplayManager.energyCost; }
         save.sceneCurrentStars[1] = 5;
