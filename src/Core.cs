@@ -49,6 +49,11 @@ public class Core : Singleton<Core>
     public DecorManager decorManager;
     public AchievementsManager achievementsManager;
     public InfluenceManager influenceManager;
+    public SocialEnergyManager socialEnergyManager;
+    public NotificationsManager notificationsManager;
+    public TipsAndFactsManager tipsAndFactsManager;
+    public FeaturesManager featuresManager;
+    public CheckInRewardManager checkInRewardManager;
     public SpecialOfferManager specialOfferManager;
     public SeasonalManager seasonalManager;
     public SeasonalDailyTaskManager seasonalDailyTaskManager;
@@ -110,6 +115,11 @@ public class Core : Singleton<Core>
         seedsManager = gameObject.AddComponent<SeedsManager>();
 #endif
         influenceManager = gameObject.AddComponent<InfluenceManager>();
+        socialEnergyManager = gameObject.AddComponent<SocialEnergyManager>();
+        notificationsManager = new NotificationsManager(mailManager);
+        tipsAndFactsManager = new TipsAndFactsManager();
+        featuresManager = new FeaturesManager();
+        checkInRewardManager = new CheckInRewardManager();
         dailyQuestManager = new DailyQuestManager();
         hoGameplayManager = new HOGameplayManager();
         decorManager = new DecorManager();

@@ -1321,7 +1321,7 @@ public class HomeSceneController : MonoBehaviour
                 {
                     Utilities.TweenPunchScaleButton(blueprintTexts[i].transform.parent);
                 }
-                Core.Instance.notificationsManager.UpdateNotification((NotificationsID)((int)NotificationsID.BuildingSkill1Ready + i));
+                Core.Instance.notificationsManager.UpdateNotification((NotificationsID)((int)NotificationsID.Blueprint1 + i));
             }
             else
             {

@@ -49,6 +49,18 @@ public class MailManager
         }, error => SetStatus(REQUEST_STATUS.FAIL, error.ErrorMessage));
     }
 
+    /// <summary>Marks a mail read, here and on the server.</summary>
+    public void ReadMail(Mail mail)
+    {
+        if (mail.read) return;
+        mail.read = true;
+        if (PlayfabManager.IsLoggedIn)
+        {
+            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { MailsKey, JsonConvert.SerializeObject(mails) } } }, null, null);
+        }
+        if (MailRead != null) MailRead(mail);
+    }
+
     /// <summary>Removes the mail from the inbox on the server, then from mails.</summary>
     public void DeleteMail(Mail mail, Action onDeleted, Action<PlayFabError> onError)
     {

@@ -30,8 +30,8 @@ public class PlayerData
     // Social
     public int socialLevel = 1;
     public int socialExp;
-    public int socialEnergy;
-    public int maxSocialEnergy;
+    public int socialEnergy = 10;
+    public int maxSocialEnergy = 10;
 
     // Storage, purchases and limits
     public int storageCapacity = StorageManager.START_CAPACITY;
@@ -69,6 +69,9 @@ public class PlayerData
     public int[][] catCostumePieceStatus = { new int[7], new int[7], new int[7], new int[7], new int[7], new int[7] };
     public EmmaOutfitID emmaCurrentOutfit;
     public List<int> decorItemBought = new List<int>();
+    // The option in use of each decor category (0: the original decor), and the blueprints bought but not built
+    public List<int> decorItemLevel = Enumerable.Repeat(0, Enum.GetNames(typeof(DecorID)).Length).ToList();
+    public List<PairInt> decorBlueprints = new List<PairInt>();
 
     // Mini-games and settings
     public int miniGameMode;
@@ -76,6 +79,8 @@ public class PlayerData
     public int onetLastCasual;
     public int onetLastHard;
     public int[] achievementCounters = new int[Enum.GetNames(typeof(AchievementID)).Length];
+    public int checkInDay;
+    public DateTime checkInDate;
     public bool muteMusic;
     public bool muteSound;
 

@@ -142,6 +142,18 @@ public partial class PlayfabManager
         PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "catItem", catItem } } }, onSuccess, onError);
     }
 
+    /// <summary>Stores the decor in use for visitors ("decorItemLevel", DecorManager.GetVariants()).</summary>
+    public void UpdateDecorData(string variants)
+    {
+        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "decorItemLevel", variants } } }, null, null);
+    }
+
+    /// <summary>The player's friends on the server, with their Facebook accounts.</summary>
+    public void GetFriends(Action<List<FriendInfo>> onSuccess, Action<PlayFabError> onError)
+    {
+        PlayFabClientAPI.GetFriendsList(new GetFriendsListRequest { IncludeFacebookFriends = true }, result => onSuccess(result.Friends), onError);
+    }
+
     /// <summary>Adds the amounts to the player's statistics of those names.</summary>
     public void AddToStatistic(List<string> names, List<int> amounts)
     {

@@ -67,6 +67,26 @@ public static class Utilities
         return (value & (1 << bit)) != 0;
     }
 
+    public static int SetBinaryIntValue(int value, int bit)
+    {
+        return value | (1 << bit);
+    }
+
+    public static List<T> DeepCopy<T>(this List<T> list)
+    {
+        return new List<T>(list);
+    }
+
+    /// <summary>How long before now a time was: "2d ago", "3h ago", "5m ago", or "just now".</summary>
+    public static string TimeFrom(DateTime now, DateTime time)
+    {
+        TimeSpan ago = now - time;
+        if (ago.TotalDays >= 1) return (int)ago.TotalDays + "d ago";
+        if (ago.TotalHours >= 1) return (int)ago.TotalHours + "h ago";
+        if (ago.TotalMinutes >= 1) return (int)ago.TotalMinutes + "m ago";
+        return "just now";
+    }
+
     public static int BitCount(int value)
     {
         int count = 0;
@@ -186,6 +206,7 @@ public static class Utilities
                 case RegularType.Gem: core.gemsManager.Add(data.amount, showEffect); break;
                 case RegularType.Energy: core.energyManager.Add(data.amount, showEffect); break;
                 case RegularType.MaxEnergy: core.energyManager.IncreaseMaxValue(data.amount); break;
+                case RegularType.MaxSocialEnergy: core.socialEnergyManager.IncreaseMaxValue(data.amount); break;
                 case RegularType.Experience: core.expManager.Add(data.amount, showEffect); break;
                 case RegularType.Ticket: core.ticketManager.Add(data.amount, showEffect); break;
                 case RegularType.Amulet: core.storageManager.AddItem((AmuletID)data.idx, data.amount, showEffect); break;

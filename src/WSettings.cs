@@ -438,7 +438,7 @@ public class WSettings : MonoBehaviour
 		{
 			foreach (var item in items)
             {
-				ItemData itemData = Utilities.ParseRegular(item, ParseRegularFormat.NormalWithAmount);
+				var itemData = Utilities.ParseRegular(item, ParseRegularFormat.NormalWithAmount);
 				Utilities.AddRegular(itemData, true);
             }
         };

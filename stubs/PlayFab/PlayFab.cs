@@ -126,6 +126,12 @@ namespace PlayFab
             Server.Answer(resultCallback, () => new UpdatePlayerStatisticsResult());
         }
 
+        /// <summary>The player's friends: accounts here make no friends, so the list is empty.</summary>
+        public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            if (Server.LoggedIn(errorCallback)) Server.Answer(resultCallback, () => new GetFriendsListResult { Friends = new List<FriendInfo>() });
+        }
+
         /// <summary>No CloudScript is published on this server.</summary>
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -244,6 +250,29 @@ namespace PlayFab.ClientModels
         public string ItemInstanceId;
         public List<string> BundleContents;
         public int? UsesIncrementedBy;
+    }
+
+    public class GetFriendsListRequest
+    {
+        public bool? IncludeFacebookFriends;
+    }
+
+    public class UserFacebookInfo
+    {
+        public string FacebookId;
+        public string FullName;
+    }
+
+    public class FriendInfo
+    {
+        public string FriendPlayFabId;
+        public string TitleDisplayName;
+        public UserFacebookInfo FacebookInfo;
+    }
+
+    public class GetFriendsListResult
+    {
+        public List<FriendInfo> Friends;
     }
 
     public class RedeemCouponResult

@@ -1,5 +1,6 @@
 // Stand-in for the Spine runtime (Esoteric Software), spine-csharp and spine-unity: a SkeletonGraphic whose
-// AnimationState records the animation set on each track. Nothing is drawn or animated.
+// AnimationState records the animation set on each track and whose Skeleton keeps its skin and the attachment set on
+// each slot. Nothing is drawn or animated.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,6 +15,16 @@ namespace Spine
         {
             this.name = name;
         }
+    }
+
+    public class Skeleton
+    {
+        readonly Dictionary<string, string> attachments = new Dictionary<string, string>();
+        public string Skin { get; private set; }
+
+        public void SetSkin(string skinName) => Skin = skinName;
+        public void SetAttachment(string slotName, string attachmentName) => attachments[slotName] = attachmentName;
+        public string GetAttachment(string slotName) => attachments.TryGetValue(slotName, out var a) ? a : null;
     }
 
     public class TrackEntry
@@ -47,7 +58,10 @@ namespace Spine.Unity
     {
         // Read-only, so a copy made by Instantiate gets a state of its own.
         readonly Spine.AnimationState state = new Spine.AnimationState();
+        readonly Spine.Skeleton skeleton = new Spine.Skeleton();
 
         public Spine.AnimationState AnimationState => state;
+        public Spine.Skeleton Skeleton => skeleton;
+        public Color color = Color.white;
     }
 }

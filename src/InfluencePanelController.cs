@@ -1,0 +1,11 @@
+/// <summary>
+/// The panel that shows the player's influence (social exp).
+/// </summary>
+public class InfluencePanelController : GlobalPanelController
+{
+    public void UpdateValue()
+    {
+        UpdateValueToActualTotalValue();
+        OnCompleteUpdateValue();
+    }
+}
