@@ -27,6 +27,16 @@ public class InfluenceManager : GlobalPanelBase
         {
             ValueChanged(this, GetValue(), prevValue);
         }                
+
+        // Enough influence raises the social level, one level at a time, as ExpManager raises the player's.
+        if (!IsMaxLevel() && GetValue() >= GetExpNeeded())
+        {
+            SaveManager.playerData.socialExp -= GetExpNeeded();
+            SaveManager.playerData.socialLevel++;
+            SaveManager.SaveGame();
+            TriggerLevelUp(GetLevel());
+            Singleton<Core>.Instance.windowManager.ShowWindow("Home/WSocialLevelUp");
+        }
     }
 
     public void TriggerLevelUp(int newLevel)

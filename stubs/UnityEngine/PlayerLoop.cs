@@ -302,7 +302,9 @@ namespace UnityEngine
                         f.SetValue(comp, list);
                     }
                     else if (IsFillable(ft) && (current == null || (current is Object o && o == null)))
-                        f.SetValue(comp, MakeBlank(ft, f.Name, go));
+                        // A scene's objects sit under its canvases and panels, not under the scene's root script: each
+                        // of a root script's objects stands in a slot of its own, as array entries do.
+                        f.SetValue(comp, sceneRootTypes.Contains(comp.GetType()) ? MarkSlot(MakeBlank(ft, f.Name, go)) : MakeBlank(ft, f.Name, go));
                 }
             }
         }
