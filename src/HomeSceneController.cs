@@ -992,6 +992,7 @@ public class HomeSceneController : MonoBehaviour
 
                 Core.Instance.socialEnergyManager.Subtract(substractAmount);
                 Core.Instance.influenceManager.Add(benefitAmount);
+                Core.Instance.messageBus.Send("SOCIAL_HELP", helpType);
 
                 waitIndicator.SetIsLoading(false);
                 string msg = LeanLocalization.GetTranslationText("social_send_success");
@@ -1162,9 +1163,9 @@ public class HomeSceneController : MonoBehaviour
 
     public void GoHome()
     {
-        if (visitingPlayersFbId == string.Empty)
+        if (visitingPlayersPlayfabId == string.Empty)
         {
-            Debug.LogWarning("HomeSceneController.GoHome() finds visitingPlayersFbId is empty, you're currently not visiting, you might be at home when calling this, aborting all GoHome() routines");
+            Debug.LogWarning("HomeSceneController.GoHome() finds visitingPlayersPlayfabId is empty, you're currently not visiting, you might be at home when calling this, aborting all GoHome() routines");
             return;
         }
 

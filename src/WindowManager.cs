@@ -72,11 +72,12 @@ public class WindowManager
         window.StartCoroutine(SendOpened(window));
     }
 
-    /// <summary>A window is opened once its opening has played: on its first frame, after its Start.</summary>
+    /// <summary>A window is opened, and so active, once its opening has played: on its first frame, after its Start.</summary>
     IEnumerator SendOpened(WindowController window)
     {
         yield return null;
         window.gameObject.SendMessage("OnWindowOpened", SendMessageOptions.DontRequireReceiver);
+        window.gameObject.SendMessage("OnWindowActivated", SendMessageOptions.DontRequireReceiver);
     }
 
     public void CloseActiveWindow(bool showTransition = true, Action onClosed = null)

@@ -1,6 +1,6 @@
 // Stand-in for the PlayFab client SDK (PlayFab, PlayFab.ClientModels), the game's server: a plain in-process server.
 // Every call answers through its callbacks on a later frame, from data kept for the run (accounts, user data and
-// statistics; a run is one save folder: the host's, or one test's). It has no server scripts (CloudScript) and no
+// statistics, and no friends; a run is one save folder: the host's, or one test's). It has no server scripts (CloudScript) and no
 // coupons: those calls answer with PlayFab's error for that case.
 using System;
 using System.Collections.Generic;

@@ -142,7 +142,9 @@ public class HomeTests : GameTest
         Assert.True(dressUp.emmaPanel.activeSelf);
         Assert.False(dressUp.catPanel.activeSelf);
 
-        Run("send WDressUp OnButtonClick close", "open Home/WPetMenu", "send WPetMenu OnButtonClick change_name");
+        Run("send WDressUp OnButtonClick close", "open Home/WPetMenu");
+        Assert.Equal("Default", Window<WPetMenu>().petText.text);
+        Run("send WPetMenu OnButtonClick change_name");
         Run("set WChangePetName/inputText Mittens", "send WChangePetName OnTextChanged", "send WChangePetName OnButtonClick ok");
         Assert.Equal("Mittens", Window<WPetMenu>().petText.text);
         Run("send WPetMenu OnButtonClick dress_up");
@@ -246,7 +248,7 @@ public class HomeTests : GameTest
         PlayFabClientAPI.LoginWithFacebook(new LoginWithFacebookRequest { AccessToken = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString }, r => playfabId = r.PlayFabId, null);
         Run("wait 0.1");
         SaveManager.playerData.decorItemLevel[0] = 0;
-        home.TryVisitPlayer(playfabId, "Bob (2)", "2", "Bob", null, true);
+        home.TryVisitPlayer(playfabId, "Bob (2)", string.Empty, null, null, true);
         Run("wait 1.5");
         Assert.Equal("Bob", home.txtPlayerName.text);
         Assert.True(home.decorItemsController.decorItemContainers[0].transform.Find("1").gameObject.activeSelf);
