@@ -68,7 +68,7 @@ public class HomeTests : GameTest
         GoHome();
         Run("send HomeScene OnButtonClick map");
         Assert.Equal("LevelSelectScene", Scene());
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -102,7 +102,7 @@ public class HomeTests : GameTest
         Assert.True(home.observePanel.gameObject.activeSelf);
         Run("send HomeScene EndObserving", "wait 0.5");
         Assert.False(home.observePanel.gameObject.activeSelf);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -116,7 +116,7 @@ public class HomeTests : GameTest
         Assert.Equal("Your screenshot has been shared!", Info());
         Assert.True(core.facebookManager.IsLoggedIn);
         Assert.Null(core.screenshot.lastScreenshotTextureData);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -151,7 +151,7 @@ public class HomeTests : GameTest
         Assert.Equal("Mittens", Window<WDressUp>().catNameText.text);
         Restart();
         Assert.Equal("Mittens", SaveManager.playerData.petName);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -176,7 +176,7 @@ public class HomeTests : GameTest
         Assert.Equal("TitleScene", Scene());
         Restart();
         Assert.True(SaveManager.playerData.muteMusic && SaveManager.playerData.muteSound);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -199,7 +199,7 @@ public class HomeTests : GameTest
         Assert.Equal("5", Find("WRedeemInfo/itemsContainer/RedeemItem(Clone)/TextAmount").GetComponent<TextMeshProUGUI>().text);
         Run("send WRedeemInfo OnButtonClick claim");
         Assert.Equal(5, SaveManager.playerData.totalGems);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -233,7 +233,7 @@ public class HomeTests : GameTest
         Assert.Equal(new[] { "News" }, core.mailManager.mails.Select(m => m.title));
         Assert.Single(mailbox.mailItemsContainer.GetComponentsInChildren<MailItemController>());
         Assert.Same(mailbox.gameObject, core.windowManager.currentActiveWindow);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -269,7 +269,7 @@ public class HomeTests : GameTest
         Run("key Escape", "wait 1.5");
         Assert.Equal("Ann", home.txtPlayerName.text);
         Assert.True(home.emmaController.gameObject.activeSelf);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -296,7 +296,7 @@ public class HomeTests : GameTest
         Assert.True(core.influenceManager.IsMaxLevel());
         Assert.Equal(5, core.influenceManager.GetLevel());
         Assert.Equal(5000 - 120 - 250 - 500, SaveManager.playerData.socialExp);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 
     [Fact]
@@ -317,6 +317,6 @@ public class HomeTests : GameTest
         Assert.Contains(tip, new[] {
             "Tip|Find the items quickly to earn more stars.", "Tip|A hint shows where one of the items is hidden.", "Did you know?|Mastering a scene gives it its stars for good." });
         Assert.NotEqual(0f, vane.transform.eulerAngles.y);
-        if (errors.Count > 0) throw new System.Exception(string.Join("\n", errors));
+        Assert.Empty(errors);
     }
 }
