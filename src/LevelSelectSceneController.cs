@@ -29,6 +29,12 @@ public class LevelSelectSceneController : MonoBehaviour
     void Start()
     {
         CheckForSceneUnlock();
+
+        // The running season's event button stands on the map.
+        if (Core.Instance.seasonalDailyTaskManager.isActive)
+        {
+            Core.Instance.seasonalDailyTaskManager.InstantiateButton().transform.SetParent(transform, false);
+        }
     }
 
     /// <summary>Shows each scene the player's level has reached and that is still locked; it unlocks as its window closes.</summary>

@@ -48,8 +48,7 @@ public class SeasonalTests : GameTest
 
     void OpenWindow()
     {
-        GameHost.Send(tasks.InstantiateButton(), "OnButtonClick", null);
-        Run("wait 0.1");
+        Run("scene LevelSelectScene", "send BtnSeasonalDailyTask(Clone) OnButtonClick", "wait 0.1");
     }
 
     void CompleteAll()

@@ -302,6 +302,7 @@ public class ShopTests : GameTest
         var gems = IAPData.Instance.Rows.First(r => r._ProductID == "gem_pack_2");
         Assert.False(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 1));
         Run("wait 0.1");
+        Assert.False(core.seedsManager.OfferIsValid());
         Assert.True(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 1));
         Assert.Equal("Pouch of Gems", Text("WSeedsIAP/nameText"));
         Run("wait 0.1", "send Seeds ClickInAppMessage example-interstitial", "wait 0.1");
