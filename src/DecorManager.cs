@@ -76,7 +76,7 @@ public class DecorManager
 
     public bool HasEnoughMaterialsFor(int category, int option)
     {
-        return GetMaterials(category, option).All(m => Utilities.GetRegularOwned(m) >= m.amount);
+        return GetMaterials(category, option).HasRegular();
     }
 
     /// <summary>Puts an owned decor in use; visitors see it once it is on the server.</summary>

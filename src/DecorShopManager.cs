@@ -58,7 +58,7 @@ public class DecorShopManager : MonoBehaviour
         }
         else if (!core.decorManager.IsPending(category, option) && !core.decorManager.BuyBlueprint(category, option))
         {
-            core.windowManager.ShowInfo(LeanLocalization.GetTranslationText("not_enough_money"));
+            core.coinsManager.ShowNotEnoughInfo(false);
         }
         OpenOptionsPanel(category);
         UpdateDecorateButtonSprites();

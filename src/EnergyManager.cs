@@ -53,7 +53,7 @@ public class EnergyManager : GlobalPanelBase
         {
             cooldowns.StartCooldown(CooldownID.Energy, REFILL_MINUTES);
         }
-        else if (!cooldowns.IsOnCooldown(CooldownID.Energy, true))
+        else if (end <= DateTime.UtcNow)
         {
             int points = 1 + (int)((DateTime.UtcNow - end).TotalMinutes / REFILL_MINUTES);
             cooldowns.SetEndTime(CooldownID.Energy, end.AddMinutes(points * REFILL_MINUTES));

@@ -28,9 +28,9 @@ public class ExpManager : GlobalPanelBase
 
     public override void Add(double amount, bool useAnimation = true, Vector2 fromPosition = default(Vector2))
     {
-        base.Add(amount, useAnimation, fromPosition);
         PlayerData data = SaveManager.playerData;
-        if (data.exp < GetExpNeeded()) return;
+        int level = data.playerLevel;
+        data.exp += amount;
         while (data.exp >= GetExpNeeded())
         {
             data.exp -= GetExpNeeded();
@@ -38,6 +38,7 @@ public class ExpManager : GlobalPanelBase
         }
         SaveManager.SaveGame();
         OnValueChanged();
+        if (data.playerLevel == level) return;
         if (LevelReached != null) LevelReached(data.playerLevel);
         Singleton<Core>.Instance.windowManager.ShowWindow("LogMenu/WLevelUp", new WLevelUpData { rewards = new List<RegularData>() });
     }

@@ -3,9 +3,4 @@
 /// </summary>
 public class ExperiencePanelController : GlobalPanelController
 {
-    public void UpdateValue()
-    {
-        UpdateValueToActualTotalValue();
-        OnCompleteUpdateValue();
-    }
 }

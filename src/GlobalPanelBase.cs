@@ -7,7 +7,6 @@ using UnityEngine;
 public class GlobalPanelBase : MonoBehaviour
 {
     public GlobalPanelType type;
-    protected GameObject panel;
 
     /// <summary>The saved total that type names.</summary>
     public double Total
@@ -86,16 +85,13 @@ public class GlobalPanelBase : MonoBehaviour
     /// <summary>Shows the value on a panel of the current screen.</summary>
     public void SetPanel(GameObject panel, bool relocate = true, bool bringToFront = false)
     {
-        this.panel = panel;
         GlobalPanelController controller = panel.GetComponent<GlobalPanelController>();
         controller.type = type;
-        controller.UpdateValueToActualTotalValue();
-        controller.OnCompleteUpdateValue();
+        controller.UpdateValue();
     }
 
     public void SetPanelToNull(bool relocate = true)
     {
-        panel = null;
     }
 
     /// <summary>Brings every panel of this value up to date.</summary>
@@ -103,8 +99,7 @@ public class GlobalPanelBase : MonoBehaviour
     {
         foreach (GlobalPanelController controller in FindObjectsOfType<GlobalPanelController>().Where(c => c.type == type))
         {
-            controller.UpdateValueToActualTotalValue();
-            controller.OnCompleteUpdateValue();
+            controller.UpdateValue();
         }
     }
 }

@@ -30,4 +30,11 @@ public class GlobalPanelController : MonoBehaviour
     {
         valueText.SetText(Utilities.AddCommas(displayedValue));
     }
+
+    /// <summary>Shows the actual total at once.</summary>
+    public void UpdateValue()
+    {
+        UpdateValueToActualTotalValue();
+        OnCompleteUpdateValue();
+    }
 }

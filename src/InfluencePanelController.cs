@@ -3,9 +3,4 @@
 /// </summary>
 public class InfluencePanelController : GlobalPanelController
 {
-    public void UpdateValue()
-    {
-        UpdateValueToActualTotalValue();
-        OnCompleteUpdateValue();
-    }
 }

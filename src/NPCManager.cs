@@ -32,11 +32,7 @@ public class NPCManager : MonoBehaviour
 
     public bool CheckHaveEnoughItemsToTrade(NPCDataRow data)
     {
-        return data._Demands.All(demand =>
-        {
-            RegularData regular = Utilities.ParseRegular(demand, ParseRegularFormat.NormalWithAmount)[0];
-            return Utilities.GetRegularOwned(regular) >= regular.amount;
-        });
+        return Utilities.ParseRegular(data._Demands, ParseRegularFormat.NormalWithAmount).HasRegular();
     }
 
     public void RegenerateNPCWithEventId(int no)

@@ -241,6 +241,12 @@ public static class Utilities
         }
     }
 
+    /// <summary>Whether the player owns the amount of each regular.</summary>
+    public static bool HasRegular(this List<RegularData> regulars)
+    {
+        return regulars.All(r => GetRegularOwned(r) >= r.amount);
+    }
+
     /// <summary>How much of a regular the player owns.</summary>
     public static double GetRegularOwned(RegularData data)
     {

@@ -529,7 +529,7 @@ namespace Elvevan.HM4.QuestSystem
             return () =>
             {
                 if (GetProgress() > 0) return;
-                if (items.Any(i => Utilities.GetRegularOwned(i) < i.amount))
+                if (!items.HasRegular())
                 {
                     Singleton<Core>.Instance.windowManager.ShowInfo(Lean.Localization.LeanLocalization.GetTranslationText("not_enough_items"));
                     return;
