@@ -56,7 +56,7 @@ public class MailManager
         mail.read = true;
         if (PlayfabManager.IsLoggedIn)
         {
-            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { MailsKey, JsonConvert.SerializeObject(mails) } } }, null, null);
+            Singleton<Core>.Instance.playfabManager.UpdateUserData(MailsKey, JsonConvert.SerializeObject(mails));
         }
         if (MailRead != null) MailRead(mail);
     }
@@ -66,8 +66,7 @@ public class MailManager
     {
         List<Mail> kept = new List<Mail>(mails);
         kept.Remove(mail);
-        var request = new UpdateUserDataRequest { Data = new Dictionary<string, string> { { MailsKey, JsonConvert.SerializeObject(kept) } } };
-        PlayFabClientAPI.UpdateUserData(request, result =>
+        Singleton<Core>.Instance.playfabManager.UpdateUserData(MailsKey, JsonConvert.SerializeObject(kept), result =>
         {
             mails.Remove(mail);
             if (MailDeleted != null) MailDeleted(mail);

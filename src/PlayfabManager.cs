@@ -17,7 +17,6 @@ public partial class PlayfabManager
 {
     const string SaveKey = "save";
     const string WishlistKey = "wishlist";
-    static readonly JsonSerializerSettings loadSettings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
     public static bool IsLoggedIn;
 
@@ -52,7 +51,7 @@ public partial class PlayfabManager
                 }
                 else if (SaveManager.playerData.playerName == null)
                 {
-                    SaveManager.playerData = JsonConvert.DeserializeObject<PlayerData>(cloud.Value, loadSettings);
+                    SaveManager.playerData = JsonConvert.DeserializeObject<PlayerData>(cloud.Value, SaveManager.settings);
                     SaveManager.SaveGame(true, false);
                     onCloudSaveLoaded(loginResult);
                 }
@@ -74,7 +73,13 @@ public partial class PlayfabManager
 
     public void SaveToCloud(string json)
     {
-        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { SaveKey, json } } }, null, null);
+        UpdateUserData(SaveKey, json);
+    }
+
+    /// <summary>Writes one key of the player's user data on the server.</summary>
+    public void UpdateUserData(string key, string value, Action<UpdateUserDataResult> onSuccess = null, Action<PlayFabError> onError = null)
+    {
+        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { key, value } } }, onSuccess, onError);
     }
 
     /// <summary>
@@ -127,7 +132,7 @@ public partial class PlayfabManager
                 return;
             }
             string wishlist = string.Join(",", slots);
-            PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { WishlistKey, wishlist } } }, updated =>
+            UpdateUserData(WishlistKey, wishlist, updated =>
             {
                 if (UpdatedWishlist != null) UpdatedWishlist(wishlist);
                 onSuccess(updated);
@@ -139,13 +144,13 @@ public partial class PlayfabManager
     public void UpdateCatData(List<int> catCostumeLevel, Action<UpdateUserDataResult> onSuccess = null, Action<PlayFabError> onError = null)
     {
         string catItem = string.Join(",", catCostumeLevel.Select(level => level - 1));
-        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "catItem", catItem } } }, onSuccess, onError);
+        UpdateUserData("catItem", catItem, onSuccess, onError);
     }
 
     /// <summary>Stores the decor in use for visitors ("decorItemLevel", DecorManager.GetVariants()).</summary>
     public void UpdateDecorData(string variants)
     {
-        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "decorItemLevel", variants } } }, null, null);
+        UpdateUserData("decorItemLevel", variants);
     }
 
     /// <summary>The player's friends on the server, with their Facebook accounts.</summary>

@@ -13,8 +13,8 @@ public partial class PlayfabManager
     partial void OfferSaveChoice(UserDataRecord cloud, LoginResult loginResult, Action<LoginResult> onLocalKept, Action<LoginResult> onCloudLoaded)
     {
         GameObject window = Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WChooseSave");
-        PlayerData cloudData = JsonConvert.DeserializeObject<PlayerData>(cloud.Value, loadSettings);
-        string localTime = File.GetLastWriteTime(Path.Combine(Application.persistentDataPath, "playerData.json")).ToString("g");
+        PlayerData cloudData = JsonConvert.DeserializeObject<PlayerData>(cloud.Value, SaveManager.settings);
+        string localTime = File.GetLastWriteTime(SaveManager.SavePath).ToString("g");
         window.transform.Find("Local Data").GetComponent<PlayerDataView>().RenderData(localTime, SaveManager.playerData, () =>
         {
             window.GetComponent<WindowController>().CloseWindow();

@@ -10,9 +10,9 @@ public static class SaveManager
 {
     public static PlayerData playerData = new PlayerData();
 
-    static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+    public static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
-    static string SavePath { get { return Path.Combine(Application.persistentDataPath, "playerData.json"); } }
+    public static string SavePath { get { return Path.Combine(Application.persistentDataPath, "playerData.json"); } }
 
     /// <summary>Reads the saved data, or starts a new player.</summary>
     public static void LoadGame()

@@ -29,11 +29,6 @@ public static class Utilities
         return value.ToString("#,0", CultureInfo.InvariantCulture);
     }
 
-    public static string AddCommas(int value)
-    {
-        return value.ToString("#,0", CultureInfo.InvariantCulture);
-    }
-
     /// <summary>"Rory's Sandwich", "GoldenPen" or "Golden_Pen" → "rorys_sandwich", "golden_pen" (icon keys).</summary>
     public static string TitleCaseToSnakeCase(string text)
     {
@@ -172,7 +167,7 @@ public static class Utilities
         ItemID itemID;
         if (item != null || Enum.TryParse(key, true, out itemID))
         {
-            item = item ?? CultureInfo.InvariantCulture.TextInfo.ToTitleCase(name);
+            item = item ?? name.ToTitleCase();
             return new RegularData { type = RegularType.Item, name = item, amount = amount, texture = TitleCaseToSnakeCase(item) };
         }
         Debug.LogError("ParseRegular: unknown reward or cost \"" + name + "\"");
@@ -239,6 +234,17 @@ public static class Utilities
                     break;
             }
         }
+    }
+
+    /// <summary>Pays a price in gems ("gem") or coins; when short, says so (offerShop: offers the coin shop) and returns false.</summary>
+    public static bool TryPay(string priceType, int price, bool offerShop)
+    {
+        Core core = Singleton<Core>.Instance;
+        bool gem = priceType == "gem";
+        if ((gem ? (GlobalPanelBase)core.gemsManager : core.coinsManager).TrySubtract(price)) return true;
+        if (gem) core.gemsManager.ShowNotEnoughInfo();
+        else core.coinsManager.ShowNotEnoughInfo(offerShop);
+        return false;
     }
 
     /// <summary>Whether the player owns the amount of each regular.</summary>
@@ -365,6 +371,6 @@ public static class Utilities
         if (requirement == null) return string.Empty;
         string[] parts = requirement.Split(':');
         string text = Lean.Localization.LeanLocalization.GetTranslationText("requirement_" + parts[0]);
-        return text == null ? requirement : text.Replace("{0}", Regex.Replace(parts[1], "([a-z])([A-Z])", "$1 $2"));
+        return text == null ? requirement : text.Replace("{0}", AddSpacesToSentence(parts[1]));
     }
 }

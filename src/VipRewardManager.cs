@@ -46,7 +46,7 @@ public class VipRewardManager
     /// <summary>Total spending that reaches tier `level`: 0 below the first tier, the last tier's above it.</summary>
     public float GetSpendingNeeded(int level)
     {
-        return level < 0 ? 0 : spendingNeeded[Math.Min(level, GetTotalLevel() - 1)];
+        return Perk(spendingNeeded, level);
     }
 
     /// <summary>The next tier can be claimed once the spending reaches it.</summary>

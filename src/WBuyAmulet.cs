@@ -33,14 +33,7 @@ public class WBuyAmulet : MonoBehaviour
                 GetComponent<WindowController>().CloseWindow();
                 break;
             case "buy":
-                bool money = row._PriceType == "money";
-                GlobalPanelBase currency = money ? (GlobalPanelBase)Core.Instance.coinsManager : Core.Instance.gemsManager;
-                if (!currency.TrySubtract(row._Price))
-                {
-                    if (money) Core.Instance.coinsManager.ShowNotEnoughInfo(true);
-                    else Core.Instance.gemsManager.ShowNotEnoughInfo();
-                    break;
-                }
+                if (!Utilities.TryPay(row._PriceType, row._Price, true)) break;
                 Core.Instance.storageManager.AddItem(amuletID, 1, true);
                 GetComponent<WindowController>().CloseWindow();
                 break;

@@ -46,14 +46,7 @@ public class WExpandStorage : MonoBehaviour
                 GetComponent<WindowController>().CloseWindow();
                 break;
             case "yes":
-                bool gem = price._Type == "gem";
-                GlobalPanelBase currency = gem ? (GlobalPanelBase)Core.Instance.gemsManager : Core.Instance.coinsManager;
-                if (!data.free && !currency.TrySubtract(price._Price))
-                {
-                    if (gem) Core.Instance.gemsManager.ShowNotEnoughInfo();
-                    else Core.Instance.coinsManager.ShowNotEnoughInfo(false);
-                    break;
-                }
+                if (!data.free && !Utilities.TryPay(price._Type, price._Price, false)) break;
                 GetComponent<WindowController>().CloseWindow();
                 Core.Instance.storageManager.Expand(data.amount);
                 break;
