@@ -28,7 +28,7 @@ public class InfluenceManager : GlobalPanelBase
             ValueChanged(this, GetValue(), prevValue);
         }                
 
-        // Enough influence raises the social level, one level at a time, as ExpManager raises the player's.
+        // Enough influence raises the social level, one level per Add.
         if (!IsMaxLevel() && GetValue() >= GetExpNeeded())
         {
             SaveManager.playerData.socialExp -= GetExpNeeded();

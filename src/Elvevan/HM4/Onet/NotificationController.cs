@@ -37,9 +37,7 @@ namespace Elvevan.HM4.Onet
             if (showingCoroutine != null)
             {
                 this.StopCoroutine(showingCoroutine);
-                this.transform.localScale = this.savedScale;
             }
-            this.gameObject.SetActive(false);
         }
 
         private IEnumerator ScaleEaseOutBack(Transform transform, float duration)
