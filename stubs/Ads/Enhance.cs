@@ -2,7 +2,7 @@
 // grants on a later frame, an interstitial is logged, and no data-consent opt-in is required.
 // RewardType sits at namespace level because the game names it FGLEnhance.RewardType.
 using System;
-using System.Collections;
+using StubsCommon;
 using UnityEngine;
 
 namespace FGLEnhance
@@ -11,8 +11,6 @@ namespace FGLEnhance
 
     public static class Enhance
     {
-        static AdRunner runner;
-
         public static bool IsRewardedAdReady(string placement) => true;
 
         public static bool IsInterstitialReady(string placement) => true;
@@ -20,7 +18,7 @@ namespace FGLEnhance
         public static void ShowRewardedAd(string placement, Action<RewardType, int> onRewardGranted, Action onRewardDeclined, Action onRewardUnavailable)
         {
             Debug.Log("Enhance: rewarded ad shown (" + placement + ")");
-            Later(() => onRewardGranted(RewardType.ITEM, 1));
+            NextFrame.Post(() => onRewardGranted(RewardType.ITEM, 1));
         }
 
         public static void ShowInterstitialAd(string placement)
@@ -30,33 +28,12 @@ namespace FGLEnhance
 
         public static void RequiresDataConsentOptIn(Action onRequired, Action onNotRequired)
         {
-            Later(onNotRequired);
+            NextFrame.Post(onNotRequired);
         }
 
         public static void ServiceTermsOptIn()
         {
             Debug.Log("Enhance: service terms opted in");
         }
-
-        static void Later(Action action)
-        {
-            if (runner == null)
-            {
-                var go = new GameObject("Enhance");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<AdRunner>();
-            }
-            runner.StartCoroutine(NextFrame(action));
-        }
-
-        static IEnumerator NextFrame(Action action)
-        {
-            yield return null;
-            action();
-        }
-    }
-
-    internal class AdRunner : MonoBehaviour
-    {
     }
 }

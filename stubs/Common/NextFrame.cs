@@ -1,7 +1,7 @@
 // Shared by the service stand-ins (not outside code): runs a callback on a later frame of the player loop, as an
 // answer from a server or an SDK would come.
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using UnityEngine;
 
 namespace StubsCommon
@@ -9,7 +9,6 @@ namespace StubsCommon
     internal class NextFrame : MonoBehaviour
     {
         static NextFrame runner;
-        readonly List<Action> queue = new List<Action>();
 
         /// <summary>Runs the action on the next frame.</summary>
         internal static void Post(Action action)
@@ -20,17 +19,13 @@ namespace StubsCommon
                 DontDestroyOnLoad(go);
                 runner = go.AddComponent<NextFrame>();
             }
-            runner.queue.Add(action);
+            runner.StartCoroutine(Later(action));
         }
 
-        void Update()
+        static IEnumerator Later(Action action)
         {
-            var due = queue.ToArray();
-            queue.Clear();
-            foreach (var a in due)
-            {
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
-            }
+            yield return null;
+            action();
         }
     }
 }

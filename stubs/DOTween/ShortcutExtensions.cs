@@ -68,7 +68,7 @@ namespace DG.Tweening
                 }
                 points.Add(wps[wps.Count - 1]);
                 lengths.Add(0f);
-                for (int i = 1; i < points.Count; i++) lengths.Add(lengths[i - 1] + Distance(points[i - 1], points[i]));
+                for (int i = 1; i < points.Count; i++) lengths.Add(lengths[i - 1] + Vector3.Distance(points[i - 1], points[i]));
             }, p =>
             {
                 if (points.Count < 2) { target.position = points[0]; return; }
@@ -133,12 +133,6 @@ namespace DG.Tweening
             if (delta > 180f) delta -= 360f;
             else if (delta <= -180f) delta += 360f;
             return delta;
-        }
-
-        private static float Distance(Vector3 a, Vector3 b)
-        {
-            float x = a.x - b.x, y = a.y - b.y, z = a.z - b.z;
-            return (float)Math.Sqrt(x * x + y * y + z * z);
         }
 
         private static Vector3 CatmullRom(Vector3 a, Vector3 b, Vector3 c, Vector3 d, float t)

@@ -85,8 +85,6 @@ namespace Facebook.Unity
         static AccessToken Token(IEnumerable<string> permissions) =>
             new AccessToken { TokenString = "local-token", UserId = LocalUserId, Permissions = permissions.ToList() };
 
-        public static void ActivateApp() { }
-
         /// <summary>Grants the asked permissions on top of those already granted.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {

@@ -1,12 +1,11 @@
-// Stand-in for UnityMainThreadDispatcher (PimDeWitte): queued actions run on the main thread at its next Update.
+// Stand-in for UnityMainThreadDispatcher (PimDeWitte): queued actions run on the main thread on the next frame.
 using System;
-using System.Collections.Generic;
+using StubsCommon;
 using UnityEngine;
 
 public class UnityMainThreadDispatcher : MonoBehaviour
 {
     static UnityMainThreadDispatcher instance;
-    static readonly Queue<Action> queue = new Queue<Action>();
 
     public static UnityMainThreadDispatcher Instance()
     {
@@ -19,19 +18,5 @@ public class UnityMainThreadDispatcher : MonoBehaviour
         return instance;
     }
 
-    public void Enqueue(Action action)
-    {
-        lock (queue) queue.Enqueue(action);
-    }
-
-    void Update()
-    {
-        Action[] actions;
-        lock (queue)
-        {
-            actions = queue.ToArray();
-            queue.Clear();
-        }
-        foreach (var action in actions) action();
-    }
+    public void Enqueue(Action action) => NextFrame.Post(action);
 }

@@ -70,23 +70,19 @@ namespace PlayFab
 
         internal static void Login(string loginKey, bool create, Action<LoginResult> onSuccess, Action<PlayFabError> onError)
         {
-            bool created = false;
             if (!accountsByLogin.TryGetValue(loginKey, out var account))
             {
                 if (!create) { Fail(onError, PlayFabErrorCode.AccountNotFound, "User not found"); return; }
                 account = new Account { playFabId = (0x1000_0000 + accountsByLogin.Count + 1).ToString("X") };
                 accountsByLogin[loginKey] = account;
-                created = true;
             }
             current = account;
-            Answer(onSuccess, () => new LoginResult { PlayFabId = account.playFabId, NewlyCreated = created, SessionTicket = "session-" + account.playFabId });
+            Answer(onSuccess, () => new LoginResult { PlayFabId = account.playFabId });
         }
     }
 
     public static class PlayFabClientAPI
     {
-        public static bool IsClientLoggedIn() => Server.accountsByLogin.ContainsValue(Server.current);
-
         public static void LoginWithFacebook(LoginWithFacebookRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
             => Server.Login("fb:" + request.AccessToken, request.CreateAccount ?? false, resultCallback, errorCallback);
 
@@ -151,8 +147,6 @@ namespace PlayFab.ClientModels
     public class LoginResult
     {
         public string PlayFabId;
-        public bool NewlyCreated;
-        public string SessionTicket;
     }
 
     public class LoginWithFacebookRequest

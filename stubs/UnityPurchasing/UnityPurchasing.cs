@@ -4,8 +4,8 @@
 // UnityPurchasing.SimulatePaidPurchaseForTest(productId) makes the next purchase of that product answer
 // ProcessPurchase instead; nothing in the game or the host calls it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using StubsCommon;
 
 namespace UnityEngine.Purchasing
 {
@@ -127,12 +127,11 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         static readonly HashSet<string> payNext = new HashSet<string>();
-        static StoreRunner runner;
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store(listener, new ProductCollection(builder.products));
-            Later(() =>
+            NextFrame.Post(() =>
             {
                 if (store.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
                 else listener.OnInitialized(store, store);
@@ -143,27 +142,6 @@ namespace UnityEngine.Purchasing
         public static void SimulatePaidPurchaseForTest(string productId) => payNext.Add(productId);
 
         internal static bool TakePayment(string productId) => payNext.Remove(productId);
-
-        internal static void Later(Action action)
-        {
-            if (runner == null)
-            {
-                var go = new GameObject("UnityPurchasing");
-                Object.DontDestroyOnLoad(go);
-                runner = go.AddComponent<StoreRunner>();
-            }
-            runner.StartCoroutine(NextFrame(action));
-        }
-
-        static IEnumerator NextFrame(Action action)
-        {
-            yield return null;
-            action();
-        }
-    }
-
-    internal class StoreRunner : MonoBehaviour
-    {
     }
 
     internal class Store : IStoreController, IExtensionProvider, IAppleExtensions
@@ -181,7 +159,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             Debug.Log("UnityPurchasing: purchase of " + product.definition.id + " started");
-            UnityPurchasing.Later(() =>
+            NextFrame.Post(() =>
             {
                 if (UnityPurchasing.TakePayment(product.definition.id))
                     listener.ProcessPurchase(new PurchaseEventArgs(product));
@@ -196,6 +174,6 @@ namespace UnityEngine.Purchasing
 
         public T GetExtension<T>() => this is T extension ? extension : default;
 
-        public void RestoreTransactions(Action<bool> callback) => UnityPurchasing.Later(() => callback(true));
+        public void RestoreTransactions(Action<bool> callback) => NextFrame.Post(() => callback(true));
     }
 }
