@@ -9,15 +9,7 @@ using Xunit;
 
 public class EconomyTests : GameTest
 {
-    Core core => Core.Instance;
     StorageManager storage => Core.Instance.storageManager;
-    string Text(string path) => Find(path).GetComponent<TextMeshProUGUI>().text;
-
-    public override void Dispose()
-    {
-        Facebook.Unity.FB.LogOut();
-        base.Dispose();
-    }
 
     List<StorageItemController> Cells() => Window<WStorage>().content.GetComponentsInChildren<StorageItemController>().ToList();
 

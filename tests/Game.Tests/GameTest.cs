@@ -4,7 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +58,11 @@ public abstract class GameTest : IDisposable
     protected GameObject Find(string path) => GameHost.FindObject(path);
     protected T Window<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
     protected string Screen() => GameHost.Screen();
+    protected Core core => Core.Instance;
+    protected PlayerData save => SaveManager.playerData;
+    protected string Text(string path) => Find(path).GetComponent<TMP_Text>().text;
+    protected string Scene => SceneManager.GetActiveScene().name;
+    protected void WriteSave(PlayerData data) => File.WriteAllText(Path.Combine(saveDir, "playerData.json"), JsonConvert.SerializeObject(data));
 
     static Dictionary<FieldInfo, object> TakeStatics()
     {

@@ -6,14 +6,11 @@ using PlayFab;
 using PlayFab.ClientModels;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class HomeTests : GameTest
 {
-    Core core => Core.Instance;
     HomeSceneController Home() => Find("HomeScene").GetComponent<HomeSceneController>();
-    string Scene() => SceneManager.GetActiveScene().name;
     T Top<T>() => core.windowManager.currentActiveWindow.GetComponent<T>();
     string Info() => Top<WInfo>().messageText.text;
 
@@ -28,7 +25,7 @@ public class HomeTests : GameTest
         data.storageItems.Add(new StorageItem { type = StorageItemType.Material, name = "Lumber", count = 6 });
         data.storageItems.Add(new StorageItem { type = StorageItemType.Material, name = "Nails", count = 3 });
         data.decorBlueprints.Add(new PairInt(0, 1));
-        File.WriteAllText(Path.Combine(saveDir, "playerData.json"), JsonConvert.SerializeObject(data));
+        WriteSave(data);
         Boot();
         if (signIn)
         {
@@ -62,12 +59,12 @@ public class HomeTests : GameTest
         }
         Run("send HomeScene OnButtonClick decorate", "key Escape", "wait 0.5");
         Assert.False(home.decorateUIPanel.activeSelf);
-        Assert.Equal("HomeScene", Scene());
+        Assert.Equal("HomeScene", Scene);
         Run("key Escape", "wait 0.1");
-        Assert.Equal("TitleScene", Scene());
+        Assert.Equal("TitleScene", Scene);
         GoHome();
         Run("send HomeScene OnButtonClick map");
-        Assert.Equal("LevelSelectScene", Scene());
+        Assert.Equal("LevelSelectScene", Scene);
         Assert.Empty(errors);
     }
 
@@ -173,7 +170,7 @@ public class HomeTests : GameTest
         Run("send WSettings OnButtonClick credits");
         Assert.NotNull(Object.FindObjectOfType<CreditsController>());
         Run("send WSettings OnButtonClick titlescene");
-        Assert.Equal("TitleScene", Scene());
+        Assert.Equal("TitleScene", Scene);
         Restart();
         Assert.True(SaveManager.playerData.muteMusic && SaveManager.playerData.muteSound);
         Assert.Empty(errors);
@@ -196,7 +193,7 @@ public class HomeTests : GameTest
 
         // What the server grants is shown, and added once the window closes.
         Window<WSettings>().ShowRedeemWindow(new List<string> { "5 gem" });
-        Assert.Equal("5", Find("WRedeemInfo/itemsContainer/RedeemItem(Clone)/TextAmount").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("5", Text("WRedeemInfo/itemsContainer/RedeemItem(Clone)/TextAmount"));
         Run("send WRedeemInfo OnButtonClick claim");
         Assert.Equal(5, SaveManager.playerData.totalGems);
         Assert.Empty(errors);
@@ -287,7 +284,7 @@ public class HomeTests : GameTest
         Assert.Equal(2, core.influenceManager.GetLevel());
         Assert.Equal(0, SaveManager.playerData.socialExp);
         Run("wait 0.1");
-        Assert.Equal("Max +2", Find("WSocialLevelUp/firstItem/Count").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("Max +2", Text("WSocialLevelUp/firstItem/Count"));
         Run("send WSocialLevelUp OnButtonClick ok");
         Assert.Equal(12, SaveManager.playerData.maxSocialEnergy);
         Assert.Equal(18, SaveManager.playerData.socialEnergy);

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Elvevan.HM4;
 using Elvevan.HM4.QuestSystem;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Windows.HO;
 using Windows.LevelSelect;
@@ -14,11 +12,7 @@ using HOResults = Windows.HO.WLevelComplete;
 
 public class LevelSelectTests : GameTest
 {
-    Core core => Core.Instance;
-    PlayerData save => SaveManager.playerData;
-    string Text(string path) => Find(path).GetComponent<TMP_Text>().text;
     string Sprite(string path) => Find(path).GetComponent<Image>().sprite.name;
-    string Scene => SceneManager.GetActiveScene().name;
     string Money(double coins) => "<sprite name=\"money\">" + coins;
 
     void OpenLevelInfo(int scene, params string[] then) => Run(new[] { "scene LevelSelectScene", "open LevelSelect/WLevelInfo", "send WLevelInfo Init " + scene, "wait 0.1" }.Concat(then).ToArray());

@@ -3,9 +3,7 @@ using System.Linq;
 using Elvevan.Match3hexa;
 using Elvevan.Onet;
 using Elvevan.UI;
-using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using HexResults = Elvevan.Match3hexa.WLevelComplete;
@@ -13,10 +11,6 @@ using OnetResults = Elvevan.Onet.WLevelComplete;
 
 public class MiniGameJobTests : GameTest
 {
-    Core core => Core.Instance;
-    PlayerData save => SaveManager.playerData;
-    string Text(string path) => Find(path).GetComponent<TMP_Text>().text;
-    string Scene => SceneManager.GetActiveScene().name;
     bool Shown(string window, string path) => GameObject.Find(window).transform.Find(path).gameObject.activeSelf;
 
     /// <summary>Drags over a column of tiles made honey-coloured, then lifts the finger.</summary>

@@ -9,7 +9,6 @@ using State = Elvevan.HM4.QuestSystem.Quest.QuestState;
 
 public class QuestTests : GameTest
 {
-    Core core => Core.Instance;
     Quest Q(int no) => core.questManager.RegisteredQuestList[no];
     Dictionary<int, GameObject> Rows() => Window<WQuestListView>().questListItemsDict;
     static string Text(GameObject go, string path) => go.transform.Find(path).GetComponent<TextMeshProUGUI>().text;

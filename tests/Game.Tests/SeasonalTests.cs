@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,8 +11,6 @@ public class SeasonalTests : GameTest
 {
     static readonly string infoFile = Path.Combine(Resources.root, "Seasonal", "seasonalInfo.json");
     readonly string shipped = File.ReadAllText(infoFile);
-    Core core => Core.Instance;
-    PlayerData save => SaveManager.playerData;
     SeasonalDailyTaskManager tasks => core.seasonalDailyTaskManager;
     WSeasonalDailyTask window => Window<WSeasonalDailyTask>();
     SeasonalDailyTaskItemController[] Rows() => window.taskItemContainer.GetComponentsInChildren<SeasonalDailyTaskItemController>();
@@ -208,7 +205,7 @@ public class SeasonalTests : GameTest
         Assert.False(items[0].btnRedeem.interactable || items[1].btnRedeem.interactable);
 
         GameHost.Send(items[1].gameObject, "OnButtonClick", "redeem");
-        Assert.Equal("Not enough Candy Cane", Find("WInfo/messageText").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("Not enough Candy Cane", Text("WInfo/messageText"));
         Assert.Equal(0d, core.gemsManager.GetValue());
         Restart();
         Assert.Equal(0, core.limitedItemManager.GetAvailableCount("seasonal_redeem_0"));
@@ -223,7 +220,7 @@ public class SeasonalTests : GameTest
         Assert.False(Window<WEventBox>().okBtn.activeSelf);
         Run("wait 4");
         Assert.True(Window<WEventBox>().okBtn.activeSelf);
-        Assert.Equal("x5", Find("WEventBox/firstItem(Clone)/Count").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("x5", Text("WEventBox/firstItem(Clone)/Count"));
         Assert.Equal(0d, core.coinsManager.GetValue());
         Run("send WEventBox OnButtonClick ok");
         Assert.Equal((100d, 5d), (core.coinsManager.GetValue(), core.gemsManager.GetValue()));

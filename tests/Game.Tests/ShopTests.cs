@@ -9,9 +9,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    Core core => Core.Instance;
-    PlayerData save => SaveManager.playerData;
-    string Text(string path) => Find(path).GetComponent<TextMeshProUGUI>().text;
     ShopItemController Item(int i) => Window<WShop>().itemControllers[i].GetComponent<ShopItemController>();
     // A running season puts its "event" sub-tab first, so the market's sub-tabs are picked by name.
     string MarketSubTab(string name) => "send WShop ClickedSubTab " + WShop.subTabNames[1].IndexOf(name);
@@ -67,7 +64,7 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void MarketTabShowsProductsAndAnUnpaidPurchaseFailsWithNothingGranted()
+    public void MarketTabShowsProductsFailsAnUnpaidPurchaseWithNothingGrantedAndGrantsAPaidOneOnceWhenItsSuccessWindowCloses()
     {
         Boot();
         Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":0}", "wait 0.1");
@@ -81,18 +78,8 @@ public class ShopTests : GameTest
         Assert.Equal(0, core.coinsManager.GetValue());
         Assert.Empty(save.pendingIAPs);
         Assert.Empty(save.purchasedIAPs);
+        Run("send WInfo OnButtonClick ok");
 
-        Run("send WInfo OnButtonClick ok", MarketSubTab("item"), "wait 0.1");
-        Assert.Equal("Locked", Item(1).buyButtonText.text);
-        Assert.Empty(errors);
-    }
-
-    [Fact]
-    public void PaidPurchaseShowsTheSuccessWindowAndGrantsOnceWhenItCloses()
-    {
-        Boot();
-        Run("open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":0}", "wait 0.1");
-        Run(MarketSubTab("money"), "wait 0.1");
         BuyPaid("money_pack_2", "send itemControllers[1] OnButtonClick buy");
         Assert.Equal("Thank you! You have bought:\nBag of Coins", Text("WPurchaseSuccess/infoText"));
         Assert.Equal("x18,750", Text("WPurchaseSuccess/firstRewardItem/Count"));
@@ -109,6 +96,9 @@ public class ShopTests : GameTest
         Run("send itemControllers[1] OnButtonClick buy", "wait 0.1");
         Assert.Equal(18750, core.coinsManager.GetValue());
         Assert.Equal("money_pack_2", save.purchasedIAPs.Single().id);
+
+        Run(MarketSubTab("item"), "wait 0.1");
+        Assert.Equal("Locked", Item(1).buyButtonText.text);
         Assert.Empty(errors);
     }
 

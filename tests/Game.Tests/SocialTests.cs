@@ -1,6 +1,5 @@
 using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SocialTests : GameTest
@@ -12,12 +11,13 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void ConnectingToFacebookThenPlayingLogsInToPlayFabAndTheCloudSaveIsKnownAgainAfterARestart()
+    public void ConnectingToFacebookThenPlayingLogsInToPlayFabTheSameCloudSaveLoadsAfterARestartAndADifferentOneHoldsThePlayForThePlayersChoice()
     {
         Boot();
         Run("send TitleScene OnButtonClicked play", "send WAskConnectFB OnButtonClick connect");
         PlayerLoop.Run(0.2f);
         Assert.True(Core.Instance.facebookManager.IsLoggedIn);
+        Assert.Null(Window<WAskConnectFB>());
         Assert.Equal(FB.LocalUserId, SaveManager.playerData.facebookID);
         Assert.Equal(FB.LocalUserName, Core.Instance.facebookManager.FbName);
 
@@ -25,7 +25,7 @@ public class SocialTests : GameTest
         Run("send TitleScene OnButtonClicked play", "set WChangeName/inputText Emma", "send WChangeName OnTextChanged", "send WChangeName OnButtonClick ok");
         PlayerLoop.Run(0.5f);
         Assert.True(PlayfabManager.IsLoggedIn);
-        Assert.Equal("HiddenObjectScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("HiddenObjectScene", Scene);
         SaveManager.SaveGame();
 
         // Facebook keeps the player signed in; the cloud save equals the local one, so the game loads.
@@ -33,24 +33,13 @@ public class SocialTests : GameTest
         Assert.True(Core.Instance.facebookManager.IsLoggedIn);
         PlayAndWait();
         Assert.True(PlayfabManager.IsLoggedIn);
-        Assert.Equal("HiddenObjectScene", SceneManager.GetActiveScene().name);
-        Assert.Empty(errors);
-    }
+        Assert.Equal("HiddenObjectScene", Scene);
 
-    [Fact]
-    public void ADifferentCloudSaveHoldsThePlayForThePlayersChoice()
-    {
-        Boot();
-        Run("send TitleScene OnButtonClicked play", "send WAskConnectFB OnButtonClick connect");
-        PlayerLoop.Run(0.2f);
-        Run("send TitleScene OnButtonClicked play", "set WChangeName/inputText Emma", "send WChangeName OnTextChanged", "send WChangeName OnButtonClick ok");
-        PlayerLoop.Run(0.5f);
-
-        // Same server, another device state: the local progress differs from the cloud's.
+        // Same server, another device state: the local progress differs from the cloud's, which holds the play for the player's choice.
         Restart();
         SaveManager.playerData.totalCoins = 999;
         PlayAndWait();
-        Assert.Equal("TitleScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("TitleScene", Scene);
         Assert.True(PlayfabManager.IsLoggedIn);
         Assert.Empty(errors);
     }

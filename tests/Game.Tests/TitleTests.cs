@@ -1,11 +1,10 @@
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 public class TitleTests : GameTest
 {
-    string Greeting() => Find("TitleScene/welcomeText").GetComponent<TextMeshProUGUI>().text;
+    string Greeting() => Text("TitleScene/welcomeText");
 
     [Fact]
     public void NewPlayerSeesGuestGreetingAndTheTitleAnimationRunsWithoutErrors()
@@ -34,23 +33,17 @@ public class TitleTests : GameTest
         Run("set WChangeName/inputText Bob", "send WChangeName OnTextChanged", "send WChangeName OnButtonClick ok");
         PlayerLoop.Frame();
 
-        Assert.Equal("HiddenObjectScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal("HiddenObjectScene", Scene);
         Restart();
         Assert.Equal("Bob", SaveManager.playerData.playerName);
         Assert.Equal("Hello, Bob!", Greeting());
     }
-}
-
-public class TitleFlowTests : GameTest
-{
-    string Greeting() => Find("TitleScene/welcomeText").GetComponent<TextMeshProUGUI>().text;
-    string ActiveScene() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
     void SaveNamedPlayer(params DialogueID[] shown)
     {
         var data = new PlayerData { playerName = "Ann" };
         data.shownDialogues.AddRange(shown.Select(d => (int)d));
-        System.IO.File.WriteAllText(System.IO.Path.Combine(saveDir, "playerData.json"), Newtonsoft.Json.JsonConvert.SerializeObject(data));
+        WriteSave(data);
     }
 
     [Fact]
@@ -59,23 +52,13 @@ public class TitleFlowTests : GameTest
         SaveNamedPlayer(DialogueID.HOG_Tutorial_1, DialogueID.Game_Opening);
         Boot();
         Run("send TitleScene OnButtonClicked play");
-        Assert.Equal("LevelSelectScene", ActiveScene());
+        Assert.Equal("LevelSelectScene", Scene);
 
         SaveNamedPlayer(DialogueID.HOG_Tutorial_1, DialogueID.Game_Opening, DialogueID.Decor_Tutorial_1);
         Boot();
         Assert.Equal("Hello, Ann!", Greeting());
         Run("send TitleScene OnButtonClicked play");
-        Assert.Equal("HomeScene", ActiveScene());
-    }
-
-    [Fact]
-    public void ConnectSignsInThroughFacebook()
-    {
-        Boot();
-        Run("send TitleScene OnButtonClicked play", "send WAskConnectFB OnButtonClick connect");
-        PlayerLoop.Frame();
-        Assert.True(Core.Instance.facebookManager.IsLoggedIn);
-        Assert.Null(Window<WAskConnectFB>());
+        Assert.Equal("HomeScene", Scene);
     }
 
     [Fact]
@@ -86,7 +69,7 @@ public class TitleFlowTests : GameTest
         Run("send TitleScene OnButtonClicked changeName",
             "set WChangeName/inputText Zoe", "send WChangeName OnTextChanged", "key Return");
         Assert.Equal("Hello, Zoe!", Greeting());
-        Assert.Equal("TitleScene", ActiveScene());
+        Assert.Equal("TitleScene", Scene);
 
         Restart();
         Assert.Equal("Hello, Zoe!", Greeting());
@@ -102,7 +85,7 @@ public class TitleFlowTests : GameTest
         Assert.Null(Window<WVerification>());
 
         Run("send TitleScene OnButtonClicked changePlayer", "send WNewPlayerWarning OnButtonClick yes");
-        var code = Find("WVerification/codeText").GetComponent<TextMeshProUGUI>().text;
+        var code = Text("WVerification/codeText");
         Run("set WVerification/inputText 0", "send WVerification OnButtonClick ok");
         Assert.Equal("Ann", SaveManager.playerData.playerName);
 
@@ -120,8 +103,7 @@ public class TitleFlowTests : GameTest
         PlayerLoop.Frame();
         Run("send TitleScene OnButtonClicked changePlayer");
         Assert.Null(Window<WNewPlayerWarning>());
-        Assert.Contains("Info", Find("WInfo/titleText").GetComponent<TextMeshProUGUI>().text);
-        Facebook.Unity.FB.LogOut();
+        Assert.Contains("Info", Text("WInfo/titleText"));
     }
 
     [Fact]
@@ -154,7 +136,7 @@ public class TitleFlowTests : GameTest
 
         System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.0");
         var data = new PlayerData { gameVersion = "0.9" };
-        System.IO.File.WriteAllText(System.IO.Path.Combine(saveDir, "playerData.json"), Newtonsoft.Json.JsonConvert.SerializeObject(data));
+        WriteSave(data);
         Boot();
         Assert.Null(Window<WNewerVersionAvailable>());
         Assert.True(VersionManager.giveUpdateReward);
