@@ -134,13 +134,16 @@ public static class GameHost
             call.m.Invoke(call.mb, ps.Select((p, i) => i == 0 ? Convert(value, p.ParameterType) : p.DefaultValue).ToArray());
             return;
         }
-        Type parameter = go.GetComponents<MonoBehaviour>()
-            .SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            .Where(m => m.Name == method && m.GetParameters().Length == (value == null ? 0 : 1))
-            .Select(m => m.GetParameters().FirstOrDefault()?.ParameterType).FirstOrDefault();
-        if (value == null || parameter == null) go.SendMessage(method);
+        Type parameter = value == null ? null : ParameterType(go, method);
+        if (parameter == null) go.SendMessage(method);
         else go.SendMessage(method, Convert(value, parameter));
     }
+
+    /// <summary>The parameter type of the object's one-parameter method of that name, or null.</summary>
+    static Type ParameterType(GameObject go, string method) => go.GetComponents<MonoBehaviour>()
+        .SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(m => m.Name == method && m.GetParameters().Length == 1)
+        .Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault();
 
     static object Convert(string value, Type type)
     {
@@ -157,11 +160,7 @@ public static class GameHost
         object data = null;
         if (json != null)
         {
-            var prefab = Resources.Load<GameObject>("Windows/" + path);
-            Type type = prefab.GetComponents<MonoBehaviour>()
-                .SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                .Where(m => m.Name == "InitWithData" && m.GetParameters().Length == 1)
-                .Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault() ?? typeof(string);
+            Type type = ParameterType(Resources.Load<GameObject>("Windows/" + path), "InitWithData") ?? typeof(string);
             try { data = JsonConvert.DeserializeObject(json, type); }
             catch (JsonException) when (type == typeof(string)) { data = json; }
         }

@@ -46,7 +46,7 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjectsOfType(typeof(T)).OfType<T>().ToArray();
         public static Object FindObjectOfType(Type type) => Engine.FindObjectsOfType(type).FirstOrDefault();
     }
@@ -189,6 +189,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started, enabledState;
+        internal MethodInfo update, lateUpdate;   // resolved once, when it starts
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -286,6 +287,7 @@ namespace UnityEngine
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
             parentRef?.children.Remove(this);
             parentRef = p;
+            slotPending = false;
             if (p != null) p.children.Add(this);
             else gameObject.rootScene = gameObject.isAsset ? default : SceneManager.GetActiveScene();
             if (worldPositionStays)

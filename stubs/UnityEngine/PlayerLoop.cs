@@ -136,16 +136,12 @@ namespace UnityEngine
                 foreach (var g in Subtree(c.gameObject, includeInactive)) yield return g;
         }
 
-        static IEnumerable<GameObject> AllInTree(GameObject root)
+        internal static IEnumerable<Object> FindObjectsOfType(Type type)
         {
-            yield return root;
-            foreach (var c in root.transform.children.ToList())
-                foreach (var g in AllInTree(c.gameObject)) yield return g;
+            var live = LiveObjects().Where(g => g.activeInHierarchy);
+            return type == typeof(GameObject) ? live
+                : live.SelectMany(g => g.components).Where(c => !c.isDestroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled));
         }
-
-        internal static IEnumerable<Object> FindObjectsOfType(Type type) =>
-            LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => !c.isDestroyed && type.IsInstanceOfType(c)
-                && (!(c is Behaviour b) || b.enabled)).Cast<Object>().Concat(type == typeof(GameObject) ? LiveObjects().Where(g => g.activeInHierarchy) : Enumerable.Empty<Object>());
 
         internal static GameObject Find(string name)
         {
@@ -190,7 +186,7 @@ namespace UnityEngine
         internal static void RefreshActivation(GameObject go)
         {
             if (go.isAsset || go.isDestroyed) return;
-            foreach (var g in AllInTree(go).ToList())
+            foreach (var g in Subtree(go, true).ToList())
             {
                 foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
                 {
@@ -228,10 +224,17 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a life-cycle message; an exception is logged and the frame goes on, as in Unity.</summary>
-        internal static void Call(MonoBehaviour mb, string name)
+        internal static void Call(MonoBehaviour mb, string name) => Call(mb, Message(mb.GetType(), name));
+
+        static MethodInfo Message(Type type, string name)
         {
-            var m = FindMethod(mb.GetType(), name, false);
-            if (m == null || m.GetParameters().Length != 0) return;
+            var m = FindMethod(type, name, false);
+            return m != null && m.GetParameters().Length == 0 ? m : null;
+        }
+
+        static void Call(MonoBehaviour mb, MethodInfo m)
+        {
+            if (m == null) return;
             try
             {
                 var r = m.Invoke(mb, null);
@@ -366,7 +369,7 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
             clone.name = srcGo.name + "(Clone)";
-            foreach (var x in AllInTree(clone)) { x.isAsset = false; objects.Add(x); }
+            foreach (var x in Subtree(clone, true)) { x.isAsset = false; objects.Add(x); behaviours.AddRange(x.components.OfType<MonoBehaviour>()); }
             clone.rootScene = SceneManager.GetActiveScene();
             if (parent != null)
             {
@@ -375,8 +378,6 @@ namespace UnityEngine
                 if (worldStays && !at.HasValue) { clone.transform.position = srcGo.transform.position; clone.transform.rotation = srcGo.transform.rotation; }
             }
             if (at.HasValue) { clone.transform.position = at.Value.pos; clone.transform.rotation = at.Value.rot; }
-            foreach (var x in AllInTree(clone))
-                foreach (var mb in x.components.OfType<MonoBehaviour>()) behaviours.Add(mb);
             RefreshActivation(clone);
             return original is Component oc ? map[oc] : clone;
         }
@@ -459,7 +460,7 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
-                var tree = AllInTree(go).ToList();
+                var tree = Subtree(go, true).ToList();
                 foreach (var g in tree)
                     foreach (var mb in g.components.OfType<MonoBehaviour>().ToList())
                         if (mb.enabledState && !mb.isDestroyed) { mb.enabledState = false; Call(mb, "OnDisable"); }
@@ -608,11 +609,11 @@ namespace UnityEngine
                 SceneManager.ProcessPendingLoad();
                 RunStarts();
                 foreach (var mb in behaviours.ToList())
-                    if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
+                    if (mb.update != null && mb.isActiveAndEnabled) Call(mb, mb.update);
                 RunInvokes();
                 RunCoroutines(false);
                 foreach (var mb in behaviours.ToList())
-                    if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+                    if (mb.lateUpdate != null && mb.isActiveAndEnabled) Call(mb, mb.lateUpdate);
                 RunCoroutines(true);
                 ProcessDestroys(false);
             }
@@ -630,10 +631,11 @@ namespace UnityEngine
                 {
                     if (mb.started || !mb.isActiveAndEnabled) continue;
                     mb.started = true;
+                    mb.update = Message(mb.GetType(), "Update");
+                    mb.lateUpdate = Message(mb.GetType(), "LateUpdate");
                     Call(mb, "Start");
                 }
             }
-            behaviours.RemoveAll(b => b.isDestroyed);
         }
 
         internal static void ProcessDestroys(bool all)

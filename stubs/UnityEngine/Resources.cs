@@ -118,8 +118,9 @@ namespace UnityEngine
                 var sprite = Sprite.Blank(name);
                 return type == typeof(Sprite) ? (Object)sprite : sprite.texture;
             }
-            if (type == typeof(Object) || type == typeof(GameObject)) return PlaceholderPrefab(path);
-            if (typeof(Component).IsAssignableFrom(type)) return PlaceholderPrefab(path)?.GetComponent(type);
+            if (type == typeof(GameObject)) return PlaceholderPrefab(path);
+            if (type == typeof(Object)) return Load(path, typeof(GameObject));
+            if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)Load(path, typeof(GameObject))).GetComponent(type);
             return null;
         }
 
