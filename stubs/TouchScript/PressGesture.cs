@@ -1,4 +1,4 @@
-// Stand-in for TouchScript's PressGesture: a component with the Pressed event (no touch input here).
+// Stand-in for TouchScript's PressGesture: a component with the Pressed event; the host's "send <object> Press" presses it.
 using System;
 using UnityEngine;
 
@@ -7,5 +7,11 @@ namespace TouchScript.Gestures
     public class PressGesture : MonoBehaviour
     {
         public event EventHandler<EventArgs> Pressed;
+
+        // What a press does: raises Pressed, as a tap on a Button invokes onClick.
+        void Press()
+        {
+            if (isActiveAndEnabled) Pressed?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

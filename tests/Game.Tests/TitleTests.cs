@@ -154,4 +154,24 @@ public class TitleTests : GameTest
         Assert.Contains(log, l => l.StartsWith("OpenURL: http://bit.ly"));
         Assert.NotNull(GameObject.Find("WSettings"));
     }
+
+    [Fact]
+    public void PressingTheToggleInOutPanelTweensItInThenOutThenInAgain()
+    {
+        Boot();
+        Run("open Title/ClickToToggleInOut");
+        var panel = Find("ClickToToggleInOut").GetComponent<PanelController>();
+        panel.inPositionY = 100;
+        panel.outPositionY = -100;
+
+        float YAfterPress()
+        {
+            Run("send ClickToToggleInOut Press", "wait 1");
+            return panel.transform.localPosition.y;
+        }
+        Assert.Equal(100f, YAfterPress(), 1);
+        Assert.Equal(-100f, YAfterPress(), 1);
+        Assert.Equal(100f, YAfterPress(), 1);
+        Assert.Empty(errors);
+    }
 }
