@@ -310,7 +310,9 @@ namespace UnityEngine
                 if (next == null)
                 {
                     if (!t.gameObject.isPlaceholder) return null;
-                    next = Engine.MakePlaceholderChild(t.gameObject, part).transform;
+                    // A script's path and a serialized field may name one part in other letter case ("CharIcon", charIcon).
+                    next = t.children.FirstOrDefault(c => !c.isDestroyed && string.Equals(c.name, part, StringComparison.OrdinalIgnoreCase))
+                        ?? Engine.MakePlaceholderChild(t.gameObject, part).transform;
                 }
                 t = next;
             }

@@ -164,7 +164,8 @@ namespace UnityEngine
             typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component) && type != typeof(Behaviour)
             && type != typeof(MonoBehaviour) && !typeof(Transform).IsAssignableFrom(type);
 
-        internal static Component AddComponent(GameObject go, Type type)
+        /// <summary>Adds a component; onPart: a view's script on a part, whose fields take the components the part carries.</summary>
+        internal static Component AddComponent(GameObject go, Type type, bool onPart = false)
         {
             if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
             if (!CanAdd(type)) throw new ArgumentException($"Cannot add component of type {type}");
@@ -174,10 +175,11 @@ namespace UnityEngine
             var comp = (Component)Activator.CreateInstance(type, true);
             comp.gameObjectRef = go;
             go.components.Add(comp);
-            // As Unity's serializer does, a component's serialized events are never null.
-            foreach (var f in AllFields(type).Where(f => typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && IsSerialized(f) && f.GetValue(comp) == null))
-                f.SetValue(comp, Activator.CreateInstance(f.FieldType));
-            if (go.isPlaceholder) FillSerializedFields(comp, go);
+            // As Unity's serializer does, a component's serialized events are never null, nor are a prefab's or scene's strings.
+            foreach (var f in AllFields(type).Where(f => (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) || (f.FieldType == typeof(string) && go.isPlaceholder))
+                && IsSerialized(f) && f.GetValue(comp) == null))
+                f.SetValue(comp, f.FieldType == typeof(string) ? "" : Activator.CreateInstance(f.FieldType));
+            if (go.isPlaceholder) FillSerializedFields(comp, go, onPart);
             if (comp is MonoBehaviour mb && !go.isAsset) { behaviours.Add(mb); RefreshActivation(go); }
             return comp;
         }
@@ -279,7 +281,7 @@ namespace UnityEngine
 
         static bool IsStubAssembly(Type t) => t.Assembly == typeof(Engine).Assembly;
 
-        static void FillSerializedFields(Component comp, GameObject go)
+        static void FillSerializedFields(Component comp, GameObject go, bool onPart)
         {
             if (go.placeholderDepth >= MaxPlaceholderDepth) return;
             // A stand-in's own fields stay as it sets them, but for a scene's root script (the match-3 kit's LevelManager).
@@ -305,12 +307,16 @@ namespace UnityEngine
                         f.SetValue(comp, list);
                     }
                     else if (IsFillable(ft) && (current == null || (current is Object o && o == null)))
-                        // A scene's objects sit under its canvases and panels, not under the scene's root script: each
-                        // of a root script's objects stands in a slot of its own, as array entries do.
-                        f.SetValue(comp, sceneRootTypes.Contains(comp.GetType()) ? MarkSlot(MakeBlank(ft, f.Name, go)) : MakeBlank(ft, f.Name, go));
+                        // On a part, a component the part itself carries is the field's (a ToggleController's Toggle). A
+                        // scene's objects sit under its canvases and panels, not under the scene's root script: each of a
+                        // root script's objects stands in a slot of its own, as array entries do.
+                        f.SetValue(comp, (onPart ? OwnComponent(go, comp, ft) : null) ?? (sceneRootTypes.Contains(comp.GetType()) ? MarkSlot(MakeBlank(ft, f.Name, go)) : MakeBlank(ft, f.Name, go)));
                 }
             }
         }
+
+        static object OwnComponent(GameObject go, Component comp, Type t) => typeof(Transform).IsAssignableFrom(t) ? null
+            : go.components.FirstOrDefault(c => c != comp && !c.isDestroyed && t.IsInstanceOfType(c));
 
         internal static bool IsSerialized(FieldInfo f) =>
             !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false)

@@ -160,7 +160,7 @@ namespace UnityEngine
         /// <summary>
         /// What a prefab or scene holds that its scripts do not set, from its view file (Resources path + ".view"):
         /// lines "child path: member = value" set a property or field of the child's first component that has it ("text",
-        /// "maxValue") or its "active" flag.
+        /// "maxValue") or its "active" flag; "child path: add = TypeName" puts that script on the child.
         /// </summary>
         internal static void ApplyView(GameObject go, string path)
         {
@@ -172,6 +172,7 @@ namespace UnityEngine
                 var child = go.transform.Find(line.Substring(0, colon)).gameObject;
                 string member = line.Substring(colon + 2, equals - colon - 2), value = line.Substring(equals + 3);
                 if (member == "active") { child.SetActive(bool.Parse(value)); continue; }
+                if (member == "add") { Engine.AddComponent(child, ScriptFor(value, ""), true); continue; }
                 foreach (var c in child.GetComponents<Component>())
                 {
                     var p = c.GetType().GetProperty(member);

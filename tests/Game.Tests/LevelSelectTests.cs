@@ -42,7 +42,11 @@ public class LevelSelectTests : GameTest
         Settings.unlockAllFeatures = true;
         OpenLevelInfo(0);
         Assert.True(Window<WLevelInfo>().difficultyToggle.GetComponent<Toggle>().isOn);
+        // The prefab's ToggleController follows its toggle: the "on" label, then the "off" label with the knob to the left.
+        var labels = Window<WLevelInfo>().difficultyToggle.GetComponent<Elvevan.UI.ToggleController>();
+        Assert.Equal((false, true), (labels.offText.activeSelf, labels.onText.activeSelf));
         Run("set WLevelInfo/difficultyToggle false", "send WLevelInfo ToggleChangeHandler false");
+        Assert.Equal((true, false, 0f), (labels.offText.activeSelf, labels.onText.activeSelf, labels.yellowButton.GetComponent<RectTransform>().offsetMin.x));
         Assert.Equal(("x25", "Play -20<sprite name=\"energy\">", "silver_emerald_star"), (Text("WLevelInfo/expText"), Text("WLevelInfo/playBtnText"), Sprite("WLevelInfo/starImages[0]")));
         Assert.Equal(new[] { "eraser", "pencil" }, Find("WLevelInfo").GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("firstItem")).Select(i => i.sprite.name));
 

@@ -217,6 +217,19 @@ public class MiniGameJobTests : GameTest
     }
 
     [Fact]
+    public void ResultsWindowsShowATipOfTheirLocationTheHiddenObjectOnesOrAllWhereNoneIsSet()
+    {
+        Boot();
+        var tips = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string[]>>(Resources.Load<TextAsset>("TipsAndFacts").text);
+        string Tip() => Text("WLevelComplete/Tips/txtTitle") + "|" + Text("WLevelComplete/Tips/txtContent");
+        Run("scene HiddenObjectScene", "open HO/WLevelComplete {\"moneyGot\":100,\"custServed\":8,\"goalTarget\":10}");
+        Assert.Contains(Tip(), tips["SummaryHO"]);
+        Run("scene LevelSelectScene", "open Solitaire/WLevelComplete {\"solve\":30,\"combo\":4}");
+        Assert.Contains(Tip(), tips["SummaryAll"]);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void AchievementCountersAreSavedAndEachStarIsReachedOnce()
     {
         Boot();

@@ -47,6 +47,18 @@ public class QuestTests : GameTest
     }
 
     [Fact]
+    public void AnOpenListsRowDropsTheNewMarkWhenReadAndShowsOnlyTheCompleteMarkWhenDone()
+    {
+        Boot();
+        Run("open AllScene/WQuestListView", "send QuestListItem(Clone) Press");
+        GameObject row = Rows()[1];
+        Assert.False(Shown(row, "CharIcon/Status/IconNew"));
+        CompleteFirstQuest();
+        Assert.Equal((false, true), (Shown(row, "CharIcon/Status/IconNew"), Shown(row, "CharIcon/Status/IconComplete")));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void TasksMoveWithTheGameAndTheirProgressSurvivesARestart()
     {
         Boot();
