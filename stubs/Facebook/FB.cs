@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in one local account on a later frame and keeps its
-// token on the device (PlayerPrefs), as the SDK does. Graph calls answer from that account: its profile and picture,
-// photo posts and link shares succeed; it has no friends, so app requests to anyone fail and other users are unknown.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in the device's local account on a later frame and
+// keeps its token on the device (PlayerPrefs), as the SDK does. The local account is 1000000000000001, "Local Player",
+// unless PlayerPrefs names another ("FB.UserId", "FB.UserName"). Graph calls answer from that account: its profile and
+// picture, photo posts and link shares succeed; the graph has no friends, so app requests to anyone fail and other
+// users are unknown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,10 +67,12 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        /// <summary>The one local account the stand-in signs in.</summary>
+        /// <summary>The local account the stand-in signs in, unless PlayerPrefs names another.</summary>
         public const string LocalUserId = "1000000000000001";
         public const string LocalUserName = "Local Player";
         const string TokenKey = "FB.Permissions";
+        internal static string UserId => PlayerPrefs.GetString("FB.UserId", LocalUserId);
+        internal static string UserName => PlayerPrefs.GetString("FB.UserName", LocalUserName);
         static int lastId;
 
         public static bool IsInitialized { get; private set; }
@@ -83,7 +87,7 @@ namespace Facebook.Unity
         }
 
         static AccessToken Token(IEnumerable<string> permissions) =>
-            new AccessToken { TokenString = "local-token", UserId = LocalUserId, Permissions = permissions.ToList() };
+            new AccessToken { TokenString = "local-token", UserId = UserId, Permissions = permissions.ToList() };
 
         /// <summary>Grants the asked permissions on top of those already granted.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
@@ -116,24 +120,24 @@ namespace Facebook.Unity
             if (!IsLoggedIn) return new Result { Error = "An active access token must be used to query information about the current user." };
             string[] path = query.Split('?')[0].Trim('/').Split('/');
             string edge = path.Length > 1 ? path[1] : "";
-            if (path[0] != "me" && path[0] != LocalUserId) return new Result { Error = "Unsupported request. Object with ID '" + path[0] + "' does not exist." };
+            if (path[0] != "me" && path[0] != UserId) return new Result { Error = "Unsupported request. Object with ID '" + path[0] + "' does not exist." };
             if (method == HttpMethod.GET && edge == "")
-                return new Result { ResultDictionary = new Dictionary<string, object> { { "id", LocalUserId }, { "name", LocalUserName } } };
+                return new Result { ResultDictionary = new Dictionary<string, object> { { "id", UserId }, { "name", UserName } } };
             if (method == HttpMethod.GET && edge == "picture") return new Result { Texture = new Texture2D(128, 128) { name = "picture" } };
             if (method == HttpMethod.POST && edge == "photos")
             {
                 string id = (++lastId).ToString();
-                return new Result { ResultDictionary = new Dictionary<string, object> { { "id", id }, { "post_id", LocalUserId + "_" + id } } };
+                return new Result { ResultDictionary = new Dictionary<string, object> { { "id", id }, { "post_id", UserId + "_" + id } } };
             }
             return new Result { Error = "Unknown path components: /" + edge };
         }
 
         public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
         {
-            NextFrame.Post(() => callback?.Invoke(IsLoggedIn ? new Result { PostId = LocalUserId + "_" + ++lastId } : new Result { Error = "Not logged in" }));
+            NextFrame.Post(() => callback?.Invoke(IsLoggedIn ? new Result { PostId = UserId + "_" + ++lastId } : new Result { Error = "Not logged in" }));
         }
 
-        /// <summary>The local account has no friends: a request to anyone fails.</summary>
+        /// <summary>The graph has no friends: a request to anyone fails.</summary>
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
             NextFrame.Post(() => callback?.Invoke(new Result { Error = "Recipients are not friends of the sender: " + string.Join(",", to ?? new string[0]) }));

@@ -1,9 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json;
-using PlayFab;
-using PlayFab.ClientModels;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -176,96 +172,190 @@ public class HomeTests : GameTest
         Assert.Empty(errors);
     }
 
-    [Fact]
-    public void ACodeIsRedeemedOnTheServerAndDigitsGoToTheReferral()
-    {
-        GoHome(signIn: true);
-        Assert.True(PlayfabManager.IsLoggedIn);
-        Run("send HomeScene OnButtonClick settings", "set WSettings/inputCode ABCDEF", "send WSettings OnButtonClick redeem");
-        Assert.Equal("Could not connect to the server. Please try again later.", Info());
-        Assert.Contains(log, l => l.StartsWith("WSettings : ClaimCode()"));
-        core.windowManager.CloseActiveWindow();
-        Run("set WSettings/inputCode 1234", "send WSettings OnButtonClick redeem", "wait 0.2");
-        Assert.Contains(log, l => l.StartsWith("PlayfabManager.SendFriendRequestAfterReferral()"));
-        core.windowManager.CloseActiveWindow();
-        Run("set WSettings/inputCode  ", "send WSettings OnButtonClick redeem");
-        Assert.Equal("Please enter a code first.", Info());
+    /// <summary>
+    /// The server's data as a run prepares it (server.json in the save folder): the player (A1, the Facebook stand-in's
+    /// account), a friend (Bob) with a home, a player who is not yet a friend (Cat), codes, a coupon and referral rewards.
+    /// </summary>
+    void WriteServer(string sent = "{}") => File.WriteAllText(Path.Combine(saveDir, "server.json"), @"{
+  'accounts': [
+    { 'playFabId': 'A1', 'facebookId': '1000000000000001', 'name': 'Ann', 'friends': ['B2'], 'sent': " + sent + @" },
+    { 'playFabId': 'B2', 'facebookId': '1000000000000002', 'name': 'Bob', 'friends': ['A1'],
+      'data': { 'decorItemLevel': { 'Value': '1' }, 'wishlist': { 'Value': 'brooch,,,,' }, 'catItem': { 'Value': '1,-1,-1,-1,-1,-1' } } },
+    { 'playFabId': 'C3', 'facebookId': '1000000000000003', 'name': 'Cat' }
+  ],
+  'codes': {
+    'WELCOME': { 'items': { 'gem': 5, 'money': 2 }, 'uses': 100, 'ends': '2100-01-01' },
+    'USEDUP': { 'items': { 'gem': 1 }, 'uses': 1, 'claimedBy': ['C3'] },
+    'OLD': { 'items': { 'gem': 1 }, 'ends': '2020-01-01' }
+  },
+  'coupons': { 'SPRING': { 'items': { 'energy': 10 } } },
+  'referralRewards': ['5 gem', '10 energy']
+}".Replace('\'', '"'));
 
-        // What the server grants is shown, and added once the window closes.
-        Window<WSettings>().ShowRedeemWindow(new List<string> { "5 gem" });
-        Assert.Equal("5", Text("WRedeemInfo/itemsContainer/RedeemItem(Clone)/TextAmount"));
+    string RedeemInSettings(string code)
+    {
+        Run("set WSettings/inputCode " + code, "send WSettings OnButtonClick redeem", "wait 0.2");
+        return core.windowManager.currentActiveWindow.name == "WInfo" ? Top<WInfo>().titleText.text : null;
+    }
+
+    /// <summary>Signed in at home with the prepared server, then into the friend's home from the friends window.</summary>
+    HomeSceneController VisitBob(PlayerData data = null, string sent = "{}")
+    {
+        WriteServer(sent);
+        GoHome(true, data);
+        Run("send HomeScene OnButtonClick social", "wait 0.2", "send B2/Visit Press", "wait 1.5");
+        return Home();
+    }
+
+    [Fact]
+    public void AKnownCodeGrantsItsItemsOnceAndAnUnknownOrEmptyCodeIsRefused()
+    {
+        WriteServer();
+        GoHome(signIn: true);
+        Run("send HomeScene OnButtonClick settings");
+        Assert.Null(RedeemInSettings("WELCOME"));
+        Assert.Equal(new[] { "5", "200" }, Window<WRedeemInfo>().GetComponentsInChildren<TMP_Text>().Where(t => t.name == "TextAmount").Select(t => t.text));
         Run("send WRedeemInfo OnButtonClick claim");
+        Assert.Equal(5, SaveManager.playerData.totalGems);
+        Assert.Equal(200, SaveManager.playerData.totalCoins - 5000);
+        Assert.Equal("Already Claimed", RedeemInSettings("WELCOME"));
+        core.windowManager.CloseActiveWindow();
+        Assert.Equal("Code Not Found", RedeemInSettings("NOPE"));
+        core.windowManager.CloseActiveWindow();
+        RedeemInSettings(" ");
+        Assert.Equal("Please enter a code first.", Info());
         Assert.Equal(5, SaveManager.playerData.totalGems);
         Assert.Empty(errors);
     }
 
     [Fact]
-    public void TheMailboxListsMailsOpensOneAndDeletesOnlyAfterConfirmation()
+    public void AUsedUpOrExpiredCodeIsRefusedAndACouponIsGrantedOnce()
     {
+        WriteServer();
         GoHome(signIn: true);
-        var mails = new List<Mail>
-        {
-            new Mail { title = "News", senderName = "Town", type = MailType.TITLE_NEWS },
-            new Mail { title = "Big Treat", senderName = "Bob", senderId = "2", type = MailType.IAP_TREAT, items = { "1 gem" } },
-        };
-        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { "mails", JsonConvert.SerializeObject(mails) } } }, null, null);
-        Run("open Home/WMailbox", "wait 0.2");
-        WMailbox mailbox = Window<WMailbox>();
-        Assert.Equal(2, mailbox.mailItemsContainer.transform.childCount);
-        Assert.False(mailbox.noMailsText.activeSelf);
-        Assert.Same(mailbox.gameObject, core.windowManager.currentActiveWindow);
-
-        MailItemController row = mailbox.mailItemsContainer.GetComponentsInChildren<MailItemController>()[1];
-        GameHost.Send(row.gameObject, "OnButtonClick", "default");
-        Assert.Equal("Big Treat", Window<WMailDetail>().txtTitle.text);
-        Assert.False(Window<WMailDetail>().txtItems.gameObject.activeSelf);
-        Assert.False(row.iconNew.gameObject.activeSelf);
-        Run("send WMailDetail OnButtonClick close");
-
-        GameHost.Send(row.gameObject, "OnButtonClick", "delete");
-        Run("send WConfirmation OnButtonClick no", "wait 0.2");
-        Assert.Equal(2, core.mailManager.mails.Count);
-        GameHost.Send(row.gameObject, "OnButtonClick", "delete");
-        Run("send WConfirmation OnButtonClick yes", "wait 0.2", "wait 0.1");
-        Assert.Equal(new[] { "News" }, core.mailManager.mails.Select(m => m.title));
-        Assert.Single(mailbox.mailItemsContainer.GetComponentsInChildren<MailItemController>());
-        Assert.Same(mailbox.gameObject, core.windowManager.currentActiveWindow);
+        Run("send HomeScene OnButtonClick settings");
+        Assert.Equal("Code Used Up", RedeemInSettings("USEDUP"));
+        core.windowManager.CloseActiveWindow();
+        Assert.Equal("Code Expired", RedeemInSettings("OLD"));
+        core.windowManager.CloseActiveWindow();
+        Assert.Null(RedeemInSettings("SPRING"));
+        Assert.Equal("10", Text("WRedeemInfo/itemsContainer/RedeemItem(Clone)/TextAmount"));
+        Run("send WRedeemInfo OnButtonClick claim");
+        Assert.Equal("Already Claimed", RedeemInSettings("SPRING"));
+        Assert.Equal(0, SaveManager.playerData.totalGems);
         Assert.Empty(errors);
     }
 
     [Fact]
-    public void VisitingAPlayerShowsTheirHomeAndSendingHelpNeedsSocialEnergy()
+    public void AFriendsIdGivesTheReferralRewardsAndMakesThemFriendsAndTheOwnOrAnUnknownIdIsRefused()
     {
+        WriteServer();
         GoHome(signIn: true);
-        HomeSceneController home = Home();
-        Run("send HomeScene OnBlueprintButtonClick 0", "send WBuildDecor OnButtonClick build");
-        core.playfabManager.AddToWishlist("Red_Bow", r => { }, null);
-        Run("wait 0.3");
-        string playfabId = null;
-        PlayFabClientAPI.LoginWithFacebook(new LoginWithFacebookRequest { AccessToken = Facebook.Unity.AccessToken.CurrentAccessToken.TokenString }, r => playfabId = r.PlayFabId, null);
-        Run("wait 0.1");
-        SaveManager.playerData.decorItemLevel[0] = 0;
-        home.TryVisitPlayer(playfabId, "Bob (2)", string.Empty, null, null, true);
-        Run("wait 1.5");
-        Assert.Equal("Bob", home.txtPlayerName.text);
-        Assert.True(home.decorItemsController.decorItemContainers[0].transform.Find("1").gameObject.activeSelf);
-        Assert.True(home.panelWishlist.transform.Find("Wish 1/item").gameObject.activeSelf);
-        Assert.False(home.panelWishlist.transform.Find("Wish 2/item").gameObject.activeSelf);
-        Assert.False(home.emmaController.gameObject.activeSelf);
+        Run("send HomeScene OnButtonClick settings");
+        Assert.Null(RedeemInSettings("1000000000000003"));
+        Run("send WRedeemInfo OnButtonClick claim");
+        Assert.Equal(5, SaveManager.playerData.totalGems);
+        Assert.Equal("Invalid ID", RedeemInSettings(Facebook.Unity.FB.LocalUserId));
+        core.windowManager.CloseActiveWindow();
+        Assert.Equal("ID Not Found", RedeemInSettings("42"));
+        core.windowManager.CloseActiveWindow();
+        Assert.Equal("Already Referred", RedeemInSettings("1000000000000002"));
+        core.windowManager.CloseActiveWindow();
+        Run("send WSettings OnButtonClick close", "send HomeScene OnButtonClick social", "wait 0.2");
+        Assert.Equal(new[] { "Bob", "Cat" }, Window<WSocial>().friendsContainer.GetComponentsInChildren<TMP_Text>().Select(t => t.text));
+        Assert.Empty(errors);
+    }
 
-        // A magnifier costs 10 social energy: refused with 9; with enough, the server's answer (no script here) spends none.
-        SaveManager.playerData.socialEnergy = 9;
-        Run("send HomeScene OnButtonClick send_magnifier");
-        Assert.Equal("WConfirmation", core.windowManager.currentActiveWindow.name);
-        core.windowManager.CloseActiveWindow();
-        Run("send HomeScene OnButtonClick send_energy", "wait 0.2");
-        Assert.Equal("Could not connect to the server. Please try again later.", Info());
-        Assert.Equal(9, SaveManager.playerData.socialEnergy);
-        core.windowManager.CloseActiveWindow();
+    [Fact]
+    public void TheFriendsWindowListsTheFriendWhoseHomeIsVisitedAndLeft()
+    {
+        HomeSceneController home = VisitBob();
+        Assert.Equal("Bob", home.txtFacebookName.text);
+        Assert.True(home.decorItemsController.decorItemContainers[0].transform.Find("1").gameObject.activeSelf);
+        Assert.Equal("brooch", home.panelWishlist.transform.Find("Wish 1/item").GetComponent<UnityEngine.UI.Image>().sprite.name);
+        Assert.False(home.panelWishlist.transform.Find("Wish 2/item").gameObject.activeSelf);
+        Assert.Equal("bow_2", home.catController.skeletonGraphic.Skeleton.GetAttachment("bow"));
+        Assert.False(home.emmaController.gameObject.activeSelf);
 
         Run("key Escape", "wait 1.5");
         Assert.Equal("Ann", home.txtPlayerName.text);
+        Assert.True(home.decorItemsController.decorItemContainers[0].transform.Find("0").gameObject.activeSelf);
         Assert.True(home.emmaController.gameObject.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void HelpSentOnAVisitSpendsSocialEnergyGainsInfluenceAndGoesOnceADay()
+    {
+        HomeSceneController home = VisitBob(new PlayerData { socialEnergy = 9, socialExp = 49 });
+        Run("send HomeScene OnButtonClick send_magnifier");
+        Assert.Equal("Not Enough Social Energy", Top<WConfirmation>().titleText.text);
+        core.windowManager.CloseActiveWindow();
+
+        Run("send HomeScene OnButtonClick send_energy", "wait 0.2");
+        Assert.Equal(2, SaveManager.playerData.socialLevel);
+        Run("send WSocialLevelUp OnButtonClick ok");
+        Assert.Equal("Sent! Thank you for helping your friend.", Info());
+        core.windowManager.CloseActiveWindow();
+        Assert.Equal(8 + 12, SaveManager.playerData.socialEnergy);
+
+        Run("send HomeScene OnButtonClick send_energy", "wait 0.2");
+        Assert.Equal("You have reached today's sending limit.", Info());
+        core.windowManager.CloseActiveWindow();
+        Run("send HomeScene OnButtonClick send_magnifier", "wait 0.2");
+        Assert.Equal("Sent! Thank you for helping your friend.", Info());
+        Assert.Equal(10, SaveManager.playerData.socialEnergy);
+        Assert.Equal(2, SaveManager.playerData.socialExp);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void YesterdaysHelpDoesNotCountAndAnItemGoesOnceADay()
+    {
+        var data = new PlayerData();
+        data.storageItems.Add(new StorageItem { type = StorageItemType.WishlistItem, name = "Brooch", count = 1 });
+        string sent = "{ 'energy:B2': '" + System.DateTime.UtcNow.AddDays(-1).ToString("o") + "', 'item:B2': '" + System.DateTime.UtcNow.ToString("o") + "' }";
+        VisitBob(data, sent);
+        Run("send HomeScene OnButtonClick send_energy", "wait 0.2");
+        Assert.Equal("Sent! Thank you for helping your friend.", Info());
+        core.windowManager.CloseActiveWindow();
+        Run("send \"panelWishlist/Wish 1/item\" Press", "send WConfirmSendItem OnButtonClick confirm", "wait 0.2");
+        Assert.Equal("Can't do that! You already sent an item to this player today!", Info());
+        Assert.Equal(1, core.storageManager.GetItemCount(StorageItemType.WishlistItem, "Brooch"));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void StartedAsTheFriendTheMailboxListsTheHelpMailWhichIsReadAndDeletedAfterConfirmation()
+    {
+        VisitBob();
+        Run("send HomeScene OnButtonClick send_energy", "wait 0.2");
+        PlayerPrefs.SetString("FB.UserId", "1000000000000002");
+        PlayerPrefs.SetString("FB.UserName", "Bob");
+        GoHome(signIn: true);
+        Run("open Home/WMailbox", "wait 0.2");
+        WMailbox mailbox = Window<WMailbox>();
+        MailItemController row = mailbox.mailItemsContainer.GetComponentsInChildren<MailItemController>().Single();
+        Assert.Equal("Energy", row.txtTitle.text);
+        Assert.Equal("Ann", row.txtSender.text);
+        Assert.Equal("energy", row.imgItem.sprite.name);
+        Assert.True(row.iconNew.gameObject.activeSelf);
+        Run("send MailItem(Clone) OnButtonClick default");
+        Assert.Equal("1 energy", Window<WMailDetail>().txtItems.text);
+        Assert.False(row.iconNew.gameObject.activeSelf);
+        Run("send WMailDetail OnButtonClick close", "wait 0.1");
+
+        Run("send MailItem(Clone) OnButtonClick delete", "send WConfirmation OnButtonClick no", "wait 0.2");
+        Assert.Single(core.mailManager.mails);
+        Restart();
+        Run("send TitleScene OnButtonClicked play", "wait 0.5", "open Home/WMailbox", "wait 0.2");
+        Assert.True(core.mailManager.mails.Single().read);
+        Run("send MailItem(Clone) OnButtonClick delete", "send WConfirmation OnButtonClick yes", "wait 0.2");
+        Assert.Empty(Window<WMailbox>().mailItemsContainer.GetComponentsInChildren<MailItemController>());
+        Restart();
+        Run("send TitleScene OnButtonClicked play", "wait 0.5", "open Home/WMailbox", "wait 0.2");
+        Assert.Empty(core.mailManager.mails);
+        Assert.True(Window<WMailbox>().noMailsText.activeSelf);
         Assert.Empty(errors);
     }
 
