@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Elvevan.HM4.QuestSystem;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -130,6 +131,23 @@ public class Core : Singleton<Core>
         seasonalManager.Init();
         seasonalDailyTaskManager.RunInitialSetup();
         seasonalHODropManager.RunInitialSetup();
+    }
+
+    /// <summary>
+    /// After the save is swapped for another player's, makes again what Init made from the old one: the quests (the
+    /// old ones stop following the game), the season's state and tasks, and the limited items' resets.
+    /// </summary>
+    public void ReloadFromSave()
+    {
+        foreach (Quest quest in questManager.RegisteredQuestList.Values)
+        {
+            quest.tasks.ForEach(t => t.Stop());
+            quest.requirements.ForEach(r => r.Stop());
+        }
+        questManager = new QuestManager();
+        questManager.LoadQuests();
+        seasonalManager.RunInitialSetup();
+        limitedItemManager.CheckForResetAndClean();
     }
 
     GameObject MakeCanvas(string canvasName)

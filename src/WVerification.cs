@@ -31,6 +31,7 @@ public class WVerification : MonoBehaviour
                 if (inputText.text != code) return;
                 SaveManager.playerData = new PlayerData();
                 SaveManager.SaveGame(true, false);
+                Singleton<Core>.Instance.ReloadFromSave();
                 GetComponent<WindowController>().CloseWindow(true, true, () =>
                 {
                     if (OnChangeNameHandler != null) OnChangeNameHandler();

@@ -1,4 +1,5 @@
 using System.Linq;
+using Elvevan.HM4.QuestSystem;
 using UnityEngine;
 using Xunit;
 
@@ -76,9 +77,11 @@ public class TitleTests : GameTest
     }
 
     [Fact]
-    public void ChangePlayerWarnsThenVerifiesAndStartsOverAsGuest()
+    public void ChangePlayerWarnsThenVerifiesAndStartsOverAsGuestFromTheFirstQuest()
     {
-        SaveNamedPlayer();
+        var data = new PlayerData { playerName = "Ann" };
+        foreach (int no in new[] { 1, 2, 3 }) data.questStates[no] = no == 1 ? Quest.QuestState.CLAIMED : Quest.QuestState.ACTIVE;
+        WriteSave(data);
         Boot();
         Run("send TitleScene OnButtonClicked changePlayer", "send WNewPlayerWarning OnButtonClick no");
         Assert.Null(Window<WNewPlayerWarning>());
@@ -92,6 +95,12 @@ public class TitleTests : GameTest
         Run("set WVerification/inputText " + code, "send WVerification OnButtonClick ok");
         Assert.Null(SaveManager.playerData.playerName);
         Assert.Equal("Hello, Guest!", Greeting());
+
+        // The new player starts at the first quest; the old player's quest 2 (a level-up task) no longer writes.
+        Run("open AllScene/WQuestListView");
+        Assert.Equal(new[] { 1 }, Window<WQuestListView>().questListItemsDict.Keys);
+        core.expManager.Add(1000);
+        Assert.False(save.questProgress.ContainsKey(2));
     }
 
     [Fact]
