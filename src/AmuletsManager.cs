@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Amulets (the shop's boosters, kept in storage): their names and descriptions, and their effects. Food gives
-/// energy at once; an amulet named like a cooldown works for EFFECT_MINUTES; any other stays active until the game
-/// that uses it ends it.
+/// energy at once and the Stamina Drink fills social energy; an amulet named like a cooldown works for EFFECT_MINUTES;
+/// any other stays active until the game that uses it ends it.
 /// </summary>
 public class AmuletsManager
 {
@@ -16,7 +16,7 @@ public class AmuletsManager
 
     static readonly Dictionary<AmuletID, int> energyGiven = new Dictionary<AmuletID, int>
     {
-        { AmuletID.Candy, 5 }, { AmuletID.Chocolate, 10 }, { AmuletID.Hamburger, 20 }, { AmuletID.RorysSandwich, 30 }, { AmuletID.RorysLunchbox, 60 }, { AmuletID.IsotonicDrink, 15 }
+        { AmuletID.Candy, 5 }, { AmuletID.Chocolate, 10 }, { AmuletID.Hamburger, 20 }, { AmuletID.RorysSandwich, 30 }, { AmuletID.RorysLunchbox, 60 }, { AmuletID.IsotonicDrink, 15 }, { AmuletID.FirstGradeOcha, 40 }
     };
 
     public string GetName(AmuletID id)
@@ -32,6 +32,13 @@ public class AmuletsManager
     public int GetOwnedCount(AmuletID id)
     {
         return Singleton<Core>.Instance.storageManager.GetItemCount(id);
+    }
+
+    /// <summary>The value a food or drink refills, or null for an amulet that works for a while.</summary>
+    static GlobalPanelBase GetRefilled(AmuletID id)
+    {
+        if (id == AmuletID.StaminaDrink) return Singleton<Core>.Instance.socialEnergyManager;
+        return energyGiven.ContainsKey(id) ? Singleton<Core>.Instance.energyManager : null;
     }
 
     static bool IsTimed(AmuletID id, out CooldownID cooldown)
@@ -58,12 +65,13 @@ public class AmuletsManager
     public void ValidateThenApplyEffect(AmuletID id)
     {
         WindowManager windows = Singleton<Core>.Instance.windowManager;
+        GlobalPanelBase refilled = GetRefilled(id);
         if (GetOwnedCount(id) <= 0) return;
-        if (energyGiven.ContainsKey(id) && Singleton<Core>.Instance.energyManager.GetValue() >= Singleton<Core>.Instance.energyManager.GetMaxValue())
+        if (refilled != null && refilled.Total >= refilled.GetMaxValue())
         {
             windows.ShowInfo(LeanLocalization.GetTranslationText("energy_full"));
         }
-        else if (!energyGiven.ContainsKey(id) && IsAmuletActive(id))
+        else if (refilled == null && IsAmuletActive(id))
         {
             windows.ShowInfo(LeanLocalization.GetTranslationText("booster_already_active").Replace("{0}", GetName(id)));
         }
@@ -79,7 +87,8 @@ public class AmuletsManager
         if (GetOwnedCount(id) <= 0) return;
         Singleton<Core>.Instance.storageManager.AddItem(id, -1);
         CooldownID cooldown;
-        if (energyGiven.ContainsKey(id)) Singleton<Core>.Instance.energyManager.Add(energyGiven[id]);
+        GlobalPanelBase refilled = GetRefilled(id);
+        if (refilled != null) refilled.Add(energyGiven.ContainsKey(id) ? energyGiven[id] : refilled.GetMaxValue() - refilled.Total);
         else if (IsTimed(id, out cooldown)) Singleton<Core>.Instance.cooldownManager.StartCooldown(cooldown, EFFECT_MINUTES);
         else if (!SaveManager.playerData.activeAmulets.Contains(id))
         {

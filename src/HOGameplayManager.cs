@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The hidden-object rounds: the round being set up (scene, mode, energy cost), the rounds played, and who counts
-/// them (quest tasks) each finished round's result and each mastery star.
+/// them (quest tasks) each finished round's result and each mastery star. The amulets that work for the next scene
+/// end with its result.
 /// </summary>
 public class HOGameplayManager
 {
@@ -42,6 +43,7 @@ public class HOGameplayManager
     public void AssignPlayResult(HOGameplayData data)
     {
         for (int i = 0; i < data.oriLogoCount; i++) Core.Instance.messageBus.Send("ORI_LOGO_FOUND", data.sceneIdx);
+        foreach (AmuletID nextScene in new[] { AmuletID.BiggerSocks, AmuletID.ToyRabbitsFoot, AmuletID.Picturesque }) Core.Instance.amuletsManager.EndAmuletEffect(nextScene);
         if (PlayResultAssigned != null) PlayResultAssigned(data);
     }
 

@@ -30,7 +30,7 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("FirstGradeOcha", "First Grade Ocha", "consumable", "FALSE", "4", "gem", "", "Restores 40 energy.", "16"));
 			Rows.Add( new BoosterDataRow("ManekiNeko", "Maneki Neko", "booster", "FALSE", "8", "gem", "", "Earns 50% more coins for an hour.", "17"));
 			Rows.Add( new BoosterDataRow("CoinBox", "Coin Box", "booster", "FALSE", "4", "gem", "", "Earns 25% more coins for an hour.", "18"));
-			Rows.Add( new BoosterDataRow("ToyRabbitsFoot", "Toy Rabbit's Foot", "booster", "FALSE", "6", "gem", "", "Rare items drop more often for an hour.", "19"));
+			Rows.Add( new BoosterDataRow("ToyRabbitsFoot", "Toy Rabbit's Foot", "booster", "FALSE", "6", "gem", "", "Rare items drop from the next scene.", "19"));
 			Rows.Add( new BoosterDataRow("SheepToken", "Sheep Token", "booster", "FALSE", "5", "gem", "", "More items from scenes for an hour.", "20"));
 			Rows.Add( new BoosterDataRow("BiggerSocks", "Bigger Socks", "booster", "FALSE", "5", "gem", "", "Bigger drops from the next scene.", "21"));
 			Rows.Add( new BoosterDataRow("SuperLoup", "Super Loup", "helper", "FALSE", "150", "money", "level:5", "Shows every hidden object for a moment.", "22"));
@@ -40,9 +40,9 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("GraduationCap", "Graduation Cap", "booster", "FALSE", "6", "gem", "", "Earns 50% more exp for an hour.", "26"));
 			Rows.Add( new BoosterDataRow("ExpressPass", "Express Pass", "event", "TRUE", "10", "gem", "", "Skips the wait of an event task.", "27"));
 			Rows.Add( new BoosterDataRow("IsotonicDrink", "Isotonic Drink", "consumable", "FALSE", "150", "money", "", "Restores 15 energy.", "28"));
-			Rows.Add( new BoosterDataRow("Bomb", "Bomb", "booster", "FALSE", "200", "money", "", "Clears the tiles around it in a mini-game.", "29"));
-			Rows.Add( new BoosterDataRow("Detonator", "Detonator", "booster", "FALSE", "300", "money", "", "Sets off every bomb on the board.", "30"));
-			Rows.Add( new BoosterDataRow("ShuffleOrb", "Shuffle Orb", "booster", "FALSE", "200", "money", "", "Shuffles the board of a mini-game.", "31"));
+			Rows.Add( new BoosterDataRow("Bomb", "Bomb", "helper", "FALSE", "200", "money", "", "Clears the tiles around it in a mini-game.", "29"));
+			Rows.Add( new BoosterDataRow("Detonator", "Detonator", "helper", "FALSE", "300", "money", "", "Sets off every bomb on the board.", "30"));
+			Rows.Add( new BoosterDataRow("ShuffleOrb", "Shuffle Orb", "helper", "FALSE", "200", "money", "", "Shuffles the board of a mini-game.", "31"));
 			Rows.Add( new BoosterDataRow("FourLeafClover", "Four Leaf Clover", "booster", "FALSE", "6", "gem", "", "Items drop more often for an hour.", "32"));
 			Rows.Add( new BoosterDataRow("RegularPass", "Regular Pass", "event", "TRUE", "5", "gem", "", "Opens the event's regular rewards.", "33"));
 			Rows.Add( new BoosterDataRow("ExpertTicket", "Expert Ticket", "event", "TRUE", "8", "gem", "", "Plays an event scene in expert mode.", "34"));

@@ -69,6 +69,30 @@ public class EconomyTests : GameTest
     }
 
     [Fact]
+    public void StorageBoostersRefillEnergyOrSocialEnergyAndThoseOfTheNextSceneEndWithItsResults()
+    {
+        Boot();
+        save.energy = 10;
+        save.socialEnergy = 2;
+        var used = new[] { AmuletID.FirstGradeOcha, AmuletID.StaminaDrink, AmuletID.BiggerSocks, AmuletID.Picturesque, AmuletID.ToyRabbitsFoot };
+        foreach (var id in used.Append(AmuletID.Bomb)) storage.AddItem(id, 1);
+        Run("open LevelSelect/WStorage", "wait 1");
+        foreach (var id in used)
+        {
+            Cells().First(c => c.item != null && c.item.name == core.amuletsManager.GetName(id)).OnClick();
+            Run("send WStorage OnButtonClick use", "send WUseBooster OnButtonClick yes", "wait 1");
+        }
+        Assert.Equal((50d, 10, 3), (save.energy, save.socialEnergy, save.activeAmulets.Count));
+        // The Bomb is spent inside the mini-games, so the storage only sells it.
+        Cells().First(c => c.item != null && c.item.name == "Bomb").OnClick();
+        Assert.False(Window<WStorage>().useButton.activeSelf);
+
+        Run("open HO/WLevelComplete {}");
+        Assert.Empty(save.activeAmulets);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void TradeShowsShortItemsInRedAndExchangesOnlyAfterTrade()
     {
         Boot();

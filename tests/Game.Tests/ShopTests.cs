@@ -34,7 +34,7 @@ public class ShopTests : GameTest
         core.coinsManager.Add(1000);
         core.gemsManager.Add(50);
         Run("open LevelSelect/WShop {\"tabIdx\":0,\"subTabIdx\":0}", "wait 0.1");
-        Assert.Equal(new[] { "Magnifier", "Thermometer", "Compass", "Binocular", "Magnet", "Super Loup", "Nano Batteries" },
+        Assert.Equal(new[] { "Magnifier", "Thermometer", "Compass", "Binocular", "Magnet", "Super Loup", "Nano Batteries", "Bomb", "Detonator", "Shuffle Orb" },
             Window<WShop>().itemControllers.Where(g => g.activeSelf).Select(g => g.GetComponent<ShopItemController>().itemNameText.text));
 
         Run("send itemControllers[0] OnButtonClick right", "send itemControllers[0] OnButtonClick right", "send itemControllers[0] OnButtonClick buy");
