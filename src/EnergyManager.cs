@@ -43,21 +43,6 @@ public class EnergyManager : GlobalPanelBase
 
     void Update()
     {
-        CooldownManager cooldowns = Singleton<Core>.Instance.cooldownManager;
-        DateTime end = cooldowns.GetEndTime(CooldownID.Energy);
-        if (Total >= GetMaxValue())
-        {
-            if (end != DateTime.MinValue) cooldowns.SetEndTime(CooldownID.Energy, DateTime.MinValue);
-        }
-        else if (end == DateTime.MinValue)
-        {
-            cooldowns.StartCooldown(CooldownID.Energy, REFILL_MINUTES);
-        }
-        else if (end <= DateTime.UtcNow)
-        {
-            int points = 1 + (int)((DateTime.UtcNow - end).TotalMinutes / REFILL_MINUTES);
-            cooldowns.SetEndTime(CooldownID.Energy, end.AddMinutes(points * REFILL_MINUTES));
-            Add(points, false);
-        }
+        RefillOnCooldown(CooldownID.Energy, REFILL_MINUTES);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 
@@ -75,6 +76,30 @@ public class GlobalPanelBase : MonoBehaviour
         }
         Subtract(amount, useAnim);
         return true;
+    }
+
+    /// <summary>
+    /// Below the maximum one point comes back each time the cooldown of the given minutes ends, also for the time the
+    /// game was closed; at the maximum the cooldown stops.
+    /// </summary>
+    protected void RefillOnCooldown(CooldownID id, float minutes)
+    {
+        CooldownManager cooldowns = Singleton<Core>.Instance.cooldownManager;
+        DateTime end = cooldowns.GetEndTime(id);
+        if (Total >= GetMaxValue())
+        {
+            if (end != DateTime.MinValue) cooldowns.SetEndTime(id, DateTime.MinValue);
+        }
+        else if (end == DateTime.MinValue)
+        {
+            cooldowns.StartCooldown(id, minutes);
+        }
+        else if (end <= DateTime.UtcNow)
+        {
+            int points = 1 + (int)((DateTime.UtcNow - end).TotalMinutes / minutes);
+            cooldowns.SetEndTime(id, end.AddMinutes(points * minutes));
+            Add(Math.Min(points, GetMaxValue() - Total), false);
+        }
     }
 
     /// <summary>Tells the player, where the value does, that there is too little of it to pay.</summary>

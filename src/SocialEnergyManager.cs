@@ -128,6 +128,11 @@ public class SocialEnergyManager : GlobalPanelBase
         return SaveManager.playerData.socialEnergy;
     }
 
+    void Update()
+    {
+        RefillOnCooldown(CooldownID.SocialEnergy, REFILL_BASE_COOLDOWN);
+    }
+
     static Action OnAcceptSend;
     static Action OnRejectSend;
 }

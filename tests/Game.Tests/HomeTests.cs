@@ -297,6 +297,24 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void SpentSocialEnergyComesBackAPointEachCooldownUpToTheMaximumAndThePanelFollows()
+    {
+        Boot();
+        var panel = Object.Instantiate(Resources.Load<GameObject>("Panels/GlobalPanelController"));
+        core.socialEnergyManager.SetPanel(panel);
+        core.socialEnergyManager.Subtract(4);
+        core.cooldownManager.SetEndTime(CooldownID.SocialEnergy, System.DateTime.UtcNow.AddMinutes(-6));
+        PlayerLoop.Frame();
+        Assert.Equal("8", panel.GetComponent<GlobalPanelController>().valueText.text);
+        Assert.True(core.cooldownManager.IsOnCooldown(CooldownID.SocialEnergy, false));
+
+        core.cooldownManager.SetEndTime(CooldownID.SocialEnergy, System.DateTime.UtcNow.AddHours(-1));
+        PlayerLoop.Frame();
+        Assert.Equal(10, save.socialEnergy);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void ATipShowsForItsLocationAndTheWeatherVaneSwings()
     {
         Boot();
