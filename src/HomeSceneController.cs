@@ -201,7 +201,7 @@ public class HomeSceneController : MonoBehaviour
             for (var j = SaveManager.playerData.pendingIAPs.Count - 1; j >= 0; j--)
             {
                 var item = IAPData.Instance.Rows.Find((data => data._ProductID == SaveManager.playerData.pendingIAPs[j].id));
-                if (item == null)
+                if (item == null && WShop.eventIAP.ContainsKey(Core.Instance.seasonalManager.currentSeasonalID))
                 {
                     item = WShop.eventIAP[Core.Instance.seasonalManager.currentSeasonalID].Find((data => data._ProductID == SaveManager.playerData.pendingIAPs[j].id));
                 }

@@ -56,7 +56,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
             }
         }
 
-        if(!string.IsNullOrEmpty(Core.Instance.seasonalManager.currentSeasonalID))
+        if(WShop.eventIAP.ContainsKey(Core.Instance.seasonalManager.currentSeasonalID))
         {
             for (int i = 0; i < WShop.eventIAP[Core.Instance.seasonalManager.currentSeasonalID].Count; i++)
             {

@@ -91,6 +91,8 @@ public class SeasonalDailyTaskManager
             
         
         AddAllTasksAndRewards();
+        if (string.IsNullOrEmpty(tasksStringsInUse))
+            return;
 
         if (SeasonalManager.isDaily)
         {
@@ -194,7 +196,7 @@ public class SeasonalDailyTaskManager
     public void AddAllTasksAndRewards()
     {
         TextAsset tasksResource = Resources.Load<TextAsset>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/SeasonalDailyTasks");
-        tasksStringsInUse = tasksResource.text;
+        tasksStringsInUse = tasksResource != null ? tasksResource.text : string.Empty;
 
         if (string.IsNullOrEmpty(tasksStringsInUse))
         {

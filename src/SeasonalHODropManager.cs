@@ -29,7 +29,7 @@ public class SeasonalHODropManager
         if (SeasonalManager.shouldUseSeasonal)
         {
             TextAsset infoResource = Resources.Load<TextAsset>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalHODrop/SeasonalHODropInfo");
-            dropInfo = infoResource.text;
+            dropInfo = infoResource != null ? infoResource.text : string.Empty;
         }
         else
         {

@@ -46,6 +46,8 @@ public class SeasonalManager
     {
         bool shouldStart = false;
         bool shouldEnd = true;
+        DateTime nextStartDate = DateTime.MaxValue;
+        bool nextShowCountdown = false;
 
         TextAsset txtText = Resources.Load<TextAsset>("Seasonal/seasonalInfo");
         JSONNode N = null;
@@ -75,12 +77,17 @@ public class SeasonalManager
                     continue;
                 }
 
+                // Of the entries yet to start, the soonest is the one a countdown counts to.
+                if (!shouldStart && newStartDate < nextStartDate)
+                {
+                    nextStartDate = newStartDate;
+                    bool.TryParse(seasonal.Value["showCountdown"], out nextShowCountdown);
+                }
+
                 try
                 {
                     newEnddate = DateTime.Parse(seasonal.Value["endDate"]).ToUniversalTime();
-                    // CompareTo returns exactly 1 only when today is after the end, so the end
-                    // date itself is still inside the event.
-                    shouldEnd = DateTime.UtcNow.Date.CompareTo(newEnddate) == 1;
+                    shouldEnd = DateTime.UtcNow >= EndOf(newEnddate);
                 }
                 catch (FormatException)
                 {
@@ -184,12 +191,15 @@ public class SeasonalManager
         }
         else
         {
-            // Only the name, item names and decor are reset. The static flags, dates and show*
-            // flags keep their earlier values.
+            // The name, item names and decor are reset, and the start date and countdown flag are
+            // those of the next season. The static flags, end date and other show* flags keep
+            // their earlier values.
             shouldUseSeasonal = false;
             currentSeasonName = string.Empty;
             seasonalItemNames = null;
             specialDecor = string.Empty;
+            startDate = nextStartDate;
+            showCountdown = nextShowCountdown;
         }
 
         if (Debug.isDebugBuild) Debug.Log("Current Season: " + currentSeasonName);
@@ -270,6 +280,12 @@ public class SeasonalManager
 
         if (OnSeasonalItemChanged != null)
             OnSeasonalItemChanged(SaveManager.playerData.seasonalItemCount, SaveManager.playerData.seasonalItem[data.idx] - data.amount);
+    }
+
+    /// <summary>A season runs through its end date: it ends at the next midnight (UTC).</summary>
+    public static DateTime EndOf(DateTime endDate)
+    {
+        return endDate.Date.AddDays(1);
     }
 
     public static bool HasEvent

@@ -14,7 +14,7 @@ public class WEventAnnouncement : MonoBehaviour
     void Start()
     {
         eventNameText.text = Core.Instance.seasonalManager.currentSeasonName;
-        durationText.text = "Event will end in " + Core.Instance.cooldownManager.GetCooldownTextFromTimeLeft(Core.Instance.seasonalManager.endDate.Subtract(DateTime.UtcNow.Date));
+        durationText.text = "Event will end in " + Core.Instance.cooldownManager.GetCooldownTextFromTimeLeft(SeasonalManager.EndOf(Core.Instance.seasonalManager.endDate).Subtract(DateTime.UtcNow));
     }
 
     public void OnButtonClick(string btnName)

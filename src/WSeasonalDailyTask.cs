@@ -84,9 +84,7 @@ public class WSeasonalDailyTask : MonoBehaviour
 
     void UpdateTimeLeft()
     {
-        // The end date is measured from the start of today (UTC), not from the current time, so
-        // the time left only changes when the day rolls over.
-        var endtime = Core.Instance.seasonalManager.endDate.Subtract(DateTime.UtcNow.Date);
+        var endtime = SeasonalManager.EndOf(Core.Instance.seasonalManager.endDate).Subtract(DateTime.UtcNow);
         string timeString = Core.Instance.cooldownManager.GetCooldownTextFromTimeLeft(endtime);
         timeLeftText.text = "Event will end in " + timeString;
     }

@@ -145,9 +145,7 @@ public class WShop : MonoBehaviour
 				}
 			}
 
-			// The dictionary indexer throws KeyNotFoundException when currentSeasonalID is not
-			// "Christmas" or "NewYear"; the null check does not cover a missing key.
-			if (eventIAP[Core.Instance.seasonalManager.currentSeasonalID] != null && eventIAP[Core.Instance.seasonalManager.currentSeasonalID].Count > 0)
+			if (eventIAP.ContainsKey(Core.Instance.seasonalManager.currentSeasonalID) && eventIAP[Core.Instance.seasonalManager.currentSeasonalID].Count > 0)
 			{
 				if (!subTabNames[1].Contains("event"))
 				{

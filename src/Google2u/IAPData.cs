@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Google2u {
 	/// <summary>
-	/// The store's products sold in the shop's market tab; Type is the market sub-tab (special, money, gem, item).
+	/// The store's products sold in the shop's market tab; Type is the market sub-tab (special, money, gem, item), or "seeds" for the bundle the Seeds campaign sells.
 	/// </summary>
 	public sealed class IAPData {
 		public static readonly IAPData Instance = new IAPData();
@@ -19,6 +19,7 @@ namespace Google2u {
 			Rows.Add( new IAPDataRow("GEM_PACK_3", "gem_pack_3", "Consumable", "Box of Gems", "Gem +350", "9.99", "0.4", "", "Best Value!", "gem", ""));
 			Rows.Add( new IAPDataRow("HINT_PACK_1", "hint_pack_1", "Consumable", "Hint Pack", "Magnifier +5|Compass +5", "1.99", "0", "limited:HintPack1", "", "item", ""));
 			Rows.Add( new IAPDataRow("ENERGY_PACK", "energy_pack", "Consumable", "Energy Pack", "Energy +50", "1.99", "0", "level:5", "", "item", ""));
+			Rows.Add( new IAPDataRow("SEEDS_PACK", "seeds_pack", "Consumable", "Seeds Pack", "Money +10000|Gem +100", "4.99", "0", "", "", "seeds", ""));
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -46,6 +47,15 @@ public class SeasonalTests : GameTest
     void OpenWindow()
     {
         Run("scene LevelSelectScene", "send BtnSeasonalDailyTask(Clone) OnButtonClick", "wait 0.1");
+    }
+
+    /// <summary>Starts a player whose tutorials are done, so "play" goes home.</summary>
+    void StartPlayer(PlayerData data)
+    {
+        data.playerName = "Ann";
+        data.shownDialogues.AddRange(Enumerable.Range(0, 40));
+        WriteSave(data);
+        Restart();
     }
 
     void CompleteAll()
@@ -127,11 +137,60 @@ public class SeasonalTests : GameTest
         Assert.Null(Window<WPromoAnnouncement>());
 
         WShop.promoStartDateString = Day(-1);
-        core.seasonalManager.startDate = DateTime.UtcNow.Date.AddDays(3);
         core.seasonalManager.CheckForAnnouncement();
         Run("wait 0.1");
         Assert.NotNull(Window<WPromoAnnouncement>());
+
+        // Before the season, the home counts the days to its start.
+        WriteSeasons(Christmas(3, 48));
+        StartPlayer(new PlayerData());
+        Run("send TitleScene OnButtonClicked play", "wait 1");
         Assert.Equal("3", Window<WEventCountdown>().countdownText.text);
+        Assert.Null(Window<WEventAnnouncement>());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ASeasonWithoutTaskOrDropFileOrEventBundleStartsAndOpensTheShopWithoutThem()
+    {
+        WriteSeasons(shipped.Replace("2026-10-20T00:00:00Z", Day(-5)).Replace("2026-11-05T00:00:00Z", Day(5)));
+        StartPlayer(new PlayerData { pendingIAPs = { new IAPPurchaseData { id = "retired_pack" } } });
+        Run("send TitleScene OnButtonClicked play", "wait 1", "scene LevelSelectScene", "open LevelSelect/WShop {\"tabIdx\":1}", "wait 0.1");
+        Assert.Equal("Halloween 2026", core.seasonalManager.currentSeasonName);
+        Assert.False(tasks.isActive || core.seasonalHODropManager.isActive);
+        Assert.Null(Window<BtnSeasonalDailyTask>());
+        Assert.NotNull(Window<WShop>());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void OnTheLastDayTheEventCountsDownToItsEnd()
+    {
+        WriteSeasons(Christmas(-13, 0));
+        Boot();
+        string Left() => "Event will end in " + core.cooldownManager.GetCooldownTextFromTimeLeft(DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow);
+        string before = Left();
+        OpenWindow();
+        Run("open Home/WEventAnnouncement", "wait 0.1");
+        string after = Left();
+        Assert.Contains(window.timeLeftText.text, new[] { before, after });
+        Assert.Contains(Window<WEventAnnouncement>().durationText.text, new[] { before, after });
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheMapsPromoButtonOpensTheSeasonsBundleAndHidesOnceBought()
+    {
+        Boot();
+        Run("scene LevelSelectScene");
+        GameObject button = Find("BtnSeasonalIAP(Clone)");
+        Run("send BtnSeasonalIAP(Clone) Press", "wait 0.1");
+        Assert.Equal("7.99$", Text("WPromoIAP/priceText"));
+        UnityPurchasing.SimulatePaidPurchaseForTest("expert_ticket_pack");
+        Run("send WPromoIAP OnButtonClicked buy", "wait 0.1");
+        Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
+        Assert.Null(Window<Windows.AllScene.WPromoIAP>());
+        Assert.False(button.activeSelf);
         Assert.Empty(errors);
     }
 

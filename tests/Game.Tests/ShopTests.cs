@@ -286,15 +286,16 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void SeedsCampaignOpensItsWindowOnceLoadedAndItsClickBuysThroughTheStore()
+    public void SeedsCampaignOpensItsWindowOnTheMapWhileTheOfferRunsAndItsClickBuysThroughTheStore()
     {
         Boot();
-        var gems = IAPData.Instance.Rows.First(r => r._ProductID == "gem_pack_2");
-        Assert.False(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 1));
-        Run("wait 0.1");
-        Assert.False(core.seedsManager.OfferIsValid());
-        Assert.True(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 1));
-        Assert.Equal("Pouch of Gems", Text("WSeedsIAP/nameText"));
+        core.playfabManager.EnsureLoggedIn(() => { });
+        Run("wait 0.5", "scene LevelSelectScene", "wait 0.1");
+        // The offer ran in 2018; a tester sees it at any date.
+        Assert.Null(Window<WSeedsIAP>());
+        save.playerName = "QaTesterPlayer";
+        Run("scene LevelSelectScene");
+        Assert.Equal("Seeds Pack", Text("WSeedsIAP/nameText"));
         Run("wait 0.1", "send Seeds ClickInAppMessage example-interstitial", "wait 0.1");
         Assert.Null(Window<WSeedsIAP>());
         Assert.Equal("Purchase Failed", Text("WInfo/titleText"));
@@ -302,13 +303,11 @@ public class ShopTests : GameTest
 
         // Shown again on a later map session, the paid click grants once.
         Seeds.Instance.RequestInAppMessage(SeedsManager.CAMPAIGN_NAME);
-        Run("wait 0.1");
-        core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, gems, 2);
-        Run("wait 0.1");
-        BuyPaid("gem_pack_2", "send Seeds ClickInAppMessage example-interstitial");
+        Run("wait 0.1", "scene LevelSelectScene", "wait 0.1");
+        BuyPaid("seeds_pack", "send Seeds ClickInAppMessage example-interstitial");
         Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
         Assert.Null(Window<WPurchaseSuccess>());
-        Assert.Equal(150, core.gemsManager.GetValue());
+        Assert.Equal(100, core.gemsManager.GetValue());
         Assert.Equal(4.99f, save.totalSpending);
         Assert.Empty(errors);
     }
