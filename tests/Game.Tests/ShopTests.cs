@@ -286,15 +286,15 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void SeedsCampaignOpensItsWindowOnTheMapWhileTheOfferRunsAndItsClickBuysThroughTheStore()
+    public void SeedsCampaignStaysClosedOnTheMapOutsideItsDatesAndItsWindowsClickBuysThroughTheStore()
     {
         Boot();
         core.playfabManager.EnsureLoggedIn(() => { });
         Run("wait 0.5", "scene LevelSelectScene", "wait 0.1");
-        // The offer ran in 2018; a tester sees it at any date.
+        // The offer ran in 2018: the map keeps it closed; behind that check, the window opens as the map opens it.
         Assert.Null(Window<WSeedsIAP>());
-        save.playerName = "QaTesterPlayer";
-        Run("scene LevelSelectScene");
+        var seeds = IAPData.Instance.Rows.Find(row => row._Type == "seeds");
+        Assert.True(core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, seeds, LevelSelectSceneController.mapSessionCount));
         Assert.Equal("Seeds Pack", Text("WSeedsIAP/nameText"));
         Run("wait 0.1", "send Seeds ClickInAppMessage example-interstitial", "wait 0.1");
         Assert.Null(Window<WSeedsIAP>());
@@ -303,7 +303,9 @@ public class ShopTests : GameTest
 
         // Shown again on a later map session, the paid click grants once.
         Seeds.Instance.RequestInAppMessage(SeedsManager.CAMPAIGN_NAME);
-        Run("wait 0.1", "scene LevelSelectScene", "wait 0.1");
+        Run("wait 0.1");
+        core.seedsManager.ShowInApp(SeedsManager.CAMPAIGN_NAME, seeds, 2);
+        Run("wait 0.1");
         BuyPaid("seeds_pack", "send Seeds ClickInAppMessage example-interstitial");
         Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
         Assert.Null(Window<WPurchaseSuccess>());
