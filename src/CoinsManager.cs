@@ -27,10 +27,12 @@ public class CoinsManager : GlobalPanelBase
         if (OnDisplayUpdated != null) OnDisplayUpdated();
     }
 
-    /// <summary>Opens the shop on its market tab, where coins are sold.</summary>
+    /// <summary>Opens the shop on its market's money sub-tab, where coins are sold.</summary>
     public void ShowBuyShop(float iapMultiplier)
     {
-        Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WShop", new WShopData { tabIdx = 1, subTabIdx = 1, iapMultiplier = iapMultiplier });
+        WShop shop = Singleton<Core>.Instance.windowManager.ShowWindow("LevelSelect/WShop", new WShopData { tabIdx = 1, iapMultiplier = iapMultiplier }).GetComponent<WShop>();
+        // The shop puts a season's or a promo's sub-tabs first as it starts, so the money sub-tab is found by name after that.
+        DG.Tweening.DOVirtual.DelayedCall(0, () => { shop.subTabIdx = WShop.subTabNames[1].IndexOf("money"); shop.Refresh(false); });
     }
 
     /// <summary>Coins earned with the active bonuses: double money doubles them, Maneki Neko adds half, Coin Box a quarter.</summary>

@@ -98,10 +98,20 @@ public class DecorManager
         {
             return false;
         }
+        AddBlueprint(category, option);
+        return true;
+    }
+
+    /// <summary>Gives a decor's blueprint, to be built with its materials; nothing when it is owned or pending already.</summary>
+    public void AddBlueprint(int category, int option)
+    {
+        if (IsOwned(category, option) || IsPending(category, option))
+        {
+            return;
+        }
         SaveManager.playerData.decorBlueprints.Add(new PairInt(category, option));
         SaveManager.SaveGame();
         if (DecorBlueprintChanged != null) DecorBlueprintChanged();
-        return true;
     }
 
     /// <summary>Builds a pending blueprint with its materials: the decor is owned and in use. False when materials are short.</summary>

@@ -24,6 +24,11 @@ public class GemsManager : GlobalPanelBase
         if (OnValueUpdated != null) OnValueUpdated();
     }
 
+    protected override void OnNotEnough(double amount)
+    {
+        ShowNotEnoughInfo();
+    }
+
     public void ShowNotEnoughInfo()
     {
         Singleton<Core>.Instance.windowManager.ShowInfo(LeanLocalization.GetTranslationText("not_enough_gem"));

@@ -38,6 +38,7 @@ public class PlayerData
     public List<StorageItem> storageItems = new List<StorageItem>();
     public List<AmuletID> activeAmulets = new List<AmuletID>();
     public int[] chests = new int[4];
+    public List<DailyChest> dailyChests = new List<DailyChest>();
     public List<LimitedItem> limitedItems = new List<LimitedItem>();
     public List<IAPPurchaseData> pendingIAPs = new List<IAPPurchaseData>();
     public List<IAPPurchaseData> purchasedIAPs = new List<IAPPurchaseData>();

@@ -12,4 +12,9 @@ public class TicketManager : GlobalPanelBase
     {
         return (int)Total;
     }
+
+    protected override void OnNotEnough(double amount)
+    {
+        Singleton<Core>.Instance.windowManager.ShowInfo(Lean.Localization.LeanLocalization.GetTranslationText("not_enough_ticket"));
+    }
 }

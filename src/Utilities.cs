@@ -98,8 +98,10 @@ public static class Utilities
     }
 
     /// <summary>
-    /// Reads rewards and costs: "100 money", "2 gem", "5 lumber", "1 rory's sandwich", "1 golden thread" (amount first),
-    /// "gem +5" (NormalWithAmountPlus) or a bare name (Normal, one of it).
+    /// Reads rewards and costs: "100 money", "2 gem", "5 lumber", "1 rory's sandwich", "1 golden thread", "1 silver chest",
+    /// "1 cat_item bow 1 0" (a cat outfit's piece: category, option, piece), "1 fern" (a decor's blueprint) (amount first),
+    /// "gem +5", "double money +1440" (minutes), "7 daily platinum chest +2" (a day, for 7 days) (NormalWithAmountPlus)
+    /// or a bare name (Normal, one of it).
     /// </summary>
     public static List<RegularData> ParseRegular(string text, ParseRegularFormat format = ParseRegularFormat.Normal)
     {
@@ -136,6 +138,25 @@ public static class Utilities
             List<string> names = Singleton<Core>.Instance.seasonalManager.seasonalItemNames;
             return new RegularData { type = RegularType.SeasonalItem, name = seasonal, amount = amount, texture = TitleCaseToSnakeCase(seasonal), idx = names == null ? 0 : Math.Max(0, names.IndexOf(seasonal)) };
         }
+        // "N daily platinum chest": amount platinum chests a day for N days, given by the chest manager.
+        Match daily = Regex.Match(name, @"^(\d+) daily platinum chest$", RegexOptions.IgnoreCase);
+        if (daily.Success)
+        {
+            return new RegularData { type = RegularType.DailyPlatinumChest, name = "Daily Platinum Chest", amount = amount, texture = "platinum_chest", idx = int.Parse(daily.Groups[1].Value) };
+        }
+        Match chest = Regex.Match(name, @"^(\w+) chest(_\d+)?$", RegexOptions.IgnoreCase);
+        ChestID chestID;
+        if (chest.Success && Enum.TryParse(chest.Groups[1].Value, true, out chestID))
+        {
+            return new RegularData { type = RegularType.Chest, name = chestID + " Chest", amount = amount, texture = chestID.ToString().ToLowerInvariant() + "_chest", idx = (int)chestID };
+        }
+        // "cat_item <outfit type> <option> <piece>": a piece of a cat outfit, kept in the storage by the outfit's name.
+        Match piece = Regex.Match(name, @"^cat_item (\S+) (\d+) \d+$", RegexOptions.IgnoreCase);
+        CatOutfitRow outfit = piece.Success ? CatOutfit.Instance.Rows.FirstOrDefault(r => r._Type.ToLowerInvariant() == piece.Groups[1].Value.ToLowerInvariant() && r._OptionsIdx.ToString() == piece.Groups[2].Value) : null;
+        if (outfit != null)
+        {
+            return new RegularData { type = RegularType.PetItem, name = outfit._Name, amount = amount, texture = TitleCaseToSnakeCase(outfit._Name) };
+        }
         string key = name.RemoveSpacesAndAposthropes().ToLowerInvariant();
         switch (key)
         {
@@ -145,6 +166,24 @@ public static class Utilities
             case "maxenergy": return new RegularData { type = RegularType.MaxEnergy, name = "Max Energy", amount = amount, texture = "energy" };
             case "exp": case "experience": return new RegularData { type = RegularType.Experience, name = "Exp", amount = amount, texture = "exp" };
             case "ticket": case "tickets": return new RegularData { type = RegularType.Ticket, name = "Ticket", amount = amount, texture = "ticket" };
+            case "socialenergy": return new RegularData { type = RegularType.SocialEnergy, name = "Social Energy", amount = amount, texture = "social_energy" };
+            case "maxsocialenergy": return new RegularData { type = RegularType.MaxSocialEnergy, name = "Max Social Energy", amount = amount, texture = "social_energy" };
+            case "influence": return new RegularData { type = RegularType.Influence, name = "Influence", amount = amount, texture = "influence" };
+        }
+        CustomBoosterID booster;
+        if (Enum.TryParse(key, true, out booster))
+        {
+            return new RegularData { type = RegularType.CustomBooster, name = AddSpacesToSentence(booster.ToString()), amount = amount, texture = TitleCaseToSnakeCase(booster.ToString()), idx = (int)booster };
+        }
+        BoosterDataRow crate = BoosterData.Instance.Rows.FirstOrDefault(r => r._Type == "crate" && r._Name.RemoveSpacesAndAposthropes().ToLowerInvariant() == key);
+        if (crate != null)
+        {
+            return new RegularData { type = RegularType.Crate, name = crate._Name, amount = amount, texture = TitleCaseToSnakeCase(crate._Name), idx = crate._Idx };
+        }
+        int decor = DecorData.Instance.Rows.FindIndex(r => r._Name.RemoveSpacesAndAposthropes().ToLowerInvariant() == key);
+        if (decor >= 0)
+        {
+            return new RegularData { type = RegularType.DecorItem, name = DecorData.Instance.Rows[decor]._Name, amount = amount, texture = TitleCaseToSnakeCase(DecorData.Instance.Rows[decor]._Name), idx = decor };
         }
         MaterialType material;
         if (Enum.TryParse(key, true, out material) && material != MaterialType.AllCombined)
@@ -184,6 +223,7 @@ public static class Utilities
             case RegularType.ItemCollection: return StorageItemType.ItemCollection;
             case RegularType.EventItem: return StorageItemType.EventItem;
             case RegularType.PetItem: return StorageItemType.PetItem;
+            case RegularType.Crate: return StorageItemType.Booster;
             case RegularType.Amulet: return Singleton<Core>.Instance.storageManager.GetStorageType((AmuletID)data.idx);
             default: return null;
         }
@@ -206,9 +246,15 @@ public static class Utilities
                 case RegularType.Ticket: core.ticketManager.Add(data.amount, showEffect); break;
                 case RegularType.Amulet: core.storageManager.AddItem((AmuletID)data.idx, data.amount, showEffect); break;
                 case RegularType.SeasonalItem: core.seasonalManager.AddSeasonalItem(data); break;
+                case RegularType.SocialEnergy: core.socialEnergyManager.Add(data.amount, showEffect); break;
+                case RegularType.Influence: core.influenceManager.Add(data.amount, showEffect); break;
+                case RegularType.Chest: core.chestManager.Add(new ChestData { id = (ChestID)data.idx }, data.amount, showEffect); break;
+                case RegularType.DailyPlatinumChest: core.chestManager.AddDaily(ChestID.Platinum, data.amount, data.idx); break;
+                case RegularType.CustomBooster: core.cooldownManager.StartCooldown(((CustomBoosterID)data.idx).ToString().ParseEnum<CooldownID>(), data.amount); break;
+                case RegularType.DecorItem: core.decorManager.AddBlueprint(DecorData.Instance.Rows[data.idx]._CategoryIdx, DecorData.Instance.Rows[data.idx]._OptionsIdx); break;
                 default:
                     StorageItemType? storageType = GetStorageType(data);
-                    if (storageType != null) core.storageManager.AddItem(storageType.Value, data.name, data.amount);
+                    if (storageType != null) core.storageManager.AddItem(storageType.Value, data.name, data.amount, data.idx);
                     else Debug.LogError("AddRegular: cannot grant " + data.type + " " + data.name);
                     break;
             }
@@ -236,14 +282,13 @@ public static class Utilities
         }
     }
 
-    /// <summary>Pays a price in gems ("gem") or coins; when short, says so (offerShop: offers the coin shop) and returns false.</summary>
+    /// <summary>Pays a price in gems ("gem") or coins; when short, says so (gems by themselves; for coins offerShop offers the coin shop) and returns false.</summary>
     public static bool TryPay(string priceType, int price, bool offerShop)
     {
         Core core = Singleton<Core>.Instance;
         bool gem = priceType == "gem";
         if ((gem ? (GlobalPanelBase)core.gemsManager : core.coinsManager).TrySubtract(price)) return true;
-        if (gem) core.gemsManager.ShowNotEnoughInfo();
-        else core.coinsManager.ShowNotEnoughInfo(offerShop);
+        if (!gem) core.coinsManager.ShowNotEnoughInfo(offerShop);
         return false;
     }
 

@@ -71,7 +71,7 @@ public class WLevelFailed : MonoBehaviour
 
             case "play again":
                 // The reward is granted only if a ticket was actually spent; with no ticket the
-                // button does nothing.
+                // ticket manager tells the player.
                 if (Singleton<Core>.Instance.ticketManager.TrySubtract(1))
                 {
                     Utilities.AddRegular(dropItemList, false);

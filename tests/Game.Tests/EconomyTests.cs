@@ -209,6 +209,22 @@ public class EconomyTests : GameTest
     }
 
     [Fact]
+    public void ShortGemsAndTicketsAreToldOnceWhereverTheyAreSpent()
+    {
+        Boot();
+        string Told() => string.Join("|", UnityEngine.Object.FindObjectsOfType<WInfo>().Select(w => w.messageText.text));
+        Run("open AllScene/WQuestListView", "send QuestListItem(Clone) Press", "send WQuestView Skip");
+        Assert.Equal("You do not have enough gems.", Told());
+        Run("send WInfo OnButtonClick ok");
+        for (int i = 0; i < 3; i++) storage.Expand(10);
+        Run("open LevelSelect/WExpandStorage {\"amount\":10}", "send WExpandStorage OnButtonClick yes");
+        Assert.Equal("You do not have enough gems.", Told());
+        Run("send WInfo OnButtonClick ok", "scene OnetScene", "wait 2", "send onetGameController EndGame -1", "wait 3", "send WLevelComplete btnPlayAgainClicked");
+        Assert.Equal("You do not have enough tickets.", Told());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void CooldownsResetAtDayAndMonthAndRewardsParse()
     {
         Boot();

@@ -113,6 +113,22 @@ public class LevelSelectTests : GameTest
     }
 
     [Fact]
+    public void ACatOwnersRoundPaysAndDropsAPieceOfTheCatsOutfit()
+    {
+        Boot();
+        save.catOwned = true;
+        OpenLevelInfo(0);
+        Play();
+        UnityEngine.Random.InitState(7);
+        Run("open HO/WLevelComplete {\"moneyGot\":100,\"custServed\":8,\"goalTarget\":10}", "wait 12");
+        Assert.Contains("red_cape", Find("WLevelComplete/itemList").GetComponentsInChildren<Image>().Select(i => i.sprite?.name));
+        Assert.Equal((100d, 1), (save.totalCoins, save.sceneCurrentStars[0]));
+        Run("send WLevelComplete OnButtonClick map", "wait 0.5");
+        Assert.Equal((10d, 1), (save.exp, core.storageManager.GetItemCount(StorageItemType.PetItem, "Red Cape")));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void RoundsFillFiveStarsALevelAndTheSecondRoundGivesMagnifiers()
     {
         Boot();

@@ -227,4 +227,35 @@ public class SeasonalTests : GameTest
         Assert.Null(Window<WEventBox>());
         Assert.Empty(errors);
     }
+
+    [Fact]
+    public void ShortCoinsInTheSeasonOpenTheShopOnTheMoneySubTab()
+    {
+        Boot();
+        Run("open AllScene/WBuyAmulet \"Bomb\"", "send WBuyAmulet OnButtonClick buy", "send WConfirmation OnButtonClick yes", "wait 0.5");
+        Assert.Equal(new[] { "event", "money" }, new[] { 0, Window<WShop>().subTabIdx }.Select(i => WShop.subTabNames[1][i]));
+        Assert.Equal("Pile of Coins", Window<WShop>().itemControllers[0].GetComponent<ShopItemController>().itemNameText.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ChristmasBundlesGrantTheirChestAndBoosterWhenPaid()
+    {
+        Boot();
+        Run("scene LevelSelectScene", "open LevelSelect/WShop {\"tabIdx\":1,\"subTabIdx\":0}", "wait 0.1");
+        Run("send WShop ClickedSubTab " + WShop.subTabNames[1].IndexOf("event"), "wait 0.1");
+        var names = Window<WShop>().itemControllers.Select(g => g.GetComponent<ShopItemController>().itemNameText.text).ToList();
+        foreach (var (id, name) in new[] { ("gift_box", "Gift Box"), ("24_hr_2x_material", "Materials Pack") })
+        {
+            UnityEngine.Purchasing.UnityPurchasing.SimulatePaidPurchaseForTest(id);
+            Run("send itemControllers[" + names.IndexOf(name) + "] OnButtonClick buy", "wait 0.1");
+            Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
+            Run("wait 0.1");
+        }
+        Assert.Equal((2500d, 25d), (core.coinsManager.GetValue(), core.gemsManager.GetValue()));
+        Assert.Equal(new[] { 0, 1, 0, 0 }, save.chests);
+        Assert.True(core.customBoosterManager.IsActive(CustomBoosterID.DoubleMaterials));
+        Assert.Empty(save.pendingIAPs);
+        Assert.Empty(errors);
+    }
 }

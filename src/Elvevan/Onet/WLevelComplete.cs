@@ -49,8 +49,8 @@ namespace Elvevan.Onet
 
         public void btnPlayAgainClicked()
         {
-            // With no ticket to spend the replay does nothing; otherwise the game is reset only
-            // after the window has closed.
+            // With no ticket to spend the ticket manager tells the player; otherwise the game is
+            // reset only after the window has closed.
             if (Core.Instance.ticketManager.TrySubtract(1))
             {
                 WindowController windowBase = GetComponent<WindowController>();
