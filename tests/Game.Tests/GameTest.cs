@@ -19,6 +19,8 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     static readonly Dictionary<FieldInfo, object> pristineStatics = TakeStatics();
+    // The shop adds a season's bundles to the store's table, which a static readonly field holds.
+    static readonly List<Google2u.IAPDataRow> shippedIAPRows = new List<Google2u.IAPDataRow>(Google2u.IAPData.Instance.Rows);
     protected readonly List<string> errors = new List<string>();
     protected readonly List<string> log = new List<string>();
     protected readonly string saveDir;
@@ -44,6 +46,8 @@ public abstract class GameTest : IDisposable
     {
         PlayerLoop.Reset();
         foreach (var kv in pristineStatics) kv.Key.SetValue(null, kv.Value);
+        Google2u.IAPData.Instance.Rows.Clear();
+        Google2u.IAPData.Instance.Rows.AddRange(shippedIAPRows);
         GameHost.Boot();
     }
 
