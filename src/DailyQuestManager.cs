@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The daily quests: tells who counts them (quest tasks) each daily quest the player completes, by its number.
+/// The daily quests (the season's daily tasks): tells who counts them (quest tasks) each one the player completes, by its number.
 /// </summary>
 public class DailyQuestManager
 {

@@ -12,7 +12,6 @@ public class DecorManager
 {
     public event Action ObserverUsed;
     public event Action AchievementViewed;
-    public event Action Zoomed;
     public event Action DecorSetOwned;
     /// <summary>A decor of this category was bought.</summary>
     public event Action<int> DecorBought;
@@ -30,7 +29,6 @@ public class DecorManager
 
     public void TriggerObserverUsed() { if (ObserverUsed != null) ObserverUsed(); }
     public void TriggerAchievementViewed() { if (AchievementViewed != null) AchievementViewed(); }
-    public void TriggerZoomed() { if (Zoomed != null) Zoomed(); }
     public void TriggerDecorSetOwned() { if (DecorSetOwned != null) DecorSetOwned(); }
     public void TriggerDecorBought(int category) { if (DecorBought != null) DecorBought(category); }
     public void TriggerDecorChanged(int category) { if (DecorChanged != null) DecorChanged(category); }

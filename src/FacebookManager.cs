@@ -18,7 +18,6 @@ public class FacebookManager
     public event Action<string> FacebookNameUpdated;
     /// <summary>A post of this kind went up ("ho_play", "level", "achievement", "screenshot").</summary>
     public event Action<string> Shared;
-    public event Action<int> Invited;
 
     public string FbName;
     public Sprite displayPicSprite;
@@ -121,7 +120,6 @@ public class FacebookManager
     }
 
     public void TriggerShared(string kind) { if (Shared != null) Shared(kind); }
-    public void TriggerInvited(int count) { if (Invited != null) Invited(count); }
 
     /// <summary>Sends a friend an item as an app request whose data is "amount name".</summary>
     public void SendItem(string fbId, string itemName, int amount, Action<IAppRequestResult> onSent, Action<string> onError)

@@ -323,7 +323,10 @@ public class SeasonalDailyTaskManager
         if (task.IsComplete(task.GetProgress()))
         {
             if (!completedTasks.Contains(no))
+            {
                 completedTasks.Add(no);
+                Core.Instance.dailyQuestManager.TriggerQuestCompleted(no);
+            }
         }
         else
         {

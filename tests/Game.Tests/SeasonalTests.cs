@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Elvevan.HM4;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -167,6 +169,21 @@ public class SeasonalTests : GameTest
         Assert.Equal((1600d, 35d), (core.coinsManager.GetValue(), core.gemsManager.GetValue()));
         Assert.True(save.isSeasonalDailyTasksCompleteAllClaimed && window.completeAllCheckImage.activeSelf);
         Assert.False(window.completeAllClaimButton.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ADailyTaskDoneMovesTheQuestTasksThatCountDailyQuestsByTheirNumber()
+    {
+        Boot();
+        var any = MainQuestReader.CreateTask(JSON.Parse("{\"label\":\"DAILY_QUEST_DONE\"}"));
+        var third = MainQuestReader.CreateTask(JSON.Parse("{\"label\":\"DAILY_QUEST_COMPLETE\",\"target\":1}"));
+        any.Start();
+        third.Start();
+        Run("open LevelSelect/WStorage", "send WStorage OnButtonClick close");
+        Assert.Equal((1, 0), (any.GetProgress(), third.GetProgress()));
+        core.hoGameplayManager.AssignPlayResult(new HOGameplayData { sceneIdx = 0, itemDropped = new List<string> { "Pen", "Ink" } });
+        Assert.Equal((2, 1), (any.GetProgress(), third.GetProgress()));
         Assert.Empty(errors);
     }
 

@@ -164,9 +164,10 @@ namespace Elvevan.HM4.QuestSystem
         public AchievementViewQuestTask(DecorManager m) : base(1, h => m.AchievementViewed += h, h => m.AchievementViewed -= h) { }
     }
 
-    public class ZoomQuestTask : ActionQuestTask
+    /// <summary>Nothing in the game zooms, so nothing moves it.</summary>
+    public class ZoomQuestTask : CounterAbstractQuestTask
     {
-        public ZoomQuestTask(DecorManager m) : base(1, h => m.Zoomed += h, h => m.Zoomed -= h) { }
+        public ZoomQuestTask(DecorManager m) : base(1) { }
     }
 
     public class DecorSetOwnQuestTask : ActionQuestTask
@@ -479,12 +480,10 @@ namespace Elvevan.HM4.QuestSystem
     public class ShareAchievementQuestTask : FacebookShareQuestTask { public ShareAchievementQuestTask(FacebookManager m) : base("achievement", m) { } }
     public class ScreenshotSharedQuestTask : FacebookShareQuestTask { public ScreenshotSharedQuestTask(FacebookManager m) : base("screenshot", m) { } }
 
+    /// <summary>Nothing in the game invites friends, so nothing moves it.</summary>
     public class FacebookInviteQuestTask : CounterAbstractQuestTask
     {
-        readonly FacebookManager facebookManager;
-        public FacebookInviteQuestTask(int target, FacebookManager m) : base(target) { facebookManager = m; }
-        public override void Start() { facebookManager.Invited += AddProgress; }
-        public override void Stop() { facebookManager.Invited -= AddProgress; }
+        public FacebookInviteQuestTask(int target, FacebookManager m) : base(target) { }
     }
 
     /// <summary>Days in a row the game was started on; the count and the last day are its saved progress.</summary>
