@@ -27,7 +27,6 @@ public class QuestTests : GameTest
     {
         Boot();
         SaveManager.playerData.playerName = "Anna";
-        SaveManager.playerData.petName = "Tom";
         Run("open AllScene/WQuestListView");
         GameObject row = Rows()[1];
         Assert.Equal(new[] { 1 }, Rows().Keys);
@@ -37,7 +36,7 @@ public class QuestTests : GameTest
 
         Run("send QuestListItem(Clone) Press");
         WQuestView view = Window<WQuestView>();
-        Assert.StartsWith("Welcome to town, Anna! Before you and Tom unpack", view.textDescription.text);
+        Assert.Equal("Welcome to town, Anna! Before you unpack, have a look in your storage and earn a little money.", view.textDescription.text);
         Assert.Equal(new[] { "Open your storage (0/1)", "Earn 100 coins (0/100)" }, view.taskContent.GetComponentsInChildren<QuestTaskItemController>().Select(t => t.textDescription.text));
         Assert.Equal(new[] { "money", "maneki_neko", "exp" }, view.rewardContent.GetComponentsInChildren<ShowTooltipOnClick>().Select(t => t.imageContainingTextureForTooltip.sprite.name));
         Assert.True(view.buttonSkip.activeSelf);
@@ -91,19 +90,41 @@ public class QuestTests : GameTest
         Assert.Equal(50, SaveManager.playerData.exp);
         Assert.Equal(1, core.amuletsManager.GetOwnedCount(AmuletID.ManekiNeko));
         Assert.Equal(State.CLAIMED, Q(1).questState);
-        Assert.Equal(new[] { 2 }, Rows().Keys);
+        Assert.Equal(new[] { 2, 7 }, Rows().Keys.OrderBy(n => n));
 
         // Quest 3 also waits for the storage tutorial, which shows once a Maneki Neko is in the storage.
         Assert.Equal(State.LOCKED, Q(3).questState);
         Run("open LevelSelect/WStorage");
         Assert.True(core.dialogueManager.IsDialogueShown(DialogueID.Storage_Tutorial));
         Assert.Equal(State.ACTIVE, Q(3).questState);
-        Assert.Equal(new[] { 2, 3 }, Rows().Keys.OrderBy(n => n));
+        Assert.Equal(new[] { 2, 3, 7 }, Rows().Keys.OrderBy(n => n));
 
         Restart();
-        Assert.Equal(new[] { 2, 3 }, core.questManager.unlockedQuestNumbers);
+        Assert.Equal(new[] { 2, 3, 7 }, core.questManager.unlockedQuestNumbers);
         Assert.True(core.questManager.IsActive(3));
         Assert.True(core.questManager.IsLocked(4));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ItemsDropOnceQuestSevenIsReachedAndTheAtticDropsAKnifeWhileQuestTwentyOneIsActive()
+    {
+        Boot();
+        save.hoPlayedCount = 5;
+        int Items() => save.storageItems.Where(i => i.type == StorageItemType.WishlistItem).Sum(i => i.count);
+        void Round() => Run("scene HiddenObjectScene", "open HO/WLevelComplete {}", "send WLevelComplete OnButtonClick map", "wait 0.5");
+        Round();
+        Assert.Equal((State.LOCKED, 0), (Q(7).questState, Items()));
+
+        CompleteFirstQuest();
+        Q(1).ClaimRewards();
+        for (int i = 0; i < 3; i++) Round();
+        Assert.Equal((State.COMPLETE, 3), (Q(7).questState, Items()));
+        Q(7).ClaimRewards();
+        Assert.Equal(State.ACTIVE, Q(21).questState);
+        UnityEngine.Random.InitState(1);
+        Round();
+        Assert.Equal((State.COMPLETE, 1), (Q(21).questState, core.storageManager.GetItemCount(StorageItemType.WishlistItem, "Knife")));
         Assert.Empty(errors);
     }
 
@@ -148,7 +169,7 @@ public class QuestTests : GameTest
     public void TheReaderChainsQuestsFindsTheInitialOnesAndBuildsRequirementsTasksAndRewards()
     {
         Boot();
-        Assert.Equal(new[] { 2, 3 }, Q(1).chainToQuests);
+        Assert.Equal(new[] { 2, 3, 7 }, Q(1).chainToQuests);
         Assert.Equal(new[] { 4 }, Q(3).chainToQuests);
 
         var reader = new MainQuestReader
