@@ -2,11 +2,11 @@ using System.Collections.Generic;
 
 namespace Google2u {
 	/// <summary>
-	/// The shop's amulets, one row per AmuletID (the row name), in AmuletID order.
+	/// The shop's amulets, one row per AmuletID (the row name), in AmuletID order, then its crates.
 	/// </summary>
 	public sealed class BoosterData {
 		public static readonly BoosterData Instance = new BoosterData();
-		public string [] rowNames = { "Magnifier", "Thermometer", "Compass", "Binocular", "Magnet", "Candy", "Chocolate", "Hamburger", "RorysSandwich", "RorysLunchbox", "TortoiseToken", "PhoenixToken", "StaminaDrink", "FairyPendant", "Chronograph", "Hourglass", "FirstGradeOcha", "ManekiNeko", "CoinBox", "ToyRabbitsFoot", "SheepToken", "BiggerSocks", "SuperLoup", "NanoBatteries", "OwlToken", "Picturesque", "GraduationCap", "ExpressPass", "IsotonicDrink", "Bomb", "Detonator", "ShuffleOrb", "FourLeafClover", "RegularPass", "ExpertTicket" };
+		public string [] rowNames = { "Magnifier", "Thermometer", "Compass", "Binocular", "Magnet", "Candy", "Chocolate", "Hamburger", "RorysSandwich", "RorysLunchbox", "TortoiseToken", "PhoenixToken", "StaminaDrink", "FairyPendant", "Chronograph", "Hourglass", "FirstGradeOcha", "ManekiNeko", "CoinBox", "ToyRabbitsFoot", "SheepToken", "BiggerSocks", "SuperLoup", "NanoBatteries", "OwlToken", "Picturesque", "GraduationCap", "ExpressPass", "IsotonicDrink", "Bomb", "Detonator", "ShuffleOrb", "FourLeafClover", "RegularPass", "ExpertTicket", "WoodenCrate" };
 		public List<BoosterDataRow> Rows = new List<BoosterDataRow>();
 
 		private BoosterData()
@@ -46,6 +46,7 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("FourLeafClover", "Four Leaf Clover", "booster", "FALSE", "6", "gem", "", "Items drop more often for an hour.", "32"));
 			Rows.Add( new BoosterDataRow("RegularPass", "Regular Pass", "event", "TRUE", "5", "gem", "", "Opens the event's regular rewards.", "33"));
 			Rows.Add( new BoosterDataRow("ExpertTicket", "Expert Ticket", "event", "TRUE", "8", "gem", "", "Plays an event scene in expert mode.", "34"));
+			Rows.Add( new BoosterDataRow("WoodenCrate", "Wooden Crate", "crate", "FALSE", "10", "gem", "", "A sturdy crate for your storage.", "35"));
 		}
 
 		public BoosterDataRow GetRow(string in_RowString)

@@ -7,7 +7,7 @@ namespace Google2u {
 	[Serializable]
 	public class BoosterDataRow : IGoogle2uRow {
 		/// <summary>
-		/// One amulet of the shop. Type is helper, consumable, booster, crate or event; PriceType money or gem; Idx is its AmuletID.
+		/// One amulet of the shop. Type is helper, consumable, booster, crate or event; PriceType money or gem; Idx is its AmuletID (a crate's numbers it after them).
 		/// </summary>
 		public BoosterDataRow(string __STRING_ID,string __Name,string __Type,string __HideInShop,string __Price,string __PriceType,string __ShopRequirement,string __Description,string __Idx)
 		{

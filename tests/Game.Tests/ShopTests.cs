@@ -64,6 +64,20 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void CrateTabSellsACrateOneAtATime()
+    {
+        Boot();
+        core.gemsManager.Add(50);
+        Run("open LevelSelect/WShop {\"tabIdx\":0,\"subTabIdx\":3}", "wait 0.1");
+        Assert.Equal(new[] { "Wooden Crate" }, Window<WShop>().itemControllers.Where(g => g.activeSelf).Select(g => g.GetComponent<ShopItemController>().itemNameText.text));
+        Assert.False(Item(0).boosterRightButton.activeSelf);
+        Run("send itemControllers[0] OnButtonClick buy");
+        Assert.Equal("Buy 1 Wooden Crate for <sprite name=\"gem\">10?", Text("WConfirmation/messageText"));
+        Run("send WConfirmation OnButtonClick yes");
+        Assert.Equal(40, core.gemsManager.GetValue());
+    }
+
+    [Fact]
     public void MarketTabShowsProductsFailsAnUnpaidPurchaseWithNothingGrantedAndGrantsAPaidOneOnceWhenItsSuccessWindowCloses()
     {
         Boot();
