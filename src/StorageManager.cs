@@ -119,7 +119,8 @@ public class StorageManager
     {
         if (item.type == StorageItemType.Booster || item.type == StorageItemType.Hint || item.type == StorageItemType.EventItem)
         {
-            BoosterDataRow row = BoosterData.Instance.GetRow(((AmuletID)item.idx).ToString());
+            // The rows stand in AmuletID order, a crate's after them.
+            BoosterDataRow row = BoosterData.Instance.Rows[item.idx];
             return row._Price * (row._PriceType == "money" ? 1 : Elvevan.HM4.Settings.gemToMoneyValue) / 2;
         }
         ExtraItemRow extra = ExtraItem.Instance.Rows.FirstOrDefault(row => row._Name == item.name);

@@ -223,7 +223,7 @@ public static class Utilities
             case RegularType.ItemCollection: return StorageItemType.ItemCollection;
             case RegularType.EventItem: return StorageItemType.EventItem;
             case RegularType.PetItem: return StorageItemType.PetItem;
-            case RegularType.Crate: return StorageItemType.Booster;
+            case RegularType.Crate: return StorageItemType.EventItem;
             case RegularType.Amulet: return Singleton<Core>.Instance.storageManager.GetStorageType((AmuletID)data.idx);
             default: return null;
         }

@@ -75,6 +75,14 @@ public class ShopTests : GameTest
         Assert.Equal("Buy 1 Wooden Crate for <sprite name=\"gem\">10?", Text("WConfirmation/messageText"));
         Run("send WConfirmation OnButtonClick yes");
         Assert.Equal(40, core.gemsManager.GetValue());
+        Assert.Equal(1, core.storageManager.GetItemCount(StorageItemType.EventItem, "Wooden Crate"));
+
+        // Kept in the storage, the crate sells for half its price.
+        Run("send WShop OnButtonClick close", "open LevelSelect/WStorage", "wait 1");
+        Window<WStorage>().content.GetComponentsInChildren<StorageItemController>().First(c => c.item?.name == "Wooden Crate").OnClick();
+        Run("send WStorage OnButtonClick sell", "send WSellStorageItem OnButtonClick sell");
+        Assert.Equal(500, core.coinsManager.GetValue());
+        Assert.Empty(errors);
     }
 
     [Fact]
