@@ -134,11 +134,14 @@ public class Core : Singleton<Core>
     }
 
     /// <summary>
-    /// After the save is swapped for another player's, makes again what Init made from the old one: the quests (the
-    /// old ones stop following the game), the season's state and tasks, and the limited items' resets.
+    /// After the save is swapped for another player's, makes again what Init made from the old one: the version that
+    /// wrote the save (the old one's update reward is not the new player's), the quests (the old ones stop following
+    /// the game), the season's state and tasks, and the limited items' resets.
     /// </summary>
     public void ReloadFromSave()
     {
+        VersionManager.OnAppOpenedSavedGameVersion = SaveManager.playerData.gameVersion;
+        VersionManager.giveUpdateReward = false;
         foreach (Quest quest in questManager.RegisteredQuestList.Values)
         {
             quest.tasks.ForEach(t => t.Stop());

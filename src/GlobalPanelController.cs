@@ -17,7 +17,7 @@ public class GlobalPanelController : MonoBehaviour
 
     public virtual void Start()
     {
-        UpdateValueToActualTotalValue();
+        UpdateValue();
     }
 
     public void UpdateValueToActualTotalValue()

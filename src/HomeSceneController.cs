@@ -237,6 +237,7 @@ public class HomeSceneController : MonoBehaviour
                     {
                         title = "Already Purchased",
                         infoDescription = "You've already bought this item, but you never received it. So here the item is! Sorry for the incovenience",
+                        productID = item._ProductID,
                         imgTextureName = item._ProductID,
                         itemName = item._Name,
                         rewards = rewards

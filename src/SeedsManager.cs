@@ -135,7 +135,7 @@ public class SeedsManager : MonoBehaviour
             rewards.AddRange(Utilities.ParseRegular(purchasingData._Info[i], ParseRegularFormat.NormalWithAmountPlus));
         }
 
-        Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData { imgTextureName = purchasingData._ProductID, title = null, infoDescription = null, itemName = purchasingData._Name, rewards = rewards });
+        Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData { productID = purchasingData._ProductID, imgTextureName = purchasingData._ProductID, title = null, infoDescription = null, itemName = purchasingData._Name, rewards = rewards });
 
         Singleton<Core>.Instance.vipRewardManager.AddTotalSpending(purchasingData._Price);
     }

@@ -589,6 +589,7 @@ public class ShopItemController : MonoBehaviour
 
             Singleton<Core>.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData
             {
+                productID = iapData._ProductID,
                 imgTextureName = iapData._ProductID,
                 title = null,
                 infoDescription = null,

@@ -320,15 +320,6 @@ public static class Utilities
         return CultureInfo.InvariantCulture.TextInfo.ToTitleCase(text);
     }
 
-    /// <summary>Removes and returns the last entry (default when the list is empty).</summary>
-    public static T Pop<T>(List<T> list)
-    {
-        if (list.Count == 0) return default(T);
-        T last = list[list.Count - 1];
-        list.RemoveAt(list.Count - 1);
-        return last;
-    }
-
     /// <summary>One entry picked at random, each as likely as its chance (same index) over the chances' sum.</summary>
     public static T GetRandomElementWithChancesFromList<T>(this List<T> list, List<float> chances)
     {

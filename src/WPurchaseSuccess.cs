@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows what was bought. It grants the rewards and pops the pending purchase when it closes.
+/// Shows what was bought. It grants the rewards and takes the purchase off the pending list when it closes.
 /// </summary>
 public class WPurchaseSuccess : MonoBehaviour
 {
@@ -16,10 +16,12 @@ public class WPurchaseSuccess : MonoBehaviour
     public RectTransform rewardList;
     
     private List<RegularData> rewards;
+    private string productID;
 
     void InitWithData(WPurchaseSuccessData data)
     {
         rewards = data.rewards;
+        productID = data.productID;
 
         // Setting item
         itemImg.sprite = Core.Instance.windowAtlas[data.imgTextureName];
@@ -111,10 +113,10 @@ public class WPurchaseSuccess : MonoBehaviour
     {
         if (Elvevan.HM4.Settings.testIapAndAds == false)
         {
-            // Outside test mode, the last pending purchase is removed and the change is saved
-            // before rewards are added. The list must not be empty at this point.
-            Debug.LogFormat("{0} is popped x", SaveManager.playerData.pendingIAPs[SaveManager.playerData.pendingIAPs.Count - 1]);
-            Utilities.Pop(SaveManager.playerData.pendingIAPs);
+            // Outside test mode, this window's purchase is taken off the pending list and the change
+            // is saved before rewards are added.
+            Debug.LogFormat("{0} is no longer pending", productID);
+            SaveManager.playerData.pendingIAPs.Remove(SaveManager.playerData.pendingIAPs.Find(p => p.id == productID));
             SaveManager.SaveGame(cloudSave: false);
         }
         Utilities.AddRegular(rewards);

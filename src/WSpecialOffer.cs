@@ -199,7 +199,7 @@ public class WSpecialOffer : MonoBehaviour
                 rewards.AddRange(Utilities.ParseRegular(offerData._Rewards[i], ParseRegularFormat.NormalWithAmount));
             }
 
-            Core.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData { imgTextureName = offerData._TextureName, title = null, infoDescription = null, itemName = offerData._Name, rewards = rewards });
+            Core.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData { productID = offerData._PurchaseID, imgTextureName = offerData._TextureName, title = null, infoDescription = null, itemName = offerData._Name, rewards = rewards });
 
             Core.Instance.vipRewardManager.AddTotalSpending(offerData._Price);
             Core.Instance.specialOfferManager.BoughtOffer(offerData);

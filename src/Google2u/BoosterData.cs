@@ -24,7 +24,7 @@ namespace Google2u {
 			Rows.Add( new BoosterDataRow("TortoiseToken", "Tortoise Token", "booster", "FALSE", "5", "gem", "", "Slows the scene timer for an hour.", "10"));
 			Rows.Add( new BoosterDataRow("PhoenixToken", "Phoenix Token", "booster", "FALSE", "5", "gem", "", "A second chance in failed scenes for an hour.", "11"));
 			Rows.Add( new BoosterDataRow("StaminaDrink", "Stamina Drink", "consumable", "FALSE", "2", "gem", "", "Restores social energy.", "12"));
-			Rows.Add( new BoosterDataRow("FairyPendant", "Fairy Pendant", "booster", "FALSE", "6", "gem", "limited:Special_Booster_2", "More stars from scenes for an hour.", "13"));
+			Rows.Add( new BoosterDataRow("FairyPendant", "Fairy Pendant", "booster", "FALSE", "6", "gem", "limited:Special_Booster_2", "Scenes cost 20% less energy for an hour.", "13"));
 			Rows.Add( new BoosterDataRow("Chronograph", "Chronograph", "booster", "FALSE", "300", "money", "", "Adds 60 seconds to the next timed round.", "14"));
 			Rows.Add( new BoosterDataRow("Hourglass", "Hourglass", "booster", "FALSE", "400", "money", "", "Halves the time drain of the next timed round.", "15"));
 			Rows.Add( new BoosterDataRow("FirstGradeOcha", "First Grade Ocha", "consumable", "FALSE", "4", "gem", "", "Restores 40 energy.", "16"));

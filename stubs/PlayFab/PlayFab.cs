@@ -217,12 +217,12 @@ namespace PlayFab
             Server.Answer(resultCallback, () => new UpdatePlayerStatisticsResult());
         }
 
-        /// <summary>The player's friends with their Facebook accounts.</summary>
+        /// <summary>The player's friends with their display names (the account's name) and Facebook accounts.</summary>
         public static void GetFriendsList(GetFriendsListRequest request, Action<GetFriendsListResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             if (!Server.LoggedIn(errorCallback)) return;
             var friends = Server.current.friends.Select(id => Server.Find(a => a.playFabId == id)).Where(a => a != null)
-                .Select(a => new FriendInfo { FriendPlayFabId = a.playFabId, FacebookInfo = new UserFacebookInfo { FacebookId = a.facebookId, FullName = a.name } }).ToList();
+                .Select(a => new FriendInfo { FriendPlayFabId = a.playFabId, TitleDisplayName = a.name, FacebookInfo = new UserFacebookInfo { FacebookId = a.facebookId, FullName = a.name } }).ToList();
             Server.Answer(resultCallback, () => new GetFriendsListResult { Friends = friends });
         }
 

@@ -160,7 +160,7 @@ namespace UnityEngine
         /// <summary>
         /// What a prefab or scene holds that its scripts do not set, from its view file (Resources path + ".view"):
         /// lines "child path: member = value" set a property or field of the child's first component that has it ("text",
-        /// "maxValue") or its "active" flag; "child path: add = TypeName" puts that script on the child.
+        /// "maxValue", an enum by name) or its "active" flag; "child path: add = TypeName" puts that script on the child.
         /// </summary>
         internal static void ApplyView(GameObject go, string path)
         {
@@ -179,7 +179,7 @@ namespace UnityEngine
                     var f = p == null ? c.GetType().GetField(member) : null;
                     var type = p != null ? p.PropertyType : f?.FieldType;
                     if (type == null) continue;
-                    object v = Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+                    object v = type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
                     if (p != null) p.SetValue(c, v); else f.SetValue(c, v);
                     break;
                 }

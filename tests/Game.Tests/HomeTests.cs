@@ -270,7 +270,7 @@ public class HomeTests : GameTest
     public void TheFriendsWindowListsTheFriendWhoseHomeIsVisitedAndLeft()
     {
         HomeSceneController home = VisitBob();
-        Assert.Equal("Bob", home.txtFacebookName.text);
+        Assert.Equal(("Bob", "Bob"), (home.txtPlayerName.text, home.txtFacebookName.text));
         Assert.True(home.decorItemsController.decorItemContainers[0].transform.Find("1").gameObject.activeSelf);
         Assert.Equal("brooch", home.panelWishlist.transform.Find("Wish 1/item").GetComponent<UnityEngine.UI.Image>().sprite.name);
         Assert.False(home.panelWishlist.transform.Find("Wish 2/item").gameObject.activeSelf);
@@ -387,15 +387,14 @@ public class HomeTests : GameTest
     }
 
     [Fact]
-    public void SpentSocialEnergyComesBackAPointEachCooldownUpToTheMaximumAndThePanelFollows()
+    public void SpentSocialEnergyComesBackAPointEachCooldownUpToTheMaximumAndTheHomesPanelFollows()
     {
-        Boot();
-        var panel = Object.Instantiate(Resources.Load<GameObject>("Panels/GlobalPanelController"));
-        core.socialEnergyManager.SetPanel(panel);
-        core.socialEnergyManager.Subtract(4);
+        GoHome(data: new PlayerData { socialEnergy = 7 });
+        Assert.Equal("7", Text("mainUITopPanel/Social Energy Panel/valueText"));
+        core.socialEnergyManager.Subtract(1);
         core.cooldownManager.SetEndTime(CooldownID.SocialEnergy, System.DateTime.UtcNow.AddMinutes(-6));
         PlayerLoop.Frame();
-        Assert.Equal("8", panel.GetComponent<GlobalPanelController>().valueText.text);
+        Assert.Equal("8", Text("mainUITopPanel/Social Energy Panel/valueText"));
         Assert.True(core.cooldownManager.IsOnCooldown(CooldownID.SocialEnergy, false));
 
         core.cooldownManager.SetEndTime(CooldownID.SocialEnergy, System.DateTime.UtcNow.AddHours(-1));

@@ -133,6 +133,19 @@ public class LevelSelectTests : GameTest
     }
 
     [Fact]
+    public void ARoundUnderAnExpBoosterGivesTheExpItsLevelInfoShows()
+    {
+        Boot();
+        core.cooldownManager.StartCooldown(CooldownID.GraduationCap, 60);
+        OpenLevelInfo(0, "wait 1.5");
+        Assert.Equal("x15", Text("WLevelInfo/expText"));
+        Play();
+        Run("open HO/WLevelComplete {}", "send WLevelComplete OnButtonClick map", "wait 0.5");
+        Assert.Equal(15d, save.exp);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void RoundsFillFiveStarsALevelAndTheSecondRoundGivesMagnifiers()
     {
         Boot();

@@ -21,6 +21,22 @@ public class ShopTests : GameTest
     }
 
     /// <summary>Pays the store for the product, then clicks what buys it; the success window opens a frame later.</summary>
+    [Fact]
+    public void APendingPurchaseIsGrantedOnceAtHomeAndOneNothingSellsStaysPending()
+    {
+        WriteSave(new PlayerData { playerName = "Ann", shownDialogues = { 0, 1, 4 }, pendingIAPs = { new IAPPurchaseData { id = "money_pack_1" }, new IAPPurchaseData { id = "retired_pack" } } });
+        Boot();
+        Run("send TitleScene OnButtonClicked play", "wait 1");
+        Window<WPurchaseSuccess>().GetComponent<WindowController>().CloseWindow();
+        Run("wait 0.5");
+        Restart();
+        Run("send TitleScene OnButtonClicked play", "wait 1");
+        Assert.Null(Window<WPurchaseSuccess>());
+        Assert.Equal(2500, core.coinsManager.GetValue());
+        Assert.Equal("retired_pack", save.pendingIAPs.Single().id);
+        Assert.Empty(errors);
+    }
+
     void BuyPaid(string productId, string click)
     {
         UnityPurchasing.SimulatePaidPurchaseForTest(productId);

@@ -155,6 +155,20 @@ public class TitleTests : GameTest
     }
 
     [Fact]
+    public void APlayerChangedFromAnOlderSaveGetsNoUpdateRewardAtHome()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_NEWEST_VERSION", "1.0");
+        WriteSave(new PlayerData { playerName = "Ann", gameVersion = "0.9" });
+        Boot();
+        Run("send TitleScene OnButtonClicked changePlayer", "send WNewPlayerWarning OnButtonClick yes");
+        Run("set WVerification/inputText " + Text("WVerification/codeText"), "send WVerification OnButtonClick ok");
+        Run("send TitleScene OnButtonClicked play", "send WAskConnectFB OnButtonClick play_offline", "set WChangeName/inputText Emma",
+            "send WChangeName OnTextChanged", "send WChangeName OnButtonClick ok", "wait 1", "scene HomeScene", "wait 2");
+        Assert.Equal(("Emma", 0d), (save.playerName, save.totalGems));
+        Assert.Null(Window<WInfo>());
+    }
+
+    [Fact]
     public void TitleButtonsOpenTheirAddressesAndWindows()
     {
         Boot();

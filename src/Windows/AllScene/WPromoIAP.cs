@@ -121,6 +121,7 @@ namespace Windows.AllScene
 
             Core.Instance.windowManager.ShowWindow("AllScene/WPurchaseSuccess", new WPurchaseSuccessData
             {
+                productID = dataRow._ProductID,
                 imgTextureName = dataRow._ProductID,
                 itemName = dataRow._Name,
                 rewards = rewards

@@ -137,7 +137,7 @@ namespace Windows.HO
 				SaveManager.playerData.totalScore += this.data.moneyGot + timeBonus;
 				GooglePlayManager.Instance.SubmitScoreById ("YOUR_LEADERBOARD_ID", (long)SaveManager.playerData.totalScore);
 				int starIdx = HOUtilities.GetSceneLevelStar (HOGameplayManager.HOSceneIdx, false);
-				achievedExp = HOUtilities.GetSceneExpReward (HOGameplayManager.HOSceneIdx, SaveManager.playerData.sceneCurrentLevel [HOGameplayManager.HOSceneIdx]);
+				achievedExp = (int)Singleton<Core>.Instance.expManager.GetExpWithBonusApplied (HOUtilities.GetSceneExpReward (HOGameplayManager.HOSceneIdx, SaveManager.playerData.sceneCurrentLevel [HOGameplayManager.HOSceneIdx]));
 				dropItemList.Add (new RegularData () { type = RegularType.Experience, amount = achievedExp });
 				if (HOSystem.rewardChest) {
 					int starDropIdx = HOUtilities.GetSceneLevelStar (HOGameplayManager.HOSceneIdx, false);
