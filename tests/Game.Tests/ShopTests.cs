@@ -20,7 +20,6 @@ public class ShopTests : GameTest
         base.Dispose();
     }
 
-    /// <summary>Pays the store for the product, then clicks what buys it; the success window opens a frame later.</summary>
     [Fact]
     public void APendingPurchaseIsGrantedOnceAtHomeAndOneNothingSellsStaysPending()
     {
@@ -37,6 +36,7 @@ public class ShopTests : GameTest
         Assert.Empty(errors);
     }
 
+    /// <summary>Pays the store for the product, then clicks what buys it; the success window opens a frame later.</summary>
     void BuyPaid(string productId, string click)
     {
         UnityPurchasing.SimulatePaidPurchaseForTest(productId);
