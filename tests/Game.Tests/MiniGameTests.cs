@@ -71,6 +71,22 @@ public class MiniGameTests : GameTest
         Assert.False(bare.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void NoticeShownAgainMidwayGrowsToItsOwnScaleAndHideTakesItAway()
+    {
+        PlayerLoop.Reset();
+        var notice = new GameObject("notice").AddComponent<Elvevan.HM4.Onet.NotificationController>();
+        notice.Show();
+        PlayerLoop.Frame();
+        notice.Show();
+        PlayerLoop.Run(0.5f);
+        Assert.Equal(Vector3.one, notice.transform.localScale);
+        notice.Show();
+        PlayerLoop.Frame();
+        notice.Hide();
+        Assert.Equal((false, Vector3.one), (notice.gameObject.activeSelf, notice.transform.localScale));
+    }
+
     static TileController Tile(int index) => GameObject.Find("tile_" + index).GetComponent<TileController>();
 
     [Fact]

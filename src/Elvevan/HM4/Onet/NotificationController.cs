@@ -23,11 +23,12 @@ namespace Elvevan.HM4.Onet
             if (showingCoroutine != null)
             {
                 this.StopCoroutine(showingCoroutine);
+                this.transform.localScale = this.savedScale;
             }
 
             this.gameObject.SetActive(true);
-            // The current scale is the target to return to. Calling Show while a previous
-            // animation is still mid-way reads a partially grown scale.
+            // The current scale is the target to return to; a previous animation stopped mid-way
+            // has put its saved scale back first.
             this.savedScale = this.transform.localScale;
             showingCoroutine = StartCoroutine(this.ScaleEaseOutBack(this.transform, 0.3f));
         }
@@ -37,7 +38,9 @@ namespace Elvevan.HM4.Onet
             if (showingCoroutine != null)
             {
                 this.StopCoroutine(showingCoroutine);
+                this.transform.localScale = this.savedScale;
             }
+            this.gameObject.SetActive(false);
         }
 
         private IEnumerator ScaleEaseOutBack(Transform transform, float duration)
