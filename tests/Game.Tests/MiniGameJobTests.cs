@@ -43,6 +43,9 @@ public class MiniGameJobTests : GameTest
 
         Assert.Equal(("26", "5", "6"), (Text("WLevelComplete/txtHoneyCollected"), Text("WLevelComplete/txtLongestMatch"), Text("WLevelComplete/txtMatchedCount")));
         Assert.EndsWith(" 12.00", Text("WLevelComplete/txtMoneyEarned"));
+        Window<HexResults>().MoneyEarned = 30;
+        Run("wait 3");
+        Assert.EndsWith(" 15.00", Text("WLevelComplete/txtMoneyEarned"));
         Assert.True(Shown("WLevelComplete", "txtMoneyDoubled"));
         Assert.Equal((24d, 52, 52, 1), (save.totalCoins, save.totalHoneyCollected, honeySent, star));
 

@@ -179,9 +179,9 @@ namespace Elvevan.Match3hexa
 
         public IEnumerator AnimateText(float newValue, TextMeshProUGUI theText)
         {
-            // The label must parse as a float at start, even though this loop then writes an icon
-            // prefix into it.
-            float displayingValue = float.Parse(theText.text);
+            // The label holds a plain number at first and the icon-prefixed one after an animation,
+            // so the icon is taken off before parsing.
+            float displayingValue = float.Parse(theText.text.Replace(Utilities.GetIcon("money"), string.Empty));
             float duration = Mathf.Abs(newValue - displayingValue) * 0.1f;
 
             if (duration > MAX_ANIMATE_VALUE_DURATION)
