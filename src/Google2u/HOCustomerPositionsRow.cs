@@ -16,11 +16,12 @@ namespace Google2u {
 			string[] __Position_Array = __Position.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 			if(__Position_Array.Length != 2)
 			{
-				// A wrong count is only logged, and parsing goes on to read the first two parts.
+				// A wrong count is only logged, and parsing goes on to read the first two parts; a
+				// missing part stays 0.
 				Debug.LogError("Incorrect number of parameters for Vector2 in " + __Position);
 			}
-			float[] __Position_Float_Array = new float[__Position_Array.Length];
-			for (int i=0; i<2; ++i) {
+			float[] __Position_Float_Array = new float[2];
+			for (int i=0; i<2 && i<__Position_Array.Length; ++i) {
 				float OutFloat;
 				// The invariant culture makes "." the decimal point. A comma can only ever
 				// separate the components.
@@ -41,8 +42,8 @@ namespace Google2u {
 			{
 				Debug.LogError("Incorrect number of parameters for Vector2 in " + __Scale);
 			}
-			float[] __Scale_Float_Array = new float[__Scale_Array.Length];
-			for (int i=0; i<2; ++i) {
+			float[] __Scale_Float_Array = new float[2];
+			for (int i=0; i<2 && i<__Scale_Array.Length; ++i) {
 				float OutFloat;
 				if(float.TryParse(__Scale_Array[i], NumberStyles.Any, CultureInfo.InvariantCulture, out OutFloat))
 				{
