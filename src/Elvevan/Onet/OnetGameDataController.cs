@@ -221,7 +221,7 @@ namespace Elvevan.Onet
                 }
                 level++;
                 SaveManager.playerData.onetLastCasual = level;
-                // Only casual progress is saved here; hard progress is changed in memory only.
+                // Progress is saved locally right away, here and for hard boards below.
                 SaveManager.SaveGame(true, false, false);
                 return "level_" + level;
             }
@@ -236,6 +236,7 @@ namespace Elvevan.Onet
                 }
                 level++;
                 SaveManager.playerData.onetLastHard = level;
+                SaveManager.SaveGame(true, false, false);
                 return "level_" + level;
             }
         }

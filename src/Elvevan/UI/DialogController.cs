@@ -42,9 +42,8 @@ namespace Elvevan.UI
 
         void Awake()
         {
-			// Falls back to a child named "window"; if that child is missing, Find returns null
-			// and calling .gameObject on it throws.
-			if (window == null)
+			// Falls back to a child named "window"; if that child is missing, window stays null.
+			if (window == null && transform.Find("window") != null)
 			{
 				window = transform.Find("window").gameObject;
 			}
