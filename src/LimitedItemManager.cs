@@ -174,7 +174,7 @@ public class LimitedItemManager : MonoBehaviour
             currCount = limited.count;
         }
 
-        int limit = limited.limit;
+        int limit = limited != null ? limited.limit : int.MaxValue;
 
         if (currCount < limit)
         {
@@ -190,7 +190,7 @@ public class LimitedItemManager : MonoBehaviour
                 if (count > limit)
                     return false;
 
-                SaveManager.playerData.limitedItems.Add(new LimitedItem { id = id, count = count });
+                SaveManager.playerData.limitedItems.Add(new LimitedItem { id = id, count = count, limit = limit });
             }
             SaveManager.SaveGame(true, false, false);
             return true;

@@ -472,11 +472,10 @@ public class ShopItemController : MonoBehaviour
     {
         if (shopItemType == ShopItemType.Amulet)
         {
-            var setPrice = boosterData._Price;
+            var setPrice = buyCount * boosterData._Price;
             if (WShop.HasDiscount())
             {
-                // The unit price is rounded up before it is multiplied by buyCount. This can
-                // differ from the displayed total, which is rounded once over the whole amount.
+                // The discounted total is rounded up once over the whole amount, as it is shown.
                 setPrice = (int)Math.Ceiling(setPrice * ((100 - discountPercentage) / 100));
             }
 
@@ -489,7 +488,7 @@ public class ShopItemController : MonoBehaviour
                     return;
                 }
 
-                Singleton<Core>.Instance.coinsManager.Subtract(buyCount * setPrice);
+                Singleton<Core>.Instance.coinsManager.Subtract(setPrice);
             }
             else
             {
@@ -499,7 +498,7 @@ public class ShopItemController : MonoBehaviour
                     return;
                 }
 
-                Singleton<Core>.Instance.gemsManager.Subtract(buyCount * setPrice);
+                Singleton<Core>.Instance.gemsManager.Subtract(setPrice);
             }
 
             for (int i = 0; i < boosterData._ShopRequirement.Count; i++)
@@ -525,7 +524,9 @@ public class ShopItemController : MonoBehaviour
                 {
                     rewards.AddRange(Utilities.ParseRegular(splitRewards[i], ParseRegularFormat.NormalWithAmountPlus));
                 }
-                Utilities.AddRegular(rewards);
+                // The rewards are granted once for each booster bought.
+                for (int n = 0; n < buyCount; n++)
+                    Utilities.AddRegular(rewards);
                 // Init runs again so the affordable count and stock reflect the new balance; the
                 // quantity resets to 1.
                 Init(boosterData, 1);

@@ -12,10 +12,12 @@ public class VIPPanelController : MonoBehaviour
     public TextMeshProUGUI progressText;
 
     /// <summary>
-    /// Subscribed only while enabled, so a hidden panel is not refreshed.
+    /// Subscribed only while enabled; what a hidden panel missed is shown when it is enabled again.
     /// </summary>
     void OnEnable()
     {
+        UpdateDisplay();
+
         Singleton<Core>.Instance.vipRewardManager.OnSpendingAdded += UpdateDisplay;
         Singleton<Core>.Instance.vipRewardManager.OnVIPLevelIncreased += UpdateDisplay;
     }

@@ -674,10 +674,11 @@ public class WShop : MonoBehaviour
 	{
 		string cooldownText = Core.Instance.cooldownManager.GetCooldownTextFromTimeLeft(promoEndDate.Subtract(DateTime.UtcNow));
 
-		// A negative remaining time is taken as the promo having ended, which triggers a refresh;
-		// hasPromo is only recomputed in Start, though.
+		// A negative remaining time is taken as the promo having ended: hasPromo is cleared, and the
+		// refresh it triggers removes the countdown.
 		if (cooldownText.Contains("-"))
 		{
+			hasPromo = false;
 			Refresh();
 		}
 		else

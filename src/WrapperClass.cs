@@ -184,9 +184,7 @@ public static class WrapperClass
             }
             case AdsID.Neutral:
             {
-                // Neutral shows the HELPER placement, although readiness for Neutral is checked
-                // against NEUTRAL.
-                Enhance.ShowRewardedAd ("HELPER", OnRewardGrantedHandler, OnRewardDeclinedHandler, OnRewardUnavailableHandler);
+                Enhance.ShowRewardedAd ("NEUTRAL", OnRewardGrantedHandler, OnRewardDeclinedHandler, OnRewardUnavailableHandler);
                 break;
             }
             case AdsID.Interstitial:

@@ -308,6 +308,9 @@ public class ShopTests : GameTest
         Assert.True(limited.TryAddCounter("RegularPass", 2));
         Assert.False(limited.IsStockAvailable("RegularPass"));
         Assert.True(limited.TryAddCounter("MonthlyIAP1"));
+        // A counter not yet in the list is added.
+        Assert.True(limited.TryAddCounter("seasonal_redeem_9"));
+        Assert.Equal(1, limited.GetCurrentCount("seasonal_redeem_9"));
         Assert.True(limited.TryAddCounter("HintPack1"));
 
         core.cooldownManager.SetEndTime(CooldownID.DailyLimitedReset, DateTime.UtcNow.AddSeconds(-1));
@@ -372,6 +375,10 @@ public class ShopTests : GameTest
         Run("send WShop ClickedTab 1", "wait 0.1");
         Assert.Equal("Black Friday", Text("WShop/subTabs[0]/text"));
         Assert.Equal("Double Exp", Window<WShop>().itemControllers[0].GetComponent<ShopItemController>().itemNameText.text);
+        // Once the promo ends, its countdown goes for good.
+        WShop.promoEndDate = DateTime.UtcNow.AddSeconds(-1);
+        Run("wait 1.1");
+        Assert.DoesNotContain("PromoTimeLeft", Screen());
         Assert.Empty(errors);
     }
 }
