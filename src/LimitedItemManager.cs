@@ -25,6 +25,8 @@ public class LimitedItemManager : MonoBehaviour
         Core.Instance.timeManager.OnDayChanged += CheckForResetAndClean;  // In case the app never changes scene since startup, but the next day is passed.
 
         Core.Instance.seasonalManager.OnSeasonChanged += OnSeasonChanged;
+
+        Core.Instance.seasonalDailyTaskManager.ResetEnded += AddLimitedLimitsIfNotExists;  // A season's redeem limits are known once its tasks are loaded, also when it begins while the game runs.
     }
 
     void OnDisable()
@@ -35,6 +37,8 @@ public class LimitedItemManager : MonoBehaviour
         Core.Instance.timeManager.OnDayChanged -= CheckForResetAndClean;
 
         Core.Instance.seasonalManager.OnSeasonChanged -= OnSeasonChanged;
+
+        Core.Instance.seasonalDailyTaskManager.ResetEnded -= AddLimitedLimitsIfNotExists;
     }
 
     public void CheckForResetAndClean()

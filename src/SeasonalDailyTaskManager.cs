@@ -185,6 +185,8 @@ public class SeasonalDailyTaskManager
         rewards.Clear();
         states.Clear();
         claimedTask.Clear();
+        tooltip.Clear();
+        letters.Clear();
         completeAllRewards.Clear();
         completedTasks.Clear();
         tasksStringsInUse = string.Empty;

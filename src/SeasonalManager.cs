@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using SimpleJSON;
 using System.Collections.Generic;
 
@@ -65,9 +66,10 @@ public class SeasonalManager
 
                 try
                 {
-                    newStartDate = DateTime.Parse(seasonal.Value["startDate"]).ToUniversalTime();
-                    // Today's UTC date is compared with the parsed start, so an event starting on
-                    // a date counts as started from midnight UTC of that day.
+                    newStartDate = DateTime.Parse(seasonal.Value["startDate"], CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+                    // A date without a zone is read as UTC. Today's UTC date is compared with the
+                    // parsed start, so an event starting on a date counts as started from midnight
+                    // UTC of that day.
                     shouldStart = DateTime.UtcNow.Date.CompareTo(newStartDate) >= 0;
                 }
                 catch (FormatException)
@@ -86,7 +88,7 @@ public class SeasonalManager
 
                 try
                 {
-                    newEnddate = DateTime.Parse(seasonal.Value["endDate"]).ToUniversalTime();
+                    newEnddate = DateTime.Parse(seasonal.Value["endDate"], CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
                     shouldEnd = DateTime.UtcNow >= EndOf(newEnddate);
                 }
                 catch (FormatException)
@@ -267,8 +269,7 @@ public class SeasonalManager
     }
 
     /// <summary>
-    /// The running total goes up by data.amount. seasonalItem[data.idx] is only read for the
-    /// event's previous-value argument, so data.idx must be within the seasonalItem list.
+    /// The running total goes up by data.amount; the event gets the new total and the one before.
     /// </summary>
     public void AddSeasonalItem(RegularData data)
     {
@@ -279,7 +280,7 @@ public class SeasonalManager
         SaveManager.SaveGame(true);
 
         if (OnSeasonalItemChanged != null)
-            OnSeasonalItemChanged(SaveManager.playerData.seasonalItemCount, SaveManager.playerData.seasonalItem[data.idx] - data.amount);
+            OnSeasonalItemChanged(SaveManager.playerData.seasonalItemCount, SaveManager.playerData.seasonalItemCount - data.amount);
     }
 
     /// <summary>A season runs through its end date: it ends at the next midnight (UTC).</summary>
@@ -302,7 +303,7 @@ public class SeasonalManager
         SaveManager.SaveGame(true);
 
         if (OnSeasonalItemChanged != null)
-            OnSeasonalItemChanged(SaveManager.playerData.seasonalItemCount, SaveManager.playerData.seasonalItem[data.idx] - data.amount);
+            OnSeasonalItemChanged(SaveManager.playerData.seasonalItemCount, SaveManager.playerData.seasonalItemCount + data.amount);
     }
 
     public bool HasSeasonalItem(int amount)

@@ -43,10 +43,9 @@ public class WSeasonalDailyTask : MonoBehaviour
         RenderAll();
         RenderRedeemItems();
         UpdateSeasonalItemPanel(SaveManager.playerData.seasonalItemCount, -1);
-        // The task tab is shown by default; RenderAll may have already switched to the redeem tab
-        // when there are no tasks, and in that case this line shows the complete-all container
-        // again.
-        completeAllContainer.SetActive(true);
+        // The complete-all container shows with the task tab, which is shown by default; RenderAll
+        // may have already switched to the redeem tab when there are no tasks.
+        completeAllContainer.SetActive(tabContentTask.activeSelf);
         Core.Instance.seasonalDailyTaskManager.RewardsClaimed += RewardsClaimedHandler;
         Core.Instance.seasonalDailyTaskManager.OverallTaskCompleted += RenderOverallSection;
         Core.Instance.seasonalDailyTaskManager.OverallTaskDecompleted += RenderOverallSection;

@@ -121,6 +121,15 @@ public class SeasonalTests : GameTest
         Assert.Equal("Christmas run", core.seasonalManager.currentSeasonName);
         Assert.True(core.seasonalManager.isSeasonChanged);
         Assert.Single(save.seasonalDailyTasksCompleteClaimed);
+
+        // Dates without a zone are UTC dates, also on a device east of UTC.
+        string tz = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+        TimeZoneInfo.ClearCachedData();
+        WriteSeasons("{" + entry("Christmas", -9, 0).Replace("T00:00:00Z", "") + "}");
+        try { Restart(); }
+        finally { Environment.SetEnvironmentVariable("TZ", tz); TimeZoneInfo.ClearCachedData(); }
+        Assert.True(SeasonalManager.HasEvent);
         Assert.Empty(errors);
     }
 
@@ -272,11 +281,14 @@ public class SeasonalTests : GameTest
     public void RedeemTabCostsSeasonalItemsAndStopsAtTheLimit()
     {
         Boot();
+        var changes = new List<(int, int)>();
+        core.seasonalManager.OnSeasonalItemChanged += (now, before) => changes.Add((now, before));
         Utilities.ParseRegular("10 seasonal item Candy Cane", ParseRegularFormat.NormalWithAmount).AddRegular();
         OpenWindow();
         var items = window.redeemItemContainer.GetComponentsInChildren<SeasonalRedeemItemController>();
         for (int i = 0; i < 3; i++) Run("send SeasonalRedeemItem(Clone) OnButtonClick redeem");
         Assert.Equal((1000d, 4), (core.coinsManager.GetValue(), save.seasonalItemCount));
+        Assert.Equal(new[] { (10, 0), (7, 10), (4, 7) }, changes);
         Assert.Equal("0/2 left", items[0].txtLimit.text);
         Assert.False(items[0].btnRedeem.interactable || items[1].btnRedeem.interactable);
 
@@ -285,6 +297,31 @@ public class SeasonalTests : GameTest
         Assert.Equal(0d, core.gemsManager.GetValue());
         Restart();
         Assert.Equal(0, core.limitedItemManager.GetAvailableCount("seasonal_redeem_0"));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ASeasonThatBeginsWhileTheGameRunsOpensWithItsRedeemLimits()
+    {
+        WriteSeasons(Christmas(1, 48));
+        Boot();
+        WriteSeasons(Christmas(0, 48));
+        NextDay();
+        OpenWindow();
+        Assert.Equal("2/2 left", window.redeemItemContainer.GetComponentInChildren<SeasonalRedeemItemController>().txtLimit.text);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ASeasonWithNoDailyTasksOpensOnTheRedeemTabAlone()
+    {
+        string path = "Seasonal/Christmas/SeasonalDailyTask/SeasonalDailyTasks", file = Path.Combine(Resources.root, path + ".json"), text = File.ReadAllText(file);
+        void Write(string t) { File.WriteAllText(file, t); UnityEngine.Object.DestroyImmediate(Resources.Load<TextAsset>(path)); }
+        Write("{\"dailyTasks\": [], " + text.Substring(text.IndexOf("\"completeAllRewards\"")));
+        try { Boot(); OpenWindow(); }
+        finally { Write(text); }
+        Assert.True(window.tabContentRedeem.activeSelf);
+        Assert.False(window.completeAllContainer.activeSelf);
         Assert.Empty(errors);
     }
 
