@@ -138,7 +138,7 @@ public class WQuestView : MonoBehaviour
         foreach (IQuestTask task in tasks)
         {
             GameObject taskItem = CreateTaskItem(task);
-            taskItem.transform.SetParent(taskContent.transform);
+            taskItem.transform.SetParent(taskContent.transform, false);
         }
     }
 

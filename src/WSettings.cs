@@ -387,7 +387,7 @@ public class WSettings : MonoBehaviour
 								 wInfo.SetCloseable(true);
 								 break;
 
-							 case PlayFabErrorCode.CouponCodeAlreadyExists:
+							 case PlayFabErrorCode.CouponAlreadyRedeemed:
 								 wInfo.SetIsLoading(false);
 								 string claimTitle2 = LeanLocalization.GetTranslationText("redeem_code_already_claimed");
 								 wInfo.SetTitle(claimTitle2);
@@ -406,6 +406,10 @@ public class WSettings : MonoBehaviour
 					 });
 					break;
 				case "not_authenticated":
+					wInfo.SetIsLoading(false);
+					string notConnectedInfo = LeanLocalization.GetTranslationText("playfab_not_connected");
+					wInfo.SetMessage(notConnectedInfo);
+					wInfo.SetCloseable(true);
 					break;
 			}
 		},

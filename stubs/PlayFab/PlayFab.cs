@@ -22,7 +22,7 @@ namespace PlayFab
         NotAuthenticated = 1074,
         AccountNotFound = 1001,
         CouponCodeNotFound = 1141,
-        CouponCodeAlreadyExists = 1142,
+        CouponAlreadyRedeemed = 1214,
         CloudScriptNotFound = 1125,
     }
 
@@ -241,7 +241,7 @@ namespace PlayFab
             if (!Server.LoggedIn(errorCallback)) return;
             Server.data.coupons.TryGetValue(request.CouponCode, out var coupon);
             string refusal = coupon == null ? "not found" : Server.Refusal(coupon);
-            if (refusal == "claimed") { Server.Fail(errorCallback, PlayFabErrorCode.CouponCodeAlreadyExists, "Coupon already redeemed"); return; }
+            if (refusal == "claimed") { Server.Fail(errorCallback, PlayFabErrorCode.CouponAlreadyRedeemed, "Coupon already redeemed"); return; }
             if (refusal != null) { Server.Fail(errorCallback, PlayFabErrorCode.CouponCodeNotFound, "Coupon code not found"); return; }
             coupon.claimedBy.Add(Server.current.playFabId);
             Server.Save();

@@ -34,8 +34,10 @@ public class QuestTests : GameTest
         Assert.Equal("0%", Text(row, "txtProgress"));
         Assert.True(Shown(row, "CharIcon/Status/IconNew"));
 
+        Find("Canvas").transform.localScale = Vector3.one * 0.5f; // a canvas scaled to the screen
         Run("send QuestListItem(Clone) Press");
         WQuestView view = Window<WQuestView>();
+        Assert.All(view.taskContent.GetComponentsInChildren<QuestTaskItemController>(), t => Assert.Equal(Vector3.one, t.transform.localScale));
         Assert.Equal("Welcome to town, Anna! Before you unpack, have a look in your storage and earn a little money.", view.textDescription.text);
         Assert.Equal(new[] { "Open your storage (0/1)", "Earn 100 coins (0/100)" }, view.taskContent.GetComponentsInChildren<QuestTaskItemController>().Select(t => t.textDescription.text));
         Assert.Equal(new[] { "money", "maneki_neko", "exp" }, view.rewardContent.GetComponentsInChildren<ShowTooltipOnClick>().Select(t => t.imageContainingTextureForTooltip.sprite.name));
