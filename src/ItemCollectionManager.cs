@@ -140,7 +140,7 @@ public class ItemCollectionManager
     public bool IsExtraItem(ItemID itemID)
     {
         string name = itemID.ToString();
-        return ExtraItem.Instance.rowNames.Any((string str) => str.Equals(name));
+        return ExtraItem.Instance.rowNames.Any((string str) => str.RemoveSpacesAndAposthropes().Equals(name));
     }
 
     public ItemRarityID GetItemRarity(ItemID id)

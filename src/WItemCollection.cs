@@ -160,6 +160,9 @@ public class WItemCollection : MonoBehaviour {
 
           RenderWishlist(wishlist);
         }, (error) => {
+          if (this == null || this.gameObject == null) {
+            return;
+          }
           SetIsLoadingWishList(false);
 
           wishlistInfoText.gameObject.SetActive(true);

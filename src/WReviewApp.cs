@@ -79,7 +79,7 @@ public class WReviewApp : MonoBehaviour
                 }
                 else
                 {
-                    Application.OpenURL("mailto:support@gamestudio.example?subject=" + (subject + GetCurrentStar() + "★") + "&body=" + messageBody);
+                    Application.OpenURL("mailto:support@gamestudio.example?subject=" + System.Uri.EscapeDataString(subject + GetCurrentStar() + "★") + "&body=" + System.Uri.EscapeDataString(messageBody));
                 }
                 break;
 

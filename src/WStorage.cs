@@ -147,9 +147,10 @@ public class WStorage : MonoBehaviour
     public void UpdateDisplay(List<StorageItem> itemList = null, bool scrollToTop = false)
     {
         // A null list means "reapply the current filter", which is how the event handlers refresh
-        // the display.
+        // the display; such a refresh plays no click sound, as the player changed no filter.
         if (itemList == null)
         {//refreshUI
+            firstFilterChange = true;
             OnFilterChanged(scrollToTop);
             return;
         }
