@@ -89,8 +89,8 @@ namespace Windows.M3
                 data.coinSacksCollected *= multiplier;
             }
             
-            // Runs after the multiplication, so summary values in Normal mode are already doubled,
-            // yet they still get " x2" appended.
+            // The summary reads this.data, copied before the multiplication, so it shows the counts
+            // as played with " x2" appended.
             UpdateSummaryText();
 
             if (data.mode == Match3Mode.Material)
