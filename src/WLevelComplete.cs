@@ -39,8 +39,8 @@ public class WLevelComplete : MonoBehaviour
         summaryText.maxVisibleCharacters = 0;
 
         // Integer division: with a max of 50 the reward is 12, or 24 when doubled.
-        int coinsReward = Core.Instance.energyManager.GetMaxValue() / 4;
-        coinsReward *= multiplier;
+        int energyReward = Core.Instance.energyManager.GetMaxValue() / 4;
+        energyReward *= multiplier;
         
         // Energy reward
         System.Text.StringBuilder sb = new System.Text.StringBuilder(50);
@@ -49,13 +49,13 @@ public class WLevelComplete : MonoBehaviour
             .AppendLine(LeanLocalization.GetTranslationText("max_combo").Replace("{0}", data.combo.ToString())).AppendLine("-----------------------------------")
             .AppendLine(LeanLocalization.GetTranslationText("energy_earned")
                 .Replace("{0}", Utilities.GetIcon("energy") + (Core.Instance.customBoosterManager.IsActive(CustomBoosterID.DoubleMinigameReward) ? 
-                                                               ((int)(coinsReward / 2f)).ToString()
-                                                               + " x2" : ((int)coinsReward).ToString())));
+                                                               ((int)(energyReward / 2f)).ToString()
+                                                               + " x2" : energyReward.ToString())));
 
         summaryText.SetText(sb);
 
         dropItemList = new List<RegularData>();
-        dropItemList.AddRange(Utilities.ParseRegular(coinsReward + " Energy", ParseRegularFormat.NormalWithAmount));
+        dropItemList.AddRange(Utilities.ParseRegular(energyReward + " Energy", ParseRegularFormat.NormalWithAmount));
         
         StartCoroutine("AnimationCor");
     }

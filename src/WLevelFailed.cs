@@ -26,11 +26,11 @@ public class WLevelFailed : MonoBehaviour
 
     private void InitWithData(SolitaireCompleteData data)
     {
-        int amount = 1;
+        int multiplier = 1;
 
         if (Singleton<Core>.Instance.customBoosterManager.IsActive(CustomBoosterID.DoubleMinigameReward))
         {
-            amount *= 2;
+            multiplier *= 2;
         }
 
         // Text starts hidden so AnimationCor can reveal it one character per frame.
@@ -39,7 +39,7 @@ public class WLevelFailed : MonoBehaviour
         // Reward is 15% of max energy, truncated; e.g. max 40 gives 6, doubled to 12 when the
         // double-reward booster is active.
         int solvedObjectiveAmount = (int)(Singleton<Core>.Instance.energyManager.GetMaxValue() * 0.15f);
-        solvedObjectiveAmount *= amount;
+        solvedObjectiveAmount *= multiplier;
 
         StringBuilder summaryStringBuilder = new StringBuilder(50);
         summaryStringBuilder
@@ -49,7 +49,7 @@ public class WLevelFailed : MonoBehaviour
             .AppendLine(LeanLocalization.GetTranslationText("energy_earned").Replace("{0}", 
                 Utilities.GetIcon("energy") + (Singleton<Core>.Instance.customBoosterManager.IsActive(CustomBoosterID.DoubleMinigameReward) ? (solvedObjectiveAmount / 2) + " x2" : solvedObjectiveAmount.ToString())));
 
-        summaryText.SetText((System.Text.StringBuilder)summaryStringBuilder);
+        summaryText.SetText(summaryStringBuilder);
 
         dropItemList = new List<RegularData>();
 
