@@ -476,8 +476,7 @@ namespace Elvevan.Onet
             if (chestType >= 1000)
             {
                 chestData = new ChestData();
-                int sParse = chestType - 1000;
-                chestData.id = (ChestID)(sParse);
+                chestData.id = (ChestID)(chestType - 1000);
                 explosionParticleSystem.Play();
             }
 
@@ -538,7 +537,7 @@ namespace Elvevan.Onet
             // ignored.
             if (type == StorageItemType.Hint || type == StorageItemType.Booster)
             {
-                AmuletID id = (AmuletID)Utilities.ParseEnum<AmuletID>(Utilities.RemoveSpacesAndAposthropes(name));
+                AmuletID id = Utilities.ParseEnum<AmuletID>(Utilities.RemoveSpacesAndAposthropes(name));
                 if (id == AmuletID.Magnifier)
                 {
                     int nbMagnifier = Core.Instance.amuletsManager.GetOwnedCount(AmuletID.Magnifier);
