@@ -624,13 +624,11 @@ namespace Elvevan.Match3hexa
 
                 if (amuletID == AmuletID.Bomb)
                 {
-                    int jumlahBom = Core.Instance.amuletsManager.GetOwnedCount(AmuletID.Bomb);
-                    SetJumlahBom(jumlahBom);
+                    SetJumlahBom(Core.Instance.amuletsManager.GetOwnedCount(AmuletID.Bomb));
                 }
                 else if (amuletID == AmuletID.ShuffleOrb)
                 {
-                    int jumlahShuffle = Core.Instance.amuletsManager.GetOwnedCount(AmuletID.ShuffleOrb);
-                    SetJumlahShuffle(jumlahShuffle);
+                    SetJumlahShuffle(Core.Instance.amuletsManager.GetOwnedCount(AmuletID.ShuffleOrb));
                 }
             }
         }
@@ -641,19 +639,19 @@ namespace Elvevan.Match3hexa
             {
                 // The tutorial steps depend on fixed tile collider names, so these indexes must
                 // match the board built by GenerateBoard(10, 8).
-                var obj = GameObject.Find("tile_collider_57");
-                Core.Instance.SetUnblockableObject(obj);
-                Core.Instance.dialogueManager.ShowArrow(obj.transform.position, DialogueManager.DialogueArrow.RIGHT, 0.5f);
+                var tile = GameObject.Find("tile_collider_57");
+                Core.Instance.SetUnblockableObject(tile);
+                Core.Instance.dialogueManager.ShowArrow(tile.transform.position, DialogueManager.DialogueArrow.RIGHT, 0.5f);
             }
             else if (action == "make_a_match")
             {
-                var obj1 = GameObject.Find("tile_collider_57");
-                Core.Instance.SetUnblockableObject(obj1);
-                var obj2 = GameObject.Find("tile_collider_48");
-                Core.Instance.SetUnblockableObject(obj2);
-                var obj3 = GameObject.Find("tile_collider_59");
-                Core.Instance.SetUnblockableObject(obj3);
-                Core.Instance.dialogueManager.ShowArrow(obj3.transform.position, DialogueManager.DialogueArrow.LEFT, 0.5f);
+                var firstTile = GameObject.Find("tile_collider_57");
+                Core.Instance.SetUnblockableObject(firstTile);
+                var secondTile = GameObject.Find("tile_collider_48");
+                Core.Instance.SetUnblockableObject(secondTile);
+                var thirdTile = GameObject.Find("tile_collider_59");
+                Core.Instance.SetUnblockableObject(thirdTile);
+                Core.Instance.dialogueManager.ShowArrow(thirdTile.transform.position, DialogueManager.DialogueArrow.LEFT, 0.5f);
             }
             else if (action == "resume_timer")
             {
