@@ -61,9 +61,7 @@ namespace Windows.LevelSelect
             HOGameplayManager.HOSceneIdx = currentSceneID;
             Core.Instance.energyManager.SetPanel(energyPanel, true, true);
             Core.Instance.expManager.SetPanel(expPanel, true, true);
-            LevelSelectSceneController c = GameObject.FindGameObjectWithTag("GameController").GetComponent<LevelSelectSceneController>();
-
-			previewBackground.sprite = c.previewBackgroundSprites[sceneIdx];
+			previewBackground.sprite = GameObject.FindGameObjectWithTag("GameController").GetComponent<LevelSelectSceneController>().previewBackgroundSprites[sceneIdx];
 
 			titleText.SetText(SceneInfo.Instance.Rows[sceneIdx]._Name);
 
@@ -122,9 +120,9 @@ namespace Windows.LevelSelect
 							Core.Instance.blockInput = true;
 							HOGameplayManager.storyMode = true;
 
-							// The Vector2 casts set z to 0, so the particle path stays flat even
+							// The Vector2 points get z 0, so the particle path stays flat even
 							// though the mode is Full3D.
-							playPS.transform.DOPath(new Vector3[] {(Vector2)new Vector2(-2, -0.3f), (Vector2)new Vector2(2, 0.3f), (Vector2)new Vector2(0, -2.5f)}, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10)
+							playPS.transform.DOPath(new Vector3[] {new Vector2(-2, -0.3f), new Vector2(2, 0.3f), new Vector2(0, -2.5f)}, 1.5f, PathType.CatmullRom, PathMode.Full3D, 10)
 							.OnComplete(() => {OnParticleTweenComplete();});
 							playPS.Play();
 
@@ -158,21 +156,21 @@ namespace Windows.LevelSelect
 
 		public void ChangeHOGameMode(string mode, string searchMode = "")
 		{
-			string mo = mode;
+			string code = mode;
 
             // fix scaling
             modeImage.transform.localScale = Vector3.one;
             // C and M sprites are picked by mode plus search mode, so "C" with search "W" looks up
             // "CW".
             if (mode == "C" || mode == "M")
-                mo = mo + searchMode;
+                code = code + searchMode;
 
-			if (HOUtilities.GetModeTexture(mo) != "error") 
-				modeImage.sprite = levelSelectAtlas[HOUtilities.GetModeTexture(mo)];
+			if (HOUtilities.GetModeTexture(code) != "error") 
+				modeImage.sprite = levelSelectAtlas[HOUtilities.GetModeTexture(code)];
 			else { // settings mode or other unused modes
 				// "CW" is the fallback for codes that GetModeTexture cannot map.
-				mo = "CW";
-				modeImage.sprite = levelSelectAtlas[HOUtilities.GetModeTexture(mo)];
+				code = "CW";
+				modeImage.sprite = levelSelectAtlas[HOUtilities.GetModeTexture(code)];
 			}
 			
 			// Check for image excess when dealing with different languages
@@ -187,16 +185,16 @@ namespace Windows.LevelSelect
 			_2dxFX_GrayScale grayScale = modeImage.gameObject.GetComponent<_2dxFX_GrayScale>();
 			// A gray effect left over from a previous "Mo" display is removed for every other
 			// mode.
-			if (mo != "Mo" && grayScale){
+			if (code != "Mo" && grayScale){
 				Destroy(grayScale);
 			}
 
 			// Some mode uses different mode
-			if (mo == "Mo") {
+			if (code == "Mo") {
 				if (!grayScale) {
 					modeImage.gameObject.AddComponent<_2dxFX_GrayScale>();
 				}
-			} else if (mo == "Up") {
+			} else if (code == "Up") {
 				// "Up" reuses an icon flipped vertically; this overwrites the width-fit scale set
 				// above.
 				modeImage.transform.localScale = new Vector3(1.0f, -1.0f, 1.0f);
@@ -205,11 +203,11 @@ namespace Windows.LevelSelect
 			// The code handed to SetGameMode carries the search suffix once for C, M and Mr.
 			if (searchMode != string.Empty) {
 				if (mode == "C" || mode == "M" || mode == "Mr") {
-					mo = mode + searchMode;
+					code = mode + searchMode;
 				}
 			}
 
-			HOUtilities.SetGameMode(mo);
+			HOUtilities.SetGameMode(code);
 		}
 
 		public void UpdateStarDisplay()
@@ -453,12 +451,12 @@ namespace Windows.LevelSelect
 		private IEnumerator ChangeExpTextValue(float startExp, float targetExp, float duration) {
 
 			float currentExp = startExp;
-			bool flag = false;
+			bool done = false;
 			float elapsedTime = 0;
 			expText.color = new Color32(0, 255, 0, 255);
 			// Stops once duration has elapsed; Lerp clamps, so the last frame shows the exact
 			// target.
-			while (!flag) {
+			while (!done) {
 				elapsedTime += Time.deltaTime;
 				currentExp = Mathf.Lerp(startExp, targetExp, elapsedTime/duration);
             
@@ -466,7 +464,7 @@ namespace Windows.LevelSelect
 				expText.SetText("x" + (int)currentExp);
 
 				if (elapsedTime >= duration) {
-					flag = true;
+					done = true;
 				}
 				yield return null;
 			}
