@@ -43,7 +43,7 @@ public class HOGameplayManager
     public void AssignPlayResult(HOGameplayData data)
     {
         for (int i = 0; i < data.oriLogoCount; i++) Core.Instance.messageBus.Send("ORI_LOGO_FOUND", data.sceneIdx);
-        foreach (AmuletID nextScene in new[] { AmuletID.BiggerSocks, AmuletID.ToyRabbitsFoot, AmuletID.Picturesque }) Core.Instance.amuletsManager.EndAmuletEffect(nextScene);
+        foreach (AmuletID amulet in new[] { AmuletID.BiggerSocks, AmuletID.ToyRabbitsFoot, AmuletID.Picturesque }) Core.Instance.amuletsManager.EndAmuletEffect(amulet);
         if (PlayResultAssigned != null) PlayResultAssigned(data);
     }
 

@@ -456,18 +456,18 @@ namespace Windows.HO
 					}
 					if (dropItemNames.Count > 0) {
 						int randomRoll = UnityEngine.Random.Range (1, 101);
-						int name = 0;
+						int picked = 0;
 						// Walks cumulative weights against a 1 to 100 roll; if the weights sum
-						// below the roll, name ends at Count and nothing drops.
-						for (int i = 0; i < randomRoll && name < dropItemNames.Count; name++) {
-							i += dropItemChances [name];
+						// below the roll, picked ends at Count and nothing drops.
+						for (int i = 0; i < randomRoll && picked < dropItemNames.Count; picked++) {
+							i += dropItemChances [picked];
 
 							if (i >= randomRoll) {
 								break;
 							}
 						}
-						if (name < dropItemNames.Count)
-							regulars.Add (Utilities.ParseRegular ("1 cat_item " + dropItemNames [name], ParseRegularFormat.NormalWithAmount).First());
+						if (picked < dropItemNames.Count)
+							regulars.Add (Utilities.ParseRegular ("1 cat_item " + dropItemNames [picked], ParseRegularFormat.NormalWithAmount).First());
 					}
 				}
 
