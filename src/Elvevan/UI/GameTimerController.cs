@@ -13,7 +13,7 @@ namespace Elvevan.UI
 	public class GameTimerController : MonoBehaviour
 	{
         /// <summary>
-		/// Invoked when the timer reaches its maximum or minimum value
+		/// Invoked when the value lands exactly on maxValue after a change.
 		/// </summary>
 		public UnityEvent TimerFullEvent;
 		/// <summary>

@@ -33,7 +33,7 @@ namespace Elvevan.UI
 		public void handleToggle(bool isOn)
 		{
 			// Update toggle visual
-			float toggleHeight = this.GetComponent<RectTransform>().sizeDelta.x;
+			float toggleWidth = this.GetComponent<RectTransform>().sizeDelta.x;
 			float yellowWidth = yellowButton.GetComponent<RectTransform>().sizeDelta.x;
             if (!isOn)
 			{
@@ -45,7 +45,7 @@ namespace Elvevan.UI
 			{
 				// The offset is the toggle width minus the knob width, so 120 - 50 = 70 puts the
 				// knob flush right.
-				this.yellowButton.GetComponent<RectTransform>().offsetMin = new Vector2(toggleHeight - yellowWidth, 0);
+				this.yellowButton.GetComponent<RectTransform>().offsetMin = new Vector2(toggleWidth - yellowWidth, 0);
                 this.offText.SetActive(false);
                 this.onText.SetActive(true);
             }

@@ -19,10 +19,10 @@ namespace Elvevan.UI.LoadingSpinner
         {
             if (imgSpinner == null)
             {
-                Transform temp = transform.Find("img_spinner");
-                if (temp != null)
+                Transform spinner = transform.Find("img_spinner");
+                if (spinner != null)
                 {
-                    imgSpinner = temp.GetComponent<Image>();
+                    imgSpinner = spinner.GetComponent<Image>();
                 }
             }
         }
