@@ -9,7 +9,7 @@ using Xunit;
 using HexResults = Elvevan.Match3hexa.WLevelComplete;
 using OnetResults = Elvevan.Onet.WLevelComplete;
 
-public class MiniGameJobTests : GameTest
+public class MiniGamePlayTests : GameTest
 {
     bool Shown(string window, string path) => GameObject.Find(window).transform.Find(path).gameObject.activeSelf;
 
