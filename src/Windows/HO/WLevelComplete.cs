@@ -86,20 +86,20 @@ namespace Windows.HO
 				}
 			}
 			for (int i = 0; i < dropItemList.Count; i++) {
-				var data = dropItemList [i];
+				var drop = dropItemList [i];
 				// Merges duplicate drops of the same type and name into one entry so each item
 				// shows once with the summed amount; only the first later duplicate is folded per
 				// pass, so three copies leave two entries.
 				int nextIdx = dropItemList.FindIndex (i + 1, n => 
-					data.type.Equals (n.type) && data.name.Equals (n.name));
+					drop.type.Equals (n.type) && drop.name.Equals (n.name));
 				if (nextIdx >= 0) {
 					dropItemList [i] = new RegularData () {
-						type = data.type,
-						name = data.name,
-						amount = data.amount + dropItemList [nextIdx].amount,
-						texture = data.texture,
-						idx = data.idx,
-						additionalData = data.additionalData
+						type = drop.type,
+						name = drop.name,
+						amount = drop.amount + dropItemList [nextIdx].amount,
+						texture = drop.texture,
+						idx = drop.idx,
+						additionalData = drop.additionalData
 					};
 					dropItemList.RemoveAt (nextIdx);
 				}
@@ -168,9 +168,9 @@ namespace Windows.HO
 
 			SaveManager.SaveGame ();
 			var itemsDropped = new List<string>();
-			dropItemList.ForEach(data => {
-				if(data.type == RegularType.Item || data.type == RegularType.EventItem)
-					itemsDropped.Add(data.name);
+			dropItemList.ForEach(drop => {
+				if(drop.type == RegularType.Item || drop.type == RegularType.EventItem)
+					itemsDropped.Add(drop.name);
 			});
 			Singleton<Core>.Instance.hoGameplayManager.AssignPlayResult (new HOGameplayData () {
 				sceneIdx = HOGameplayManager.HOSceneIdx,
