@@ -113,8 +113,7 @@ public class WLevelUp : MonoBehaviour
 		// Unlocks are checked again only on the level select scene, because that is where the
 		// controller is looked up.
 		if (SceneManager.GetActiveScene().name == "LevelSelectScene") {
-            LevelSelectSceneController p = GameObject.FindGameObjectWithTag("GameController").GetComponent<LevelSelectSceneController>();
-            p.CheckForSceneUnlock();
+            GameObject.FindGameObjectWithTag("GameController").GetComponent<LevelSelectSceneController>().CheckForSceneUnlock();
         }
     }
 

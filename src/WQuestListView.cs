@@ -29,8 +29,7 @@ public class WQuestListView : MonoBehaviour
                 Quest quest = Core.Instance.questManager.RegisteredQuestList[number];
                 if(quest.questState != Quest.QuestState.LOCKED)
                 {
-                    GameObject questListItem = CreateAndAddQuestListItemToList((MainQuest)quest);
-
+                    CreateAndAddQuestListItemToList((MainQuest)quest);
                 }
             }
         }
@@ -83,8 +82,7 @@ public class WQuestListView : MonoBehaviour
     void ShowQuest(MainQuest quest)
     {
         SoundManager.PlaySFX("button_click");
-        Core core = Core.Instance;
-        core.windowManager.ShowWindow("AllScene/WQuestView", quest);
+        Core.Instance.windowManager.ShowWindow("AllScene/WQuestView", quest);
         if (Quest.IsStateRead(quest.questState) == false)
         {
             quest.SetAsRead();

@@ -434,8 +434,7 @@ namespace Elvevan.HM4
 				resultTask = new LoginToGameCountQuestTask (task["target"]){ description = task["description"]};
 				break;
 			case "COLLECT_HONEY":
-				var service = new CollectHoneyQuestTask (task["target"], Singleton<Core>.Instance.messageBus){ description = task["description"]};
-				resultTask = service;
+				resultTask = new CollectHoneyQuestTask (task["target"], Singleton<Core>.Instance.messageBus){ description = task["description"]};
 				break;
 			case "CHAIN_BONUS_AT":
 				resultTask = new ChainBonusCountQuestTask (HOUtilities.GetHOSceneIdxFromName (task["scene"]), task["target"], Core.Instance.hoGameplayManager){ description = task["description"]};
