@@ -286,8 +286,7 @@ public class WItemCollection : MonoBehaviour {
 
       ItemCollectionUIController cont = tr.GetComponent<ItemCollectionUIController>();
       cont.wItemCollection = this;
-      int idx = i;
-      cont.Init(itemList[idx]);
+      cont.Init(itemList[i]);
 
       // Rows stack downward from the container top, one itemHeight apart, e.g. the third row sits
       // at -2 * itemHeight.

@@ -73,9 +73,7 @@ public class WTradeItem : MonoBehaviour
 
             if (i >= demandGOs.Count)
             {
-                GameObject tempGO =
-                    Instantiate(firstItem, firstItem.transform.parent, false);
-                demandGOs.Add(tempGO);
+                demandGOs.Add(Instantiate(firstItem, firstItem.transform.parent, false));
             }
 
             Image icon = demandGOs[i].transform.Find("Item Image").GetComponent<Image>();
@@ -119,9 +117,7 @@ public class WTradeItem : MonoBehaviour
 
             if (i >= rewardGOs.Count)
             {
-                GameObject tempGO =
-                    Instantiate(firstItem, rewardsContainerTr, false);
-                rewardGOs.Add(tempGO);
+                rewardGOs.Add(Instantiate(firstItem, rewardsContainerTr, false));
             }
 
             Image icon = rewardGOs[i].transform.Find("Item Image").GetComponent<Image>();
