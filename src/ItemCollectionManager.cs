@@ -79,7 +79,7 @@ public class ItemCollectionManager
                 }
             }
 
-            if (have >= 9)
+            if (have >= ItemCollectionUIController.CRAFT_ITEMS)
             {
                 craftableRecipeNoList.Add(data._No);
             }
@@ -117,7 +117,7 @@ public class ItemCollectionManager
                 }
             }
 
-            if (have >= 9)
+            if (have >= ItemCollectionUIController.CRAFT_ITEMS)
             {
                 return true;
             }

@@ -70,11 +70,11 @@ public class WStorage : MonoBehaviour
                 Core.Instance.windowManager.CloseActiveWindow();
                 break;
             case "expand":
-                // The expansion step is capped at ITEMS_PER_FRAME (10) and at the remaining room
+                // The expansion step is capped at EXPAND_STEP (10) and at the remaining room
                 // below 500. For example, capacity 495 gives 5.
                 if (!Core.Instance.storageManager.IsStorageMaxed())
                 {
-                    Core.Instance.windowManager.ShowWindow("LevelSelect/WExpandStorage", new WExpandStorageData(Mathf.Min(ITEMS_PER_FRAME, 500 - Core.Instance.storageManager.GetCapacity()), false));
+                    Core.Instance.windowManager.ShowWindow("LevelSelect/WExpandStorage", new WExpandStorageData(Mathf.Min(StorageManager.EXPAND_STEP, StorageManager.MAX_CAPACITY - Core.Instance.storageManager.GetCapacity()), false));
                 }
                 break;
             case "sell":
@@ -184,7 +184,7 @@ public class WStorage : MonoBehaviour
             // slots holding 99, 99 and 52.
             while (count > 0)
             {
-                int amount = Mathf.Min(count, 99);
+                int amount = Mathf.Min(count, StorageManager.STACK_SIZE);
                 count -= amount;
 
                 StorageItemController stController;
