@@ -216,7 +216,7 @@ public class WStorage : MonoBehaviour
                 }
 
                 // The name replacement changes the stored item itself, not only its label.
-                item.name = CheckIfItemNameIsNotSuitable(item.name);
+                item.name = GetSuitableItemName(item.name);
 
                 stController.Init(item, amount);
 
@@ -291,7 +291,7 @@ public class WStorage : MonoBehaviour
         UpdateDisplay();
     }
 
-    string CheckIfItemNameIsNotSuitable(string name)
+    string GetSuitableItemName(string name)
     {
         string result = string.Empty;
 
