@@ -170,8 +170,7 @@ public static class GameHost
     /// <summary>Types into an input field, or sets a toggle, slider or dropdown.</summary>
     public static void Set(GameObject go, string value)
     {
-        var input = go.GetComponents<Component>();
-        foreach (var c in input)
+        foreach (var c in go.GetComponents<Component>())
         {
             switch (c)
             {
