@@ -548,7 +548,7 @@ public class HomeSceneController : MonoBehaviour
 
                 Core.Instance.dialogueManager.DialogueEvent.Invoke("clicked_decor");
 
-                if (Core.Instance.dialogueManager.currentDialogueId == 4)
+                if (Core.Instance.dialogueManager.currentDialogueId == (int)DialogueID.Decor_Tutorial_1)
                 {
                     decorListScroller.horizontal = false;
                 }
@@ -982,13 +982,13 @@ public class HomeSceneController : MonoBehaviour
 
                 if (helpType == "magnifier")
                 {
-                    substractAmount = 10;
-                    benefitAmount = 2;
+                    substractAmount = SocialEnergyManager.SEND_MAGNIFIER_AMOUNT;
+                    benefitAmount = SocialEnergyManager.SEND_MAGNIFIER_INFLUENCE_AMOUNT;
                 }
                 else
                 {
-                    substractAmount = 1;
-                    benefitAmount = 1;
+                    substractAmount = SocialEnergyManager.SEND_ENERGY_AMOUNT;
+                    benefitAmount = SocialEnergyManager.SEND_ENERGY_INFLUENCE_AMOUNT;
                 }
 
                 Core.Instance.socialEnergyManager.Subtract(substractAmount);
@@ -1029,11 +1029,11 @@ public class HomeSceneController : MonoBehaviour
 
                 if (helpType == "magnifier")
                 {
-                    substractAmount = 10;
+                    substractAmount = SocialEnergyManager.SEND_MAGNIFIER_AMOUNT;
                 }
                 else
                 {
-                    substractAmount = 1;
+                    substractAmount = SocialEnergyManager.SEND_ENERGY_AMOUNT;
                 }
 
                 if (Core.Instance.socialEnergyManager.HasAmount(substractAmount))
