@@ -266,7 +266,7 @@ public class TitleSceneController : MonoBehaviour
                 {
                     // Chooses the first unfinished step in fixed order: hidden object tutorial,
                     // opening, decoration tutorial, then the home scene.
-                    Action normalLoadAction = (Action)(() =>
+                    Action normalLoadAction = () =>
                             {
                                 if (!Singleton<Core>.Instance.dialogueManager.IsDialogueShown(DialogueID.HOG_Tutorial_1))
                                 {
@@ -284,7 +284,7 @@ public class TitleSceneController : MonoBehaviour
                                 {
                                     Singleton<Core>.Instance.LoadScene(SceneID.HomeScene);
                                 }
-                            });
+                            };
 
                     // Logged into Facebook but not PlayFab: log in with cloud checking first.
                     // Every outcome except the third callback goes on to load; a login error also

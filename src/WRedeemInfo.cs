@@ -82,7 +82,7 @@ public class WRedeemInfo : MonoBehaviour
                 // A reward with no icon in the atlas is not drawn and instead flags the whole
                 // window to close on open.
                 if(Core.Instance.iconsAtlas.ContainsKey(rd.texture)) {
-                    GameObject itemDataGo = Instantiate(Resources.Load<GameObject>("AllScene/RedeemItem")) as GameObject;
+                    GameObject itemDataGo = Instantiate(Resources.Load<GameObject>("AllScene/RedeemItem"));
                     itemDataGo.transform.Find("Icon").GetComponent<Image>().sprite = Core.Instance.iconsAtlas[rd.texture];
                     itemDataGo.transform.Find("TextAmount").GetComponent<TextMeshProUGUI>().text = rd.amount.ToString();
                     itemDataGo.transform.SetParent(itemsContainer.transform, false);

@@ -180,7 +180,7 @@ public class WSettings : MonoBehaviour
 				break;
 			case "credits":
 				GameObject creditsPrefab = Resources.Load("TitleScene/Credits Panel") as GameObject;
-				GameObject go = GameObject.Instantiate(creditsPrefab, Core.Instance.overlayCanvas.transform, false) as GameObject;
+				GameObject go = GameObject.Instantiate(creditsPrefab, Core.Instance.overlayCanvas.transform, false);
 				CreditsController controller = go.GetComponent<CreditsController>();
 				controller.Show();
 				break;
@@ -259,7 +259,7 @@ public class WSettings : MonoBehaviour
 
 	void RedeemCode(string code)
 	{
-		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo")) as WInfo;
+		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo"));
 
 		if (!PlayfabManager.IsLoggedIn)
 		{
@@ -301,8 +301,8 @@ public class WSettings : MonoBehaviour
 							continue;
 						}
 
-						string itemId = (string)itemResult["ItemId"];
-						string usesIncrementedBy = (string)itemResult["UsesIncrementedBy"];
+						string itemId = itemResult["ItemId"];
+						string usesIncrementedBy = itemResult["UsesIncrementedBy"];
 
 						//Convert 999c to money
 						if (itemId == "money")
@@ -432,7 +432,7 @@ public class WSettings : MonoBehaviour
 			items[i] = items[i].Replace('_', ' ');
 		}
 
-		WRedeemInfo redeemWindow = Instantiate(Resources.Load<WRedeemInfo>("Windows/AllScene/WRedeemInfo")) as WRedeemInfo;
+		WRedeemInfo redeemWindow = Instantiate(Resources.Load<WRedeemInfo>("Windows/AllScene/WRedeemInfo"));
 		redeemWindow.SetMessage(message);
 		redeemWindow.SetRegularItems(items);
 
@@ -450,7 +450,7 @@ public class WSettings : MonoBehaviour
 
 	private void TrySetReferral(string fbId)
     {
-		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo")) as WInfo;
+		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo"));
 		WindowController controller = wInfo.GetComponent<WindowController>();
 
 		if (!PlayfabManager.IsLoggedIn)
