@@ -817,10 +817,9 @@ public class HomeSceneController : MonoBehaviour
             }
             emmaController.SetCatDependencies(catController);
             List<int> costume = new List<int>();
-            string[] tmp = catCostume.Split(',');
-            foreach (var i in tmp)
+            foreach (var item in catCostume.Split(','))
             {
-                int costumeIndex = int.Parse(i);
+                int costumeIndex = int.Parse(item);
                 costumeIndex++;
                 costume.Add(costumeIndex);
             }

@@ -80,8 +80,7 @@ public class MailItemController : MonoBehaviour
                 {
                     imgItem.sprite = Core.Instance.windowAtlas["gift_closed"];
                 }
-                var fbId = mail.senderId;
-                LoadDisplayPicture(fbId);
+                LoadDisplayPicture(mail.senderId);
                 break;
             case MailType.IAP_TREAT:
                 // Icon key from the title, e.g. "Big Treat" becomes "big_treat"; a missing key
@@ -96,8 +95,7 @@ public class MailItemController : MonoBehaviour
                     imgItem.sprite = Core.Instance.windowAtlas["gift_closed"];
                 }
 
-                var senderFBId = mail.senderId;
-                LoadDisplayPicture(senderFBId);
+                LoadDisplayPicture(mail.senderId);
                 break;
             case MailType.APPREQUEST_ITEMS:
                 var appRequestItem = Regex.Replace(mail.items[0], @"^\d ", string.Empty);
@@ -111,8 +109,7 @@ public class MailItemController : MonoBehaviour
                 {
                     Debug.LogException(new Exception("MailItemController.RenderMail.APPREQUEST_ITEMS. KeyNotFoundException on iconAtlas for : " + appRequestItem));
                 }
-                var fbUserId = mail.senderId;
-                LoadDisplayPicture(fbUserId);
+                LoadDisplayPicture(mail.senderId);
                 break;
             case MailType.REFERRAL:
                 imgItem.sprite = Core.Instance.windowAtlas["gift_closed"];

@@ -521,8 +521,7 @@ public class CoinsPanelController : GlobalPanelController
             cooldownText = transform.Find("Cooldown Text").GetComponent<TMPro.TextMeshProUGUI>();
         }
 
-        var coinsManager = Singleton<Core>.Instance.coinsManager;
-        coinsManager.OnDisplayUpdated += OnDisplayUpdatedHandler;
+        Singleton<Core>.Instance.coinsManager.OnDisplayUpdated += OnDisplayUpdatedHandler;
         base.OnEnable();
     }
 
@@ -533,8 +532,7 @@ public class CoinsPanelController : GlobalPanelController
             return;
         }
 
-        var coinsManager = Singleton<Core>.Instance.coinsManager;
-        coinsManager.OnDisplayUpdated -= OnDisplayUpdatedHandler;
+        Singleton<Core>.Instance.coinsManager.OnDisplayUpdated -= OnDisplayUpdatedHandler;
         // After unsubscribing, remaining listeners are notified once so other coin displays
         // refresh.
         if (Singleton<Core>.Instance.coinsManager.OnDisplayUpdated != null)

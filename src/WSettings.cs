@@ -145,8 +145,7 @@ public class WSettings : MonoBehaviour
 
 				objClipboardManager.Call("setPrimaryClip", clipData);
 
-				string m = LeanLocalization.GetTranslationText("referral_id_copied");
-				Core.Instance.windowManager.ShowInfo(m);
+				Core.Instance.windowManager.ShowInfo(LeanLocalization.GetTranslationText("referral_id_copied"));
 
 				break;
 			case "facebook":
