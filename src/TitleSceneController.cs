@@ -194,22 +194,22 @@ public class TitleSceneController : MonoBehaviour
 
     void ShowTitleElement()
     {
-        float position = 0;
+        float scaleX = 0;
         // Assumes bushAr and flowerAr each hold at least five entries; fewer throws
         // IndexOutOfRangeException. Odd indices get an X scale of -1, so every other plant is
         // mirrored.
         for (int i = 0; i < 5; i++)
         {
             if (i % 2 != 0)
-                position = -1;
+                scaleX = -1;
             else
-                position = 1;
-            bushAr[i].transform.DOScaleX(position, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
+                scaleX = 1;
+            bushAr[i].transform.DOScaleX(scaleX, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
             bushAr[i].transform.DOScaleY(1, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
 
             // Flowers start 0.5 seconds after the bush at the same index; bush i starts at i *
             // 0.35s, e.g. index 4 starts at 1.4s and its flower at 1.9s.
-            flowerAr[i].transform.DOScaleX(position, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
+            flowerAr[i].transform.DOScaleX(scaleX, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
             flowerAr[i].transform.DOScaleY(1, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
 
         }

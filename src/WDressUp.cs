@@ -89,8 +89,8 @@ public class WDressUp : MonoBehaviour
         
         // A row with no crafting pieces is an event-only outfit: it cannot be crafted, so the
         // craft button and piece count stay hidden until it is owned.
-        bool isGreen = data._Pieces.Count <= 0;
-        petOutfitInfoText.text = LeanLocalization.GetTranslationText(isGreen ?"pet_decor_info_event" : "pet_decor_info");
+        bool isEventOutfit = data._Pieces.Count <= 0;
+        petOutfitInfoText.text = LeanLocalization.GetTranslationText(isEventOutfit ?"pet_decor_info_event" : "pet_decor_info");
         itemTitleText.SetText(data._Name);
         //UPDATE LEFT AND RIGHT BUTTONS
         leftButton.SetActive(optionsSelectionIndex > 0);
@@ -126,8 +126,8 @@ public class WDressUp : MonoBehaviour
         }
         else 
         {
-            mainButtonImage.gameObject.SetActive(!isGreen);
-            itemDescText.gameObject.SetActive(!isGreen);
+            mainButtonImage.gameObject.SetActive(!isEventOutfit);
+            itemDescText.gameObject.SetActive(!isEventOutfit);
             mainButtonLocalizedText.PhraseName = "craft";
             mainButtonImage.sprite = Core.Instance.windowAtlas["btn_red"];
             int pieceOwnedCount = Core.Instance.storageManager.GetItemCount(StorageItemType.PetItem, data._Name);
