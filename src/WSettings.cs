@@ -275,8 +275,8 @@ public class WSettings : MonoBehaviour
 		wInfo.SetCloseable(false);
 		wInfo.SetIsLoading(true);
 
-		string message2 = LeanLocalization.GetTranslationText("playfab_connecting_server");
-		wInfo.SetMessage(message2);
+		string connectingMessage = LeanLocalization.GetTranslationText("playfab_connecting_server");
+		wInfo.SetMessage(connectingMessage);
 
 		Core.Instance.windowManager.ShowWindow(wInfo.GetComponent<WindowController>());
 
@@ -381,17 +381,17 @@ public class WSettings : MonoBehaviour
 								 wInfo.SetIsLoading(false);
 								 string title = LeanLocalization.GetTranslationText("redeem_code_not_found");
 								 wInfo.SetTitle(title);
-								 string message3 = LeanLocalization.GetTranslationText("redeem_code_not_found_info");
-								 wInfo.SetMessage(message3);
+								 string notFoundInfo = LeanLocalization.GetTranslationText("redeem_code_not_found_info");
+								 wInfo.SetMessage(notFoundInfo);
 								 wInfo.SetCloseable(true);
 								 break;
 
 							 case PlayFabErrorCode.CouponAlreadyRedeemed:
 								 wInfo.SetIsLoading(false);
-								 string claimTitle2 = LeanLocalization.GetTranslationText("redeem_code_already_claimed");
-								 wInfo.SetTitle(claimTitle2);
-								 string message4 = LeanLocalization.GetTranslationText("redeem_code_already_claimed_info");
-								 wInfo.SetMessage(message4);
+								 string claimedTitle = LeanLocalization.GetTranslationText("redeem_code_already_claimed");
+								 wInfo.SetTitle(claimedTitle);
+								 string claimedInfo = LeanLocalization.GetTranslationText("redeem_code_already_claimed_info");
+								 wInfo.SetMessage(claimedInfo);
 								 wInfo.SetCloseable(true);
 								 break;
 
@@ -465,8 +465,8 @@ public class WSettings : MonoBehaviour
 
 		string title = string.Empty;
 		wInfo.SetTitle(title);
-		string message2 = LeanLocalization.GetTranslationText("playfab_connecting_server");
-		wInfo.SetMessage(message2);
+		string info = LeanLocalization.GetTranslationText("playfab_connecting_server");
+		wInfo.SetMessage(info);
 		wInfo.SetIsLoading(true);
 		wInfo.SetCloseable(false);
 
@@ -523,24 +523,24 @@ public class WSettings : MonoBehaviour
 							//Cant referring to self
 							title = LeanLocalization.GetTranslationText("referral_referring_to_own");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_referring_to_own_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_referring_to_own_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						case "already_referred":
 
 							title = LeanLocalization.GetTranslationText("referral_already_claimed");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_already_claimed_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_already_claimed_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						case "target_id_not_found":
 
 							title = LeanLocalization.GetTranslationText("referral_id_not_found");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_id_not_found_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_id_not_found_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						default:
