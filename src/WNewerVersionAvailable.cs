@@ -12,7 +12,7 @@ public class WNewerVersionAvailable : MonoBehaviour
     void Start()
     {
         string platform = LeanLocalization.GetTranslationText("play_store");
-#if Android
+#if UNITY_ANDROID
         platform = LeanLocalization.GetTranslationText("play_store");
 #elif UNITY_IOS
         platform = LeanLocalization.GetTranslationText("app_store");
@@ -34,7 +34,7 @@ public class WNewerVersionAvailable : MonoBehaviour
                 string url = "market://details?id=air.com.meldazo.hmfourfree";
 #if UNITY_IOS
         url = "itms://itunes.apple.com/app/idYOUR_APP_ID";
-#elif Android
+#elif UNITY_ANDROID
         url = "market://details?id=air.com.meldazo.hmfourfree";
 #endif
                 Application.OpenURL(url);
