@@ -548,7 +548,7 @@ public class HomeSceneController : MonoBehaviour
 
                 Core.Instance.dialogueManager.DialogueEvent.Invoke("clicked_decor");
 
-                if (Core.Instance.dialogueManager.currentDialogueId == 4)
+                if (Core.Instance.dialogueManager.currentDialogueId == (int)DialogueID.Decor_Tutorial_1)
                 {
                     decorListScroller.horizontal = false;
                 }
@@ -817,10 +817,9 @@ public class HomeSceneController : MonoBehaviour
             }
             emmaController.SetCatDependencies(catController);
             List<int> costume = new List<int>();
-            string[] tmp = catCostume.Split(',');
-            foreach (var i in tmp)
+            foreach (var item in catCostume.Split(','))
             {
-                int costumeIndex = int.Parse(i);
+                int costumeIndex = int.Parse(item);
                 costumeIndex++;
                 costume.Add(costumeIndex);
             }
@@ -982,13 +981,13 @@ public class HomeSceneController : MonoBehaviour
 
                 if (helpType == "magnifier")
                 {
-                    substractAmount = 10;
-                    benefitAmount = 2;
+                    substractAmount = SocialEnergyManager.SEND_MAGNIFIER_AMOUNT;
+                    benefitAmount = SocialEnergyManager.SEND_MAGNIFIER_INFLUENCE_AMOUNT;
                 }
                 else
                 {
-                    substractAmount = 1;
-                    benefitAmount = 1;
+                    substractAmount = SocialEnergyManager.SEND_ENERGY_AMOUNT;
+                    benefitAmount = SocialEnergyManager.SEND_ENERGY_INFLUENCE_AMOUNT;
                 }
 
                 Core.Instance.socialEnergyManager.Subtract(substractAmount);
@@ -1029,11 +1028,11 @@ public class HomeSceneController : MonoBehaviour
 
                 if (helpType == "magnifier")
                 {
-                    substractAmount = 10;
+                    substractAmount = SocialEnergyManager.SEND_MAGNIFIER_AMOUNT;
                 }
                 else
                 {
-                    substractAmount = 1;
+                    substractAmount = SocialEnergyManager.SEND_ENERGY_AMOUNT;
                 }
 
                 if (Core.Instance.socialEnergyManager.HasAmount(substractAmount))

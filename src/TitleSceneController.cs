@@ -194,22 +194,22 @@ public class TitleSceneController : MonoBehaviour
 
     void ShowTitleElement()
     {
-        float position = 0;
+        float scaleX = 0;
         // Assumes bushAr and flowerAr each hold at least five entries; fewer throws
         // IndexOutOfRangeException. Odd indices get an X scale of -1, so every other plant is
         // mirrored.
         for (int i = 0; i < 5; i++)
         {
             if (i % 2 != 0)
-                position = -1;
+                scaleX = -1;
             else
-                position = 1;
-            bushAr[i].transform.DOScaleX(position, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
+                scaleX = 1;
+            bushAr[i].transform.DOScaleX(scaleX, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
             bushAr[i].transform.DOScaleY(1, 1f).SetEase(Ease.OutBack).SetDelay(i * 0.35f);
 
             // Flowers start 0.5 seconds after the bush at the same index; bush i starts at i *
             // 0.35s, e.g. index 4 starts at 1.4s and its flower at 1.9s.
-            flowerAr[i].transform.DOScaleX(position, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
+            flowerAr[i].transform.DOScaleX(scaleX, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
             flowerAr[i].transform.DOScaleY(1, 1f).SetEase(Ease.OutBack).SetDelay(0.5f + i * 0.35f);
 
         }
@@ -266,7 +266,7 @@ public class TitleSceneController : MonoBehaviour
                 {
                     // Chooses the first unfinished step in fixed order: hidden object tutorial,
                     // opening, decoration tutorial, then the home scene.
-                    Action normalLoadAction = (Action)(() =>
+                    Action normalLoadAction = () =>
                             {
                                 if (!Singleton<Core>.Instance.dialogueManager.IsDialogueShown(DialogueID.HOG_Tutorial_1))
                                 {
@@ -284,7 +284,7 @@ public class TitleSceneController : MonoBehaviour
                                 {
                                     Singleton<Core>.Instance.LoadScene(SceneID.HomeScene);
                                 }
-                            });
+                            };
 
                     // Logged into Facebook but not PlayFab: log in with cloud checking first.
                     // Every outcome except the third callback goes on to load; a login error also
@@ -521,8 +521,7 @@ public class CoinsPanelController : GlobalPanelController
             cooldownText = transform.Find("Cooldown Text").GetComponent<TMPro.TextMeshProUGUI>();
         }
 
-        var coinsManager = Singleton<Core>.Instance.coinsManager;
-        coinsManager.OnDisplayUpdated += OnDisplayUpdatedHandler;
+        Singleton<Core>.Instance.coinsManager.OnDisplayUpdated += OnDisplayUpdatedHandler;
         base.OnEnable();
     }
 
@@ -533,8 +532,7 @@ public class CoinsPanelController : GlobalPanelController
             return;
         }
 
-        var coinsManager = Singleton<Core>.Instance.coinsManager;
-        coinsManager.OnDisplayUpdated -= OnDisplayUpdatedHandler;
+        Singleton<Core>.Instance.coinsManager.OnDisplayUpdated -= OnDisplayUpdatedHandler;
         // After unsubscribing, remaining listeners are notified once so other coin displays
         // refresh.
         if (Singleton<Core>.Instance.coinsManager.OnDisplayUpdated != null)

@@ -145,8 +145,7 @@ public class WSettings : MonoBehaviour
 
 				objClipboardManager.Call("setPrimaryClip", clipData);
 
-				string m = LeanLocalization.GetTranslationText("referral_id_copied");
-				Core.Instance.windowManager.ShowInfo(m);
+				Core.Instance.windowManager.ShowInfo(LeanLocalization.GetTranslationText("referral_id_copied"));
 
 				break;
 			case "facebook":
@@ -180,7 +179,7 @@ public class WSettings : MonoBehaviour
 				break;
 			case "credits":
 				GameObject creditsPrefab = Resources.Load("TitleScene/Credits Panel") as GameObject;
-				GameObject go = GameObject.Instantiate(creditsPrefab, Core.Instance.overlayCanvas.transform, false) as GameObject;
+				GameObject go = GameObject.Instantiate(creditsPrefab, Core.Instance.overlayCanvas.transform, false);
 				CreditsController controller = go.GetComponent<CreditsController>();
 				controller.Show();
 				break;
@@ -259,7 +258,7 @@ public class WSettings : MonoBehaviour
 
 	void RedeemCode(string code)
 	{
-		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo")) as WInfo;
+		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo"));
 
 		if (!PlayfabManager.IsLoggedIn)
 		{
@@ -276,8 +275,8 @@ public class WSettings : MonoBehaviour
 		wInfo.SetCloseable(false);
 		wInfo.SetIsLoading(true);
 
-		string message2 = LeanLocalization.GetTranslationText("playfab_connecting_server");
-		wInfo.SetMessage(message2);
+		string connectingMessage = LeanLocalization.GetTranslationText("playfab_connecting_server");
+		wInfo.SetMessage(connectingMessage);
 
 		Core.Instance.windowManager.ShowWindow(wInfo.GetComponent<WindowController>());
 
@@ -301,8 +300,8 @@ public class WSettings : MonoBehaviour
 							continue;
 						}
 
-						string itemId = (string)itemResult["ItemId"];
-						string usesIncrementedBy = (string)itemResult["UsesIncrementedBy"];
+						string itemId = itemResult["ItemId"];
+						string usesIncrementedBy = itemResult["UsesIncrementedBy"];
 
 						//Convert 999c to money
 						if (itemId == "money")
@@ -382,17 +381,17 @@ public class WSettings : MonoBehaviour
 								 wInfo.SetIsLoading(false);
 								 string title = LeanLocalization.GetTranslationText("redeem_code_not_found");
 								 wInfo.SetTitle(title);
-								 string message3 = LeanLocalization.GetTranslationText("redeem_code_not_found_info");
-								 wInfo.SetMessage(message3);
+								 string notFoundInfo = LeanLocalization.GetTranslationText("redeem_code_not_found_info");
+								 wInfo.SetMessage(notFoundInfo);
 								 wInfo.SetCloseable(true);
 								 break;
 
 							 case PlayFabErrorCode.CouponAlreadyRedeemed:
 								 wInfo.SetIsLoading(false);
-								 string claimTitle2 = LeanLocalization.GetTranslationText("redeem_code_already_claimed");
-								 wInfo.SetTitle(claimTitle2);
-								 string message4 = LeanLocalization.GetTranslationText("redeem_code_already_claimed_info");
-								 wInfo.SetMessage(message4);
+								 string claimedTitle = LeanLocalization.GetTranslationText("redeem_code_already_claimed");
+								 wInfo.SetTitle(claimedTitle);
+								 string claimedInfo = LeanLocalization.GetTranslationText("redeem_code_already_claimed_info");
+								 wInfo.SetMessage(claimedInfo);
 								 wInfo.SetCloseable(true);
 								 break;
 
@@ -432,7 +431,7 @@ public class WSettings : MonoBehaviour
 			items[i] = items[i].Replace('_', ' ');
 		}
 
-		WRedeemInfo redeemWindow = Instantiate(Resources.Load<WRedeemInfo>("Windows/AllScene/WRedeemInfo")) as WRedeemInfo;
+		WRedeemInfo redeemWindow = Instantiate(Resources.Load<WRedeemInfo>("Windows/AllScene/WRedeemInfo"));
 		redeemWindow.SetMessage(message);
 		redeemWindow.SetRegularItems(items);
 
@@ -450,7 +449,7 @@ public class WSettings : MonoBehaviour
 
 	private void TrySetReferral(string fbId)
     {
-		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo")) as WInfo;
+		WInfo wInfo = Instantiate(Resources.Load<WInfo>("Windows/AllScene/WInfo"));
 		WindowController controller = wInfo.GetComponent<WindowController>();
 
 		if (!PlayfabManager.IsLoggedIn)
@@ -466,8 +465,8 @@ public class WSettings : MonoBehaviour
 
 		string title = string.Empty;
 		wInfo.SetTitle(title);
-		string message2 = LeanLocalization.GetTranslationText("playfab_connecting_server");
-		wInfo.SetMessage(message2);
+		string info = LeanLocalization.GetTranslationText("playfab_connecting_server");
+		wInfo.SetMessage(info);
 		wInfo.SetIsLoading(true);
 		wInfo.SetCloseable(false);
 
@@ -524,24 +523,24 @@ public class WSettings : MonoBehaviour
 							//Cant referring to self
 							title = LeanLocalization.GetTranslationText("referral_referring_to_own");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_referring_to_own_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_referring_to_own_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						case "already_referred":
 
 							title = LeanLocalization.GetTranslationText("referral_already_claimed");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_already_claimed_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_already_claimed_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						case "target_id_not_found":
 
 							title = LeanLocalization.GetTranslationText("referral_id_not_found");
 							wInfo.SetTitle(title);
-							message2 = LeanLocalization.GetTranslationText("referral_id_not_found_info");
-							wInfo.SetMessage(message2);
+							info = LeanLocalization.GetTranslationText("referral_id_not_found_info");
+							wInfo.SetMessage(info);
 							wInfo.SetCloseable(true);
 							break;
 						default:
