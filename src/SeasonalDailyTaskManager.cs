@@ -552,7 +552,7 @@ public class SeasonalDailyTaskManager
     private WindowController window;
     public void ShowWindow()
     {
-        window = ((GameObject) GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/WSeasonalDailyTask"))).GetComponent<WindowController>();
+        window = GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/WSeasonalDailyTask")).GetComponent<WindowController>();
         Core.Instance.windowManager.ShowWindow(window);
     }
     
@@ -564,14 +564,14 @@ public class SeasonalDailyTaskManager
     private GameObject lsButton = null;
     public GameObject InstantiateButton()
     {
-        lsButton = (GameObject) GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/BtnSeasonalDailyTask"));
+        lsButton = GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/BtnSeasonalDailyTask"));
         return lsButton;
     }
 
     private GameObject iapButton;
     public GameObject InstantiateIAPButton()
     {
-        iapButton = (GameObject) GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/BtnSeasonalIAP"));
+        iapButton = GameObject.Instantiate(Resources.Load<GameObject>("Seasonal/" + Core.Instance.seasonalManager.currentSeasonalID + "/SeasonalDailyTask/BtnSeasonalIAP"));
         return iapButton;
     }
 
