@@ -85,7 +85,7 @@ public class ShopItemController : MonoBehaviour
         boosterData = data;
 
         // Hardcoded button name for Rory's Sandwich purchase
-        if (Singleton<Core>.Instance.dialogueManager.currentDialogueId == 19)
+        if (Singleton<Core>.Instance.dialogueManager.currentDialogueId == (int)DialogueID.Sandwich_Tutorial)
         {
             if (data._Name == "Rory's Sandwich") buyButton.name = "Buy Button (Rory's Sandwich)";
         }
