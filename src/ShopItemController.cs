@@ -276,12 +276,12 @@ public class ShopItemController : MonoBehaviour
             // Each _Info entry must look like "Name +Amount". int.Parse throws if the text after "
             // +" is not an integer, and a missing " +" leaves no second part to read.
             var split = data._Info.ToArray();
-            var floatAmounts = new int[split.Length];
+            var amounts = new int[split.Length];
             for (int i = 0; i < split.Length; i++)
             {
                 var splitTemp = split[i].Split(new string[] { " +" }, StringSplitOptions.None);
                 var tempValue = int.Parse(splitTemp[1]);
-                floatAmounts[i] = tempValue;
+                amounts[i] = tempValue;
                 tempValue = Mathf.FloorToInt(tempValue);
                 split[i] = Utilities.GetIcon(splitTemp[0].ToLower().Replace(' ', '_')) + "+" + Utilities.AddCommas(tempValue);
             }
@@ -296,12 +296,12 @@ public class ShopItemController : MonoBehaviour
                 for (int i = 0; i < split.Length; i++)
                 {
                     // Splits the already formatted text on "+" to reuse the icon prefix. The
-                    // amount itself comes from floatAmounts, not from the comma-formatted text.
+                    // amount itself comes from amounts, not from the comma-formatted text.
                     var splitTemp = split[i].Split(new string[] { "+" }, StringSplitOptions.None);
-                    var floatValue = floatAmounts[i];
+                    var amount = amounts[i];
 
-                    floatValue = Mathf.FloorToInt(floatValue * iapData._Bonus);
-                    split[i] = splitTemp[0] + "+" + Utilities.AddCommas(floatValue);
+                    amount = Mathf.FloorToInt(amount * iapData._Bonus);
+                    split[i] = splitTemp[0] + "+" + Utilities.AddCommas(amount);
                 }
 
                 desc += "<size=80%>" + string.Join("  ", split) + " (" + (iapData._Bonus * 100f) + "% more)</size>";
