@@ -104,7 +104,7 @@ public class WSeasonalDailyTask : MonoBehaviour
         {
             var tooltips = Core.Instance.seasonalDailyTaskManager.tooltip;
             var letters = Core.Instance.seasonalDailyTaskManager.letters;
-            var claimedND = Core.Instance.seasonalDailyTaskManager.claimedTask;
+            var claimedTasks = Core.Instance.seasonalDailyTaskManager.claimedTask;
             // CREATE TASK UI OBJECT
             foreach (var originalTask in Core.Instance.seasonalDailyTaskManager.tasks)
             {
@@ -127,7 +127,7 @@ public class WSeasonalDailyTask : MonoBehaviour
                     // The glow in the letter container is lit only for letters whose task has
                     // already been claimed, so a re-render keeps letters that were collected
                     // earlier.
-                    if (claimedND.Contains(originalTask.Key))
+                    if (claimedTasks.Contains(originalTask.Key))
                     {
                         foreach (Transform child in lettersContainer)
                         {
@@ -286,25 +286,25 @@ public class WSeasonalDailyTask : MonoBehaviour
                 // THE CIRCLE OF TARGET
                 if (child.name == Core.Instance.seasonalDailyTaskManager.letters[no])
                 {
-                    var threshold = child.position;
+                    var targetPosition = child.position;
                     var letterParent = taskItemsDict[no].transform.Find("Letter");
                     var cloneParent = Instantiate(letterParent.gameObject, letterParent.position, Quaternion.identity, Core.Instance.overlayCanvas.transform);
                     // The curve's middle point is pushed outward horizontally, by +1 on the right
                     // side or -2 on the left, and sits halfway between the two points vertically,
                     // so the arc bends away from the centre.
-                    var midPoint = new Vector3((threshold.x > 0 ? threshold.x + 1f : threshold.x - 2f), (threshold.y + cloneParent.transform.position.y) / 2, 0);
-                    float qglDuration = 0.4f;
+                    var midPoint = new Vector3((targetPosition.x > 0 ? targetPosition.x + 1f : targetPosition.x - 2f), (targetPosition.y + cloneParent.transform.position.y) / 2, 0);
+                    float flyDuration = 0.4f;
                     StartCoroutine(Utilities.EzBezierLerpCor(cloneParent, new List<Vector3>
                         {
                             cloneParent.transform.position,
                             midPoint,
-                            threshold
-                        }, qglDuration));
-                    cloneParent.GetComponent<RectTransform>().DOSizeDelta(child.GetComponent<RectTransform>().sizeDelta, qglDuration);
+                            targetPosition
+                        }, flyDuration));
+                    cloneParent.GetComponent<RectTransform>().DOSizeDelta(child.GetComponent<RectTransform>().sizeDelta, flyDuration);
                     // The clone is destroyed just after the flight ends, 0.45s after starting, and
                     // the target glow lights up at 0.4s, when the letter arrives.
-                    Destroy(cloneParent, qglDuration + 0.05f);
-                    DOVirtual.DelayedCall(qglDuration, () => child.Find("Glow").GetComponent<Image>().color = new Color32(255, 255, 255, 255));
+                    Destroy(cloneParent, flyDuration + 0.05f);
+                    DOVirtual.DelayedCall(flyDuration, () => child.Find("Glow").GetComponent<Image>().color = new Color32(255, 255, 255, 255));
                 }
             }
         }
