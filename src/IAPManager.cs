@@ -198,9 +198,9 @@ public class IAPManager : MonoBehaviour, IStoreListener
         // Purchasing set-up has not succeeded. Check error for reason.
         Debug.LogWarning("OnInitializeFailed InitializationFailureReason:" + error);
 
-        Dictionary<string, object> firebaseDIC = new Dictionary<string, object>();
-        firebaseDIC["reason"] = error.ToString();
-        Fabric.Answers.Answers.LogCustom("IAP Initialized Failed", firebaseDIC);
+        Dictionary<string, object> customAttributes = new Dictionary<string, object>();
+        customAttributes["reason"] = error.ToString();
+        Fabric.Answers.Answers.LogCustom("IAP Initialized Failed", customAttributes);
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
