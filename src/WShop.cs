@@ -555,13 +555,13 @@ public class WShop : MonoBehaviour
 		bestValueTag.SetActive(false);
 
 		// Special-window overlays from the previous refresh are destroyed before items are
-		// rebuilt; win has 10 slots, so more than 10 event IAP rows with the special window would
+		// rebuilt; specialWindows has 10 slots, so more than 10 event IAP rows with the special window would
 		// overflow it.
-		for (int i = 0; i < win.Length; i++)
+		for (int i = 0; i < specialWindows.Length; i++)
 		{
-			if(win[i] != null)
+			if(specialWindows[i] != null)
 			{
-				Destroy(win[i]);
+				Destroy(specialWindows[i]);
 			}
 		}
 
@@ -614,7 +614,7 @@ public class WShop : MonoBehaviour
 
 				if (Utilities.ToTitleCase(subTabNames[tabIdx][subTabIdx]) == "Event" && SeasonalManager.isUsingSpecialWindow)
 				{
-					win[i] = Instantiate(specialWindowPf, controller.transform.Find("Item Image BG").transform);
+					specialWindows[i] = Instantiate(specialWindowPf, controller.transform.Find("Item Image BG").transform);
 				}
 
 				if (HasDiscount(tabIdx, subTabIdx, i))
@@ -791,5 +791,5 @@ public class WShop : MonoBehaviour
 
 	bool inAppShopViewedSent;
 
-	private GameObject[] win = new GameObject[10];
+	private GameObject[] specialWindows = new GameObject[10];
 }
