@@ -787,7 +787,6 @@ public class WShop : MonoBehaviour
 
 	public GameObject shopItemPf;
 	public GameObject specialWindowPf;
-	private static Action afw;
 
 	bool inAppShopViewedSent;
 
