@@ -8,8 +8,6 @@ public class WPromoAnnouncement : MonoBehaviour
 
     void Start()
     {
-        int dayLeftCountdown = Mathf.CeilToInt((float)WShop.promoEndDate.Subtract(DateTime.Today).TotalDays);
-
         CancelInvoke("UpdateView");
         // The remaining time refreshes once a second; calling CancelInvoke first stops a repeat
         // from being scheduled twice.
